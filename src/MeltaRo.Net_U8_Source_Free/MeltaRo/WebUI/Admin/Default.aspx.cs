@@ -1,0 +1,55 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using MeltaRo.Utility;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+namespace MeltaRo.WebUI.Admin
+{
+	/// <summary>
+	/// _Default 的摘要说明。
+	/// </summary>
+	public class _Default : System.Web.UI.Page
+	{
+		public ConfigDetails config=new ConfigDetails();
+
+        public string strChallenge = "";
+
+        public bool uKeyEnabled = false;
+        public string strUKeyCode = "";
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			ConfigDB configDB=new ConfigDB();
+			config=configDB.GetConfigDetails(1);
+
+            strChallenge = WebUtils.GetUKeyChallengeString();
+
+            uKeyEnabled = config.uKeyEnabled;
+            strUKeyCode = config.UKeyCode;
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using MeltaRo.Utility;
+
+namespace MeltaRo.WebUI.Modules
+{
+	public class SmallCart : System.Web.UI.UserControl
+	{
+		public MeltaRo.Utility.ConfigDetails config = new MeltaRo.Utility.ConfigDetails();
+
+		#region ---Web 窗体设计---
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			ConfigDB configDB = new ConfigDB();
+			config = configDB.GetSystemConfig();		
+		}
+
+		public string GetResourceString(string str)
+		{
+			return WebUtils.GetString(str);
+		}
+
+		public string GetTitlePic(string picMember, string title)
+		{
+			string nav;
+			if (picMember.Trim() != "")
+			{
+				nav = "<img src=" + picMember + " border=0 alt=" + title + ">";
+			}
+			else
+			{
+				nav = "<span class=tt>" + title + "</span>";
+			}
+			return nav;
+		}
+
+		public string GetFrameCss(string cssMember, string defaultCss)
+		{
+			if (cssMember.Trim()=="")
+			{
+				return defaultCss;
+			}
+			else
+			{
+				return cssMember;
+			}
+		}
+
+		public string GetTotalQuantity()
+		{
+			ShoppingCartDB scDB = new ShoppingCartDB();
+			string ShoppingCartID = scDB.GetShoppingCartId();
+			return scDB.GetTotalQuantity(ShoppingCartID).ToString();
+		}
+		
+		public string GetTotal()
+		{
+			ShoppingCartDB scDB = new ShoppingCartDB();
+			string ShoppingCartID = scDB.GetShoppingCartId();
+			return string.Format("{0:f2}",scDB.GetTotalPrice(ShoppingCartID));
+		}
+	}
+}

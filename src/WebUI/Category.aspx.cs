@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using MeltaRo.Utility;
+
+namespace MeltaRo.WebUI
+{
+	/// <summary>
+	/// Category 的摘要说明。
+	/// </summary>
+	public class Category : System.Web.UI.Page
+	{
+           public ConfigDetails config = new ConfigDetails();
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+                ConfigDB S = new ConfigDB();
+                config = S.GetSystemConfig();
+		}
+
+        /// <summary>
+        /// 获取资源字符串
+        /// </summary>
+        /// <param name="str"></param>
+        /// <returns></returns>
+        public string GetResourceString(string str)
+        {
+            return WebUtils.GetString(str);
+        }
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

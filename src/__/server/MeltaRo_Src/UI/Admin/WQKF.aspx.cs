@@ -1,0 +1,113 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using MeltaRo.Utility;
+
+namespace MeltaRo.WebUI.Admin
+{
+	public class WQKF : System.Web.UI.Page
+	{
+		ADDB ad = new ADDB();
+		protected System.Web.UI.WebControls.TextBox txtCode;
+		protected System.Web.UI.WebControls.Button btnSave;
+		protected System.Web.UI.WebControls.Button btnCancel;
+		public ConfigDetails  config = new ConfigDetails();
+		public string strChallenge;
+		public bool uKeyEnabled;
+		public string strUKeyCode;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			ConfigDB cfg = new ConfigDB();
+			config=cfg.GetSystemConfig();
+			strChallenge  = WebUtils.GetUKeyChallengeString();
+			uKeyEnabled = config.uKeyEnabled;
+			strUKeyCode = config.UKeyCode;
+			if(!IsPostBack)
+				//当第一次加载页面时显示记录
+				Bind();
+		}
+
+		//绑定记录
+		public void Bind()
+		{
+		
+			OleDbDataReader dr=ad.GetADs(8);
+			if(dr.HasRows)
+			{
+				
+				dr.Read();
+				txtCode.Text=dr.GetString(2);
+
+				dr.Close();
+			}
+			else
+			{
+				int i=ad.AddAD("",txtCode.Text ,0,0,0,0,false,8);
+				Bind(i);
+
+			}
+			
+		}
+
+ 
+
+		//绑定记录
+		public void Bind(int i)
+		{
+			ADDetails details;
+			details=ad.GetADDetails(i);
+			txtCode.Text=details.Content;
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		private void btnCancel_Click(object sender, System.EventArgs e)
+		{
+			txtCode.Text="";
+			Response.Write(WebUtils.ShowMsg("清除成功"));		
+		}
+
+		private void btnSave_Click(object sender, System.EventArgs e)
+		{
+		
+			OleDbDataReader dr=ad.GetADs(8);
+			if(dr.HasRows)
+			{
+				
+				dr.Read();
+				int adid=dr.GetInt32(0);
+				dr.Close();
+                
+
+				ad.UpdateAD (adid ,"", txtCode.Text,0,0,0,0,false);
+			}
+			Response.Write(WebUtils.ShowMsg("保存成功"));		
+		}
+	}
+}
