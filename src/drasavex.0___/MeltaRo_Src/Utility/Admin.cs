@@ -1,3 +1,4 @@
+using System.Data;
 using System.Data.OleDb;
 namespace MeltaRo.Utility
 {
@@ -27,4 +28,59 @@ namespace MeltaRo.Utility
         public int MemberID;
 
 	}
+}
+
+namespace MeltaRo.Utility
+{
+    /// <summary>
+    /// Administrator database operations
+    /// </summary>
+    public class AdminDB
+    {
+        /// <summary>
+        /// Gets the administrator row of a member; Flag 0 and no power when the member is no administrator
+        /// </summary>
+        public AdminDetails GetAdminDetailsFromMemberID(int memberID)
+        {
+            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
+            OleDbCommand myCommand = new OleDbCommand("SELECT AdminID,Flag,Power,MemberID FROM Admin WHERE MemberID = " + memberID, myConnection);
+            AdminDetails result = new AdminDetails();
+            result.Power = "";
+            result.MemberID = memberID;
+            myConnection.Open();
+            OleDbDataReader myReader = myCommand.ExecuteReader();
+            if (myReader.Read())
+            {
+                result.AdminID = myReader.GetInt32(0);
+                result.Flag = myReader.GetInt32(1);
+                result.Power = myReader.GetString(2);
+            }
+            myConnection.Close();
+            return result;
+        }
+
+        /// <summary>
+        /// Number of administrator rows of a member (non-zero: the member is an administrator)
+        /// </summary>
+        public int GetAdminCount(int memberID)
+        {
+            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
+            OleDbCommand myCommand = new OleDbCommand("SELECT COUNT(*) FROM Admin WHERE MemberID = " + memberID, myConnection);
+            myConnection.Open();
+            int result = int.Parse(myCommand.ExecuteScalar().ToString());
+            myConnection.Close();
+            return result;
+        }
+
+        /// <summary>
+        /// Administrators below the super administrator (the order followers)
+        /// </summary>
+        public OleDbDataReader GetNormalAdmins()
+        {
+            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
+            OleDbCommand myCommand = new OleDbCommand("SELECT AdminID,Flag,Power,MemberID FROM Admin WHERE Flag < 3 ORDER BY AdminID", myConnection);
+            myConnection.Open();
+            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
+        }
+    }
 }

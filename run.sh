@@ -1,0 +1,56 @@
+#!/bin/bash
+# Starts the shop at http://127.0.0.1:PORT/ (default 8080): builds it, makes src/App_Data/MeltaRo.db from
+# src/App_Data/MeltaRo.sql when the database is missing (or anew with "fresh"), then runs
+# mono-fastcgi-server4 behind nginx-light, both on 127.0.0.1 only, and stops both on Ctrl-C.
+# Usage: ./run.sh [port] [fresh]
+set -e
+cd "$(dirname "$0")"
+PORT=${1:-8080}
+ROOT=$PWD/src
+DB=$ROOT/App_Data/MeltaRo.db
+
+dotnet build MeltaRo.csproj -nologo -v q
+if [ "$2" = fresh ]; then rm -f "$DB"; fi
+[ -f "$DB" ] || sqlite3 "$DB" < "$ROOT/App_Data/MeltaRo.sql"
+
+TMP=$(mktemp -d)
+FCGI=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+cat > "$TMP/nginx.conf" <<CONF
+$([ "$(id -u)" = 0 ] && echo "user root;")
+daemon off;
+pid $TMP/nginx.pid;
+error_log $TMP/error.log;
+events { worker_connections 64; }
+http {
+    access_log off;
+    client_max_body_size 20m;
+    client_body_temp_path $TMP/body;
+    fastcgi_temp_path $TMP/fastcgi;
+    proxy_temp_path $TMP/proxy;
+    uwsgi_temp_path $TMP/uwsgi;
+    scgi_temp_path $TMP/scgi;
+    server {
+        listen 127.0.0.1:$PORT;
+        root $ROOT;
+        index Default.aspx;
+        # pages the code links in another letter case than their files
+        rewrite ^/admin/default\.aspx$ /Admin/Default.aspx last;
+        rewrite ^/default\.aspx$ /Default.aspx last;
+        location / {
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_index Default.aspx;
+            fastcgi_pass 127.0.0.1:$FCGI;
+        }
+    }
+}
+CONF
+
+fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:$FCGI /printlog=false &
+MONO=$!
+nginx -p "$TMP" -c "$TMP/nginx.conf" &
+NGINX=$!
+trap 'kill $MONO $NGINX 2>/dev/null; wait; rm -rf "$TMP"; exit 0' INT TERM
+echo "MeltaRo: http://127.0.0.1:$PORT/"
+wait

@@ -1,0 +1,58 @@
+-- MeltaRo shop database (SQLite, reached through the OleDb stand-in in stubs/OleDb).
+-- Text columns are NOT NULL DEFAULT '' because the code reads them with GetString; flags are INT 0/1.
+
+CREATE TABLE Config (
+    ConfigID INTEGER PRIMARY KEY,
+    SiteName TEXT NOT NULL DEFAULT '', SiteUrl TEXT NOT NULL DEFAULT '', CompanyName TEXT NOT NULL DEFAULT '',
+    Linkman TEXT NOT NULL DEFAULT '', Phone TEXT NOT NULL DEFAULT '', Mobile TEXT NOT NULL DEFAULT '',
+    Email TEXT NOT NULL DEFAULT '', Postalcode TEXT NOT NULL DEFAULT '', Address TEXT NOT NULL DEFAULT '',
+    SiteLogo TEXT NOT NULL DEFAULT '', SiteTitle TEXT NOT NULL DEFAULT '', MetaDescription TEXT NOT NULL DEFAULT '',
+    MetaKeywords TEXT NOT NULL DEFAULT '', Copyright TEXT NOT NULL DEFAULT '',
+    SmtpServer TEXT NOT NULL DEFAULT '', SmtpAccount TEXT NOT NULL DEFAULT '', SmtpPassword TEXT NOT NULL DEFAULT '',
+    SmtpMailbox TEXT NOT NULL DEFAULT '', SmtpPort TEXT NOT NULL DEFAULT '', SmtpValidate INT NOT NULL DEFAULT 0,
+    SmtpCode TEXT NOT NULL DEFAULT '', DateFormat TEXT NOT NULL DEFAULT '', MarkUnit INT NOT NULL DEFAULT 1,
+    ShopStop INT NOT NULL DEFAULT 1, ShopStopWords TEXT NOT NULL DEFAULT '', UseCache INT NOT NULL DEFAULT 0,
+    CacheTime INT NOT NULL DEFAULT 60, LinkAllowApply INT NOT NULL DEFAULT 0, LinkLogoWidth INT NOT NULL DEFAULT 88,
+    LinkLogoHeight INT NOT NULL DEFAULT 31, UploadType TEXT NOT NULL DEFAULT '', MaxFileSize INT NOT NULL DEFAULT 0,
+    ProductPageSize INT NOT NULL DEFAULT 12, BulletinSizeInIndex INT NOT NULL DEFAULT 5,
+    NewProductSizeInIndex INT NOT NULL DEFAULT 8, HotProductSizeInIndex INT NOT NULL DEFAULT 8,
+    CommendProductSizeInIndex INT NOT NULL DEFAULT 8, DiscountProductSizeInIndex INT NOT NULL DEFAULT 8,
+    [Language] TEXT NOT NULL DEFAULT 'zh-cn', TemplateFolder TEXT NOT NULL DEFAULT 'default',
+    StatsToolName TEXT NOT NULL DEFAULT '', StatsCode TEXT NOT NULL DEFAULT '', StatsLoginUrl TEXT NOT NULL DEFAULT '',
+    DefaultHeadAD TEXT NOT NULL DEFAULT '', StorageAlert INT NOT NULL DEFAULT 1, AliPaySettings TEXT NOT NULL DEFAULT '',
+    Settings TEXT NOT NULL DEFAULT '1||||', html TEXT NOT NULL DEFAULT '', SCode TEXT NOT NULL DEFAULT '',
+    PhoneMessage TEXT NOT NULL DEFAULT '', uKeyEnabled INT NOT NULL DEFAULT 0, UKeyCode TEXT NOT NULL DEFAULT '',
+    WatermarkText TEXT NOT NULL DEFAULT '', MemberShowPrice INT NOT NULL DEFAULT 0,
+    OrderNumberRule TEXT NOT NULL DEFAULT '{Area}{Time}{Number}|yymmdd|6'
+);
+
+INSERT INTO Config (ConfigID, SiteName, SiteUrl, CompanyName, Email, SiteTitle, Copyright,
+    SmtpServer, SmtpMailbox, SmtpPort, ShopStopWords, AliPaySettings, Settings, UKeyCode, uKeyEnabled)
+VALUES (1, 'MeltaRo', 'http://127.0.0.1:8080/', 'MeltaRo', 'shop@meltaro.example', 'MeltaRo 网上商城', 'Copyright MeltaRo',
+    '127.0.0.1', 'shop@meltaro.example', '2525', '本店暂停营业', '0|', '1||||', '', 0);
+
+CREATE TABLE Member (
+    MemberID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', [Password] TEXT NOT NULL DEFAULT '', Email TEXT NOT NULL DEFAULT '',
+    HideEmail BIT NOT NULL DEFAULT 0, GroupId TEXT NOT NULL DEFAULT '0', Remarks TEXT NOT NULL DEFAULT '',
+    AddDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, QQ TEXT NOT NULL DEFAULT '', ICQ TEXT NOT NULL DEFAULT '',
+    MSN TEXT NOT NULL DEFAULT '', Question TEXT NOT NULL DEFAULT '', Answer TEXT NOT NULL DEFAULT '',
+    Sex BIT NOT NULL DEFAULT 0, Birthday DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, Realname TEXT NOT NULL DEFAULT '',
+    LastLog DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, LogTimes INT NOT NULL DEFAULT 0,
+    Photo TEXT NOT NULL DEFAULT 'nophoto.gif', Introduction TEXT NOT NULL DEFAULT '', Score INT NOT NULL DEFAULT 0,
+    AdvancePayment DECIMAL NOT NULL DEFAULT 0, Status INT NOT NULL DEFAULT 1
+);
+
+-- member 1 is the super administrator: admin / admin (password stored as MeltaRoMD5.MD5Encrypt("admin", 16))
+INSERT INTO Member (MemberID, [Name], [Password], Email, Realname, LogTimes)
+VALUES (1, 'admin', '7a57a5a743894a0e', 'admin@meltaro.example', 'admin', 1);
+
+CREATE TABLE Admin (
+    AdminID INTEGER PRIMARY KEY AUTOINCREMENT,
+    MemberID INT NOT NULL,
+    Flag INT NOT NULL DEFAULT 1,
+    Power TEXT NOT NULL DEFAULT ''
+);
+
+INSERT INTO Admin (AdminID, MemberID, Flag, Power) VALUES (1, 1, 3,
+    'AD,AdvancePayment,Article,ArticleCategory,Bulletin,Cache,Currency,Email,Help,HelpCategory,IP,Link,MemberGroup,MemberManage,OrderManage,OrderNumberRule,OrderReview,Payment,Poll,ProductCategory,ProductField,ProductManage,Publication,SystemConfig,Template');

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace MeltaRo.Tests
+{
+    /// <summary>Starts the site through run.sh on a free loopback port over a fresh database, and stops it.</summary>
+    public sealed class SiteFixture : IDisposable
+    {
+        private readonly Process process;
+        public readonly string BaseUrl;
+
+        public SiteFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            BaseUrl = "http://127.0.0.1:" + port + "/";
+            process = Process.Start(new ProcessStartInfo("bash", "run.sh " + port + " fresh")
+            {
+                WorkingDirectory = Db.RepoRoot,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            var deadline = DateTime.Now.AddMinutes(3);
+            while (true)
+            {
+                try
+                {
+                    using (var client = new HttpClient())
+                        if (client.GetAsync(BaseUrl + "AdminLogin.aspx").Result.StatusCode == HttpStatusCode.OK) break;
+                }
+                catch (AggregateException) { }
+                if (process.HasExited || DateTime.Now > deadline) throw new Exception("run.sh did not start the site");
+                Thread.Sleep(500);
+            }
+        }
+
+        public Browser NewBrowser() { return new Browser(BaseUrl); }
+
+        public void Dispose()
+        {
+            Process.Start("kill", process.Id.ToString()).WaitForExit();
+            process.WaitForExit(30000);
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<SiteFixture> { }
+
+    /// <summary>A visitor with cookies, who carries a WebForms postback (__VIEWSTATE, __EVENTVALIDATION).</summary>
+    public sealed class Browser
+    {
+        private readonly HttpClient client;
+        private readonly string baseUrl;
+        public string Html = "";
+        public Uri Url;
+
+        public Browser(string baseUrl)
+        {
+            this.baseUrl = baseUrl;
+            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+        }
+
+        public string Get(string path)
+        {
+            return Read(client.GetAsync(baseUrl + path).Result);
+        }
+
+        /// <summary>Opens the page, then posts its hidden fields with the given fields back to it.</summary>
+        public string Post(string path, IDictionary<string, string> fields)
+        {
+            Get(path);
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (var f in fields) form[f.Key] = f.Value;
+            return Read(client.PostAsync(baseUrl + path, new FormUrlEncodedContent(form)).Result);
+        }
+
+        private string Read(HttpResponseMessage response)
+        {
+            Url = response.RequestMessage.RequestUri;
+            Html = response.Content.ReadAsStringAsync().Result;
+            return Html;
+        }
+    }
+
+    /// <summary>A fresh database made from the schema, at the path the test's App.config names.</summary>
+    public static class Db
+    {
+        public static string RepoRoot
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "MeltaRo.csproj"))) dir = dir.Parent;
+                return dir.FullName;
+            }
+        }
+
+        public static void Fresh()
+        {
+            string db = AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationManager.AppSettings["MDBpath"];
+            File.Delete(db);
+            var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + db + "\"") { UseShellExecute = false, RedirectStandardInput = true });
+            p.StandardInput.Write(File.ReadAllText(Path.Combine(RepoRoot, "src/App_Data/MeltaRo.sql")));
+            p.StandardInput.Close();
+            p.WaitForExit();
+        }
+    }
+}
