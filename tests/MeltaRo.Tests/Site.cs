@@ -9,6 +9,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
+// the tests share one database file and one site: they run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MeltaRo.Tests
 {
     /// <summary>Starts the site through run.sh on a free loopback port over a fresh database, and stops it.</summary>
