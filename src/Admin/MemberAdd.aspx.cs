@@ -76,7 +76,7 @@ namespace MeltaRo.WebUI.Admin
 			}
 
 			if (Request.QueryString["MemberID"] != null
-				&& adb.GetAdminDetails(WebUtils.CurrentUser.MemberID).Flag < 3
+				&& adb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Flag < 3
 				&& Request.QueryString["MemberID"]=="1")
 			{
 				Response.Write(WebUtils.ShowMsg("您没有权限修改超级管理员的资料"));

@@ -63,7 +63,7 @@ namespace MeltaRo.WebUI.Admin
 			if (WebUtils.CurrentUser!=null)
 			{
 				AdminDB adb = new AdminDB();
-				if (adb.GetAdminDetails(WebUtils.CurrentUser.MemberID).Flag < 3 && memberDB.GetMemberIDByName(txtMemberName.Text.Trim())==1)
+				if (adb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Flag < 3 && memberDB.GetMemberIDByName(txtMemberName.Text.Trim())==1)
 				{
 					Response.Write(WebUtils.ShowMsg("您没有权限修改超级管理员的密码"));
 					Response.Write(WebUtils.Redirect("Member.aspx"));

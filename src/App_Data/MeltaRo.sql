@@ -56,3 +56,46 @@ CREATE TABLE Admin (
 
 INSERT INTO Admin (AdminID, MemberID, Flag, Power) VALUES (1, 1, 3,
     'AD,AdvancePayment,Article,ArticleCategory,Bulletin,Cache,Currency,Email,Help,HelpCategory,IP,Link,MemberGroup,MemberManage,OrderManage,OrderNumberRule,OrderReview,Payment,Poll,ProductCategory,ProductField,ProductManage,Publication,SystemConfig,Template');
+
+-- issue 3: the anonymous buyer, member groups, prepaid balances, favourites, e-mail templates
+
+-- "buy without an account" logs in as anonymous / anonymous (Login.aspx btnBuyNow)
+INSERT INTO Member (MemberID, [Name], [Password], Email, Realname)
+VALUES (2, 'anonymous', '7d9d00b3d2d8a1e6', 'anonymous@meltaro.example', 'anonymous');
+
+CREATE TABLE MemberGroup (
+    GroupID INTEGER PRIMARY KEY AUTOINCREMENT,
+    GroupName TEXT NOT NULL DEFAULT '',
+    Discount TEXT NOT NULL DEFAULT '100'
+);
+
+INSERT INTO MemberGroup (GroupID, GroupName, Discount) VALUES (1, 'VIP会员', '90');
+
+CREATE TABLE AdvancePayment (
+    AdvancePaymentID INTEGER PRIMARY KEY AUTOINCREMENT,
+    MemberID INT NOT NULL,
+    AdvancePayment DECIMAL NOT NULL DEFAULT 0,
+    Remark TEXT NOT NULL DEFAULT '',
+    Operator TEXT NOT NULL DEFAULT '',
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Favorite (
+    FavoriteID INTEGER PRIMARY KEY AUTOINCREMENT,
+    MemberID INT NOT NULL,
+    ProductID INT NOT NULL,
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Email (
+    EmailID INTEGER PRIMARY KEY AUTOINCREMENT,
+    EmailType INT NOT NULL,
+    Content TEXT NOT NULL DEFAULT ''
+);
+
+INSERT INTO Email (EmailType, Content) VALUES
+    (1, '<p>[Name]，您好！</p><p>欢迎您在本店注册。您的用户名：[Name]，密码：[Password]，注册时间：[AddTime]。</p>'),
+    (2, '<p>您好！</p><p>您的新密码是：[Password]，请登录后及时修改。</p>'),
+    (3, '<p>您好！</p><p>您的订单 [OrderNumber] 已收到，需付款：[Pay]。</p>[Order]'),
+    (4, '<p>库存警告：商品 [ProductName]（编号 [ProductID]）的库存只剩 [Storage]。</p>'),
+    (5, '<p>您的留言：[Review]</p><p>商家回复：[Reply]</p>');

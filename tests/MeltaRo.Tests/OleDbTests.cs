@@ -45,7 +45,8 @@ namespace MeltaRo.Tests
             {
                 connection.Open();
                 new OleDbCommand("INSERT INTO Member ([Name]) VALUES ('li')", connection).ExecuteNonQuery();
-                Assert.Equal("2", new OleDbCommand("SELECT @@IDENTITY", connection).ExecuteScalar().ToString());
+                Assert.Equal(new OleDbCommand("SELECT MAX(MemberID) FROM Member", connection).ExecuteScalar().ToString(),
+                    new OleDbCommand("SELECT @@IDENTITY", connection).ExecuteScalar().ToString());
                 new OleDbCommand("INSERT INTO Member ([Name]) VALUES ('wang')", connection).ExecuteNonQuery();
                 var reader = new OleDbCommand("SELECT TOP 2 [Name] FROM Member ORDER BY MemberID DESC", connection).ExecuteReader();
                 Assert.True(reader.Read()); Assert.Equal("wang", reader.GetString(0));
