@@ -56,3 +56,82 @@ CREATE TABLE Admin (
 
 INSERT INTO Admin (AdminID, MemberID, Flag, Power) VALUES (1, 1, 3,
     'AD,AdvancePayment,Article,ArticleCategory,Bulletin,Cache,Currency,Email,Help,HelpCategory,IP,Link,MemberGroup,MemberManage,OrderManage,OrderNumberRule,OrderReview,Payment,Poll,ProductCategory,ProductField,ProductManage,Publication,SystemConfig,Template');
+
+-- issue 4: catalogue (categories, products, product fields, option fields, reviews), currencies, templates
+CREATE TABLE Category (
+    CategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', CustomField TEXT NOT NULL DEFAULT '', ParentID INT NOT NULL DEFAULT 0,
+    Depth INT NOT NULL DEFAULT 0, ParentPath TEXT NOT NULL DEFAULT '0', ChildIDs TEXT NOT NULL DEFAULT '',
+    Sort INT NOT NULL DEFAULT 1, IsActive BIT NOT NULL DEFAULT 1, IsShow BIT NOT NULL DEFAULT 1,
+    InBar BIT NOT NULL DEFAULT 0, InNav BIT NOT NULL DEFAULT 1, ProductPageSize INT NOT NULL DEFAULT 12,
+    Url TEXT NOT NULL DEFAULT '', Logo TEXT NOT NULL DEFAULT '', ProductAd TEXT NOT NULL DEFAULT '',
+    HeadAd TEXT NOT NULL DEFAULT '', UpdateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Status: 1 shown, 0 hidden, -1 deleted; IsForSale is compared as a number, the other flags are read as booleans
+CREATE TABLE Product (
+    ProductID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', ProductNo TEXT NOT NULL DEFAULT '', Brand TEXT NOT NULL DEFAULT '',
+    ShortDesc TEXT NOT NULL DEFAULT '', Unit TEXT NOT NULL DEFAULT '', Weight DECIMAL NOT NULL DEFAULT 0,
+    MarketPrice DECIMAL NOT NULL DEFAULT 0, MemberPrice DECIMAL NOT NULL DEFAULT 0, Score INT NOT NULL DEFAULT 0,
+    ThumbnailImg TEXT NOT NULL DEFAULT 'nopic.gif', ProductImg TEXT NOT NULL DEFAULT 'nopic.gif',
+    Description TEXT NOT NULL DEFAULT '', Storage INT NOT NULL DEFAULT 0, MiniNum INT NOT NULL DEFAULT -1,
+    IsForSale INT NOT NULL DEFAULT 1, IsCommend BIT NOT NULL DEFAULT 0, IsHot BIT NOT NULL DEFAULT 0,
+    IsSpecialOffer BIT NOT NULL DEFAULT 0, AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    Status INT NOT NULL DEFAULT 1, IsVirtual BIT NOT NULL DEFAULT 0, CanReview BIT NOT NULL DEFAULT 1,
+    IsDiscount BIT NOT NULL DEFAULT 1, RelatedProductIDs TEXT NOT NULL DEFAULT '', RelatedImgs TEXT NOT NULL DEFAULT '',
+    [Min] INT NOT NULL DEFAULT 1, Sort INT NOT NULL DEFAULT 0, Hits INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE CatProduct (
+    CatProductID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CategoryID INT NOT NULL, ProductID INT NOT NULL
+);
+
+CREATE TABLE ProductField (
+    ProductFieldID INTEGER PRIMARY KEY AUTOINCREMENT,
+    FieldName TEXT NOT NULL DEFAULT '', FieldValues TEXT NOT NULL DEFAULT '',
+    IsAdvSearch BIT NOT NULL DEFAULT 0, IsMultiple BIT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE ProductFieldValue (
+    ProductFieldValueID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ProductID INT NOT NULL, FieldID INT NOT NULL, FieldValue TEXT NOT NULL DEFAULT ''
+);
+
+-- option fields with extra prices; ProductID is the product's ID as text, or the cart ID while the product is not saved
+CREATE TABLE ProductCustomField (
+    CustomFieldID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ProductID TEXT NOT NULL DEFAULT '', FieldName TEXT NOT NULL DEFAULT '', IsMultiple BIT NOT NULL DEFAULT 0,
+    IsCountable BIT NOT NULL DEFAULT 0, Status INT NOT NULL DEFAULT 1, ShopProductID INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE CustomFieldItem (
+    ItemID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ShopProductID INT NOT NULL DEFAULT 0, ProductID TEXT NOT NULL DEFAULT '', FieldID INT NOT NULL,
+    ItemName TEXT NOT NULL DEFAULT '', Price DECIMAL NOT NULL DEFAULT 0, IsSelected BIT NOT NULL DEFAULT 0
+);
+
+-- product reviews; ProductID 0 = guestbook entry
+CREATE TABLE Review (
+    ReviewID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ProductID INT NOT NULL DEFAULT 0, MemberID INT NOT NULL DEFAULT 0, Email TEXT NOT NULL DEFAULT '',
+    Body TEXT NOT NULL DEFAULT '', Reply TEXT NOT NULL DEFAULT '', Score INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1, AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Currency (
+    CurrencyID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', Code TEXT NOT NULL DEFAULT '', Sign TEXT NOT NULL DEFAULT '',
+    Rate DECIMAL NOT NULL DEFAULT 1, IsDefault BIT NOT NULL DEFAULT 0
+);
+
+INSERT INTO Currency (CurrencyID, [Name], Code, Sign, Rate, IsDefault) VALUES (1, '人民币', 'CNY', 'RMB￥', 1, 1);
+
+CREATE TABLE Template (
+    TemplateID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', Folder TEXT NOT NULL DEFAULT '', Status INT NOT NULL DEFAULT 1
+);
+
+-- the seed Config row's TemplateFolder; its settings are in src/Template/default/settings.xml
+INSERT INTO Template (TemplateID, [Name], Folder, Status) VALUES (1, '默认模板', 'default', 1);
