@@ -56,3 +56,108 @@ CREATE TABLE Admin (
 
 INSERT INTO Admin (AdminID, MemberID, Flag, Power) VALUES (1, 1, 3,
     'AD,AdvancePayment,Article,ArticleCategory,Bulletin,Cache,Currency,Email,Help,HelpCategory,IP,Link,MemberGroup,MemberManage,OrderManage,OrderNumberRule,OrderReview,Payment,Poll,ProductCategory,ProductField,ProductManage,Publication,SystemConfig,Template');
+
+-- issue 6: articles (bulletins, newsletters, articles, help), news, links, polls, company information,
+-- software downloads, blocked IPs
+CREATE TABLE ArticleCategory (
+    ArticleCategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CategoryName TEXT NOT NULL DEFAULT '', [Type] INT NOT NULL DEFAULT 3, Url TEXT NOT NULL DEFAULT '',
+    NewWindow INT NOT NULL DEFAULT 0, Readme TEXT NOT NULL DEFAULT '', CategoryAD TEXT NOT NULL DEFAULT '',
+    Number INT NOT NULL DEFAULT 0, Sort INT NOT NULL DEFAULT 0, InNav INT NOT NULL DEFAULT 1, UpdateTime DATETIME
+);
+
+-- types: 1 bulletins, 2 newsletters, 3 articles, 4 help; BulletinAdd and PublicationAdd file under IDs 1 and 2
+INSERT INTO ArticleCategory (ArticleCategoryID, CategoryName, [Type], Sort) VALUES (1, '公告', 1, 1);
+INSERT INTO ArticleCategory (ArticleCategoryID, CategoryName, [Type], Sort) VALUES (2, '会刊', 2, 1);
+
+CREATE TABLE Article (
+    ArticleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ArticleCategoryID INT NOT NULL DEFAULT 0, Title TEXT NOT NULL DEFAULT '', Content TEXT NOT NULL DEFAULT '',
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE NewsCategory (
+    CategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CategoryName TEXT NOT NULL DEFAULT '', ParentID INT NOT NULL DEFAULT 0, RootID INT NOT NULL DEFAULT 0,
+    Depth INT NOT NULL DEFAULT 0, Sort INT NOT NULL DEFAULT 0, IsActive INT NOT NULL DEFAULT 1, Readme TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE News (
+    ArticleID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Title TEXT NOT NULL DEFAULT '', Content TEXT NOT NULL DEFAULT '', CategoryID INT NOT NULL DEFAULT 0,
+    ClassID INT NOT NULL DEFAULT 0, CategoryName TEXT NOT NULL DEFAULT '', images TEXT NOT NULL DEFAULT '',
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, Writer TEXT NOT NULL DEFAULT '', ArticleFrom TEXT NOT NULL DEFAULT '',
+    Stars INT NOT NULL DEFAULT 1, [Keys] TEXT NOT NULL DEFAULT '', IsPassed INT NOT NULL DEFAULT 1, IsDeleted INT NOT NULL DEFAULT 0,
+    IsTop INT NOT NULL DEFAULT 0, IsShow INT NOT NULL DEFAULT 1, Editor TEXT NOT NULL DEFAULT '', IsBest INT NOT NULL DEFAULT 0,
+    AllowComment INT NOT NULL DEFAULT 1, Hits INT NOT NULL DEFAULT 0, isFormatRed INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE Link (
+    LinkID INTEGER PRIMARY KEY AUTOINCREMENT,
+    [Name] TEXT NOT NULL DEFAULT '', Url TEXT NOT NULL DEFAULT '', Remark TEXT NOT NULL DEFAULT '', Logo TEXT NOT NULL DEFAULT '',
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, Sort INT NOT NULL DEFAULT 0, InNav INT NOT NULL DEFAULT 1,
+    Home INT NOT NULL DEFAULT 0, Passed INT NOT NULL DEFAULT 1
+);
+
+-- Items: the options separated by a carriage return; Votes: one count per option, comma-separated
+CREATE TABLE Poll (
+    PollID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Title TEXT NOT NULL DEFAULT '', Items TEXT NOT NULL DEFAULT '', Votes TEXT NOT NULL DEFAULT '',
+    Multiple INT NOT NULL DEFAULT 0, inIndex INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE CompanyInfoCat (
+    CompanyInfoCatID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CategoryName TEXT NOT NULL DEFAULT '', IsShow INT NOT NULL DEFAULT 1, Sort INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE CompanyInfo (
+    CompanyInfoID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CompanyInfoCatID INT NOT NULL DEFAULT 0, InfoTitle TEXT NOT NULL DEFAULT '', InfoContent TEXT NOT NULL DEFAULT '',
+    IsShow INT NOT NULL DEFAULT 1, Sort INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE SoftCategory (
+    CategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
+    CategoryName TEXT NOT NULL DEFAULT '', ParentID INT NOT NULL DEFAULT 0, RootID INT NOT NULL DEFAULT 0,
+    Depth INT NOT NULL DEFAULT 0, Sort INT NOT NULL DEFAULT 0, IsActive INT NOT NULL DEFAULT 1, Readme TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE SoftInfo (
+    SoftID INTEGER PRIMARY KEY AUTOINCREMENT,
+    SoftName TEXT NOT NULL DEFAULT '', SoftVer TEXT NOT NULL DEFAULT '', Content TEXT NOT NULL DEFAULT '',
+    Images TEXT NOT NULL DEFAULT '', Logo TEXT NOT NULL DEFAULT '', SoftFrom TEXT NOT NULL DEFAULT '',
+    LicenceType TEXT NOT NULL DEFAULT '', Lang TEXT NOT NULL DEFAULT '', SoftType TEXT NOT NULL DEFAULT '',
+    SoftSize INT NOT NULL DEFAULT 0, [System] TEXT NOT NULL DEFAULT '', Rank INT NOT NULL DEFAULT 3,
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, Hits INT NOT NULL DEFAULT 0,
+    DayHitTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, DayHits INT NOT NULL DEFAULT 0,
+    WeekHitTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, WeekHits INT NOT NULL DEFAULT 0,
+    MonthHitTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, MonthHits INT NOT NULL DEFAULT 0,
+    Editor TEXT NOT NULL DEFAULT '', IsPassed INT NOT NULL DEFAULT 1, IsCommend INT NOT NULL DEFAULT 0,
+    Points INT NOT NULL DEFAULT 0, ReviewCount INT NOT NULL DEFAULT 0, IsTop INT NOT NULL DEFAULT 0,
+    ErrorCount INT NOT NULL DEFAULT 0, CategoryID INT NOT NULL DEFAULT 0, CategoryName TEXT NOT NULL DEFAULT '',
+    RegURL TEXT NOT NULL DEFAULT '', AuthorEmail TEXT NOT NULL DEFAULT '', Status INT NOT NULL DEFAULT 1
+);
+
+-- read positionally by SoftwareLinks: 0 LinkID, 1 LinkName, 2 Address, 5 SoftID
+CREATE TABLE SoftLink (
+    LinkID INTEGER PRIMARY KEY AUTOINCREMENT,
+    LinkName TEXT NOT NULL DEFAULT '', Address TEXT NOT NULL DEFAULT '', Hits INT NOT NULL DEFAULT 0,
+    AddTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, SoftID INT NOT NULL DEFAULT 0, Status INT NOT NULL DEFAULT 1,
+    Sort INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE SoftDownConfig (
+    SoftDownConfigID INTEGER PRIMARY KEY,
+    SiteName TEXT NOT NULL DEFAULT '', LicenceType TEXT NOT NULL DEFAULT '', SoftwareLanguage TEXT NOT NULL DEFAULT '',
+    SoftwareType TEXT NOT NULL DEFAULT '', [System] TEXT NOT NULL DEFAULT '', DefaultSystem TEXT NOT NULL DEFAULT ''
+);
+
+INSERT INTO SoftDownConfig (SoftDownConfigID, SiteName, LicenceType, SoftwareLanguage, SoftwareType, [System], DefaultSystem)
+VALUES (1, '软件下载', '免费版,共享版,试用版,商业版', '简体中文,繁体中文,英文,多国语言', '国产软件,国外软件,汉化补丁',
+    'Win9X,WinNT,Win2000,WinXP,Win2003,Vista,Linux,Unix', 'Win2000,WinXP,Win2003');
+
+CREATE TABLE FiltrateIP (
+    FiltrateIPID INTEGER PRIMARY KEY AUTOINCREMENT,
+    IP TEXT NOT NULL DEFAULT ''
+);

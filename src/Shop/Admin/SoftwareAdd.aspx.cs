@@ -339,7 +339,7 @@ namespace MeltaRo.WebUI.Admin
             }
 
             Response.Write(WebUtils.ShowMsg("操作成功"));
-            Response.Write(Utility.WebUtils.Redirect("Software.aspx"));
+            Response.Write(WebUtils.Redirect("Software.aspx"));
         }
 
         private void btnBack_Click(object sender, System.EventArgs e)

@@ -177,7 +177,7 @@ namespace MeltaRo.WebUI.Admin
                             Response.Write(WebUtils.ShowMsg("请重新操作"));
                         break;
                 }
-                Response.Write(Utility.WebUtils.Redirect("SoftwareCategory.aspx?Action=Manage"));
+                Response.Write(WebUtils.Redirect("SoftwareCategory.aspx?Action=Manage"));
             }
         }
 

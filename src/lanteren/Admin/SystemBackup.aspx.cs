@@ -133,7 +133,7 @@ namespace MeltaRo.WebUI.Admin
             }
             else
             {
-                DbOperator dbop = new DbOperator();
+                AccessOperator dbop = new AccessOperator();
                 string Path = AppDomain.CurrentDomain.BaseDirectory + ConfigurationSettings.AppSettings["VirtualDir"] + txtFilePath.Text;
                 if (config.Path != "")
                     Path = AppDomain.CurrentDomain.BaseDirectory + txtFilePath.Text;
