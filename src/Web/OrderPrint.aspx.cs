@@ -260,7 +260,7 @@ namespace MeltaRo.WebUI
                             string pb_ServerNotifyUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
                             string p7_Ver = "0";
                             string pa_MP = "";
-                            string html = Buy.CreateForm(p2_Order, pd_FrpId, p3_Amt, p4_Cur, p5_Pid, p8_Url, p9_SAF, pb_ServerNotifyUrl, p7_Ver, pa_MP, productcat, "", "frmPay");
+                            string html = Buy.CreateForm(p2_Order, productcat, "", p3_Amt, p4_Cur, p5_Pid, pd_FrpId, pa_MP, pb_ServerNotifyUrl, p9_SAF, "", "", "frmPay");
 
                             ltrPayment.Text = html;
 
