@@ -2,7 +2,9 @@
 // (outside code no package registry serves): the MD5 it signs and checks with, computed for real.
 namespace cn.com.chinabank.CBSecurity
 {
-    using System.Web.Security;
+    using System;
+    using System.Security.Cryptography;
+    using System.Text;
 
     /// <summary>ChinaBank's MD5 signature</summary>
     public static class MD5Util
@@ -10,7 +12,7 @@ namespace cn.com.chinabank.CBSecurity
         /// <summary>Lower-case hex MD5 of the text (the callers upper-case it)</summary>
         public static string getMD5(string text)
         {
-            return FormsAuthentication.HashPasswordForStoringInConfigFile(text, "MD5").ToLower();
+            return BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLower();
         }
 
         /// <summary>Whether md5 is the upper-case hex MD5 of the text, as ChinaBank sends it</summary>

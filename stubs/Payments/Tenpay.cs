@@ -4,9 +4,9 @@
 // computed for real.
 namespace tenpaymd5
 {
+    using System;
+    using System.Security.Cryptography;
     using System.Text;
-    using System.Web;
-    using System.Web.Security;
 
     /// <summary>A direct Tenpay payment</summary>
     public class Md5Pay
@@ -32,7 +32,7 @@ namespace tenpaymd5
             url = SignedUrl(GatewayUrl, Key,
                 new[] { "cmdno", "date", "bargainor_id", "transaction_id", "sp_billno", "total_fee", "fee_type", "return_url", "attach" },
                 new[] { "1", Date, userID, transactionId, Sp_billno.ToString(), Total_fee.ToString(), "1", ReturnURL, Attach })
-                + "&desc=" + HttpUtility.UrlEncode(Desc);
+                + "&desc=" + System.Uri.EscapeDataString(Desc);
             return true;
         }
 
@@ -43,9 +43,9 @@ namespace tenpaymd5
             for (int i = 0; i < names.Length; i++)
             {
                 signed.Append(names[i] + "=" + values[i] + "&");
-                query.Append(names[i] + "=" + HttpUtility.UrlEncode(values[i]) + "&");
+                query.Append(names[i] + "=" + System.Uri.EscapeDataString(values[i]) + "&");
             }
-            string sign = FormsAuthentication.HashPasswordForStoringInConfigFile(signed + "key=" + key, "MD5").ToUpper();
+            string sign = BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(signed + "key=" + key))).Replace("-", "");
             return gatewayUrl + "?" + query + "sign=" + sign;
         }
     }

@@ -5,7 +5,6 @@ namespace com.yeepay
 {
     using System.Security.Cryptography;
     using System.Text;
-    using System.Web;
 
     /// <summary>YeePay's "Buy" payment</summary>
     public static class Buy
@@ -20,7 +19,7 @@ namespace com.yeepay
             string[] values = { "Buy", p1_MerId, p2_Order, p3_Amt, p4_Cur, p5_Pid, p8_Url, p9_SAF, pa_MP, pd_FrpId, pm_Period, pn_Unit };
             StringBuilder form = new StringBuilder("<form id=\"" + formName + "\" name=\"" + formName + "\" method=\"post\" action=\"" + GatewayUrl + "\">");
             for (int i = 0; i < names.Length; i++)
-                form.Append("<input type=\"hidden\" name=\"" + names[i] + "\" value=\"" + HttpUtility.HtmlAttributeEncode(values[i]) + "\">");
+                form.Append("<input type=\"hidden\" name=\"" + names[i] + "\" value=\"" + System.Net.WebUtility.HtmlEncode(values[i]) + "\">");
             form.Append("<input type=\"hidden\" name=\"hmac\" value=\"" + Hmac(keyValue, string.Concat(values)) + "\">");
             return form.Append("</form>").ToString();
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
-using System.Web;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MeltaRo.Tests
@@ -44,12 +44,12 @@ namespace MeltaRo.Tests
             var pay = new tenpaymd5.Md5Pay { userID = "1200000001", Key = "key", Desc = "订单", Date = "20240101", Attach = "a",
                 ReturnURL = "http://shop/PayResult.aspx", Sp_billno = 2024001, Total_fee = 1250 };
             Assert.True(pay.GetPayUrl(out string url));
-            string sign = HttpUtility.ParseQueryString(new Uri(url).Query)["sign"];
+            string sign = Regex.Match(url, "[?&]sign=([^&]*)").Groups[1].Value;
             Assert.Equal(Md5("cmdno=1&date=20240101&bargainor_id=1200000001&transaction_id=1200000001202401010002024001&sp_billno=2024001"
                 + "&total_fee=1250&fee_type=1&return_url=http://shop/PayResult.aspx&attach=a&key=key"), sign);
             pay.Total_fee = 125000;
             pay.GetPayUrl(out string changed);
-            Assert.NotEqual(sign, HttpUtility.ParseQueryString(new Uri(changed).Query)["sign"]);
+            Assert.NotEqual(sign, Regex.Match(changed, "[?&]sign=([^&]*)").Groups[1].Value);
         }
     }
 }

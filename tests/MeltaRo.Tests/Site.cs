@@ -78,6 +78,14 @@ namespace MeltaRo.Tests
             client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
         }
 
+        /// <summary>Logs in as the administrator admin/admin (with the captcha cookie the login needs).</summary>
+        public Browser AdminLogin()
+        {
+            Get("LoginCode.aspx");
+            Post("AdminLogin.aspx", new Dictionary<string, string> { { "txtName", "admin" }, { "txtPass", "admin" }, { "logincode", "" }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            return this;
+        }
+
         public string Get(string path)
         {
             return Read(client.GetAsync(baseUrl + path).Result);
