@@ -2,7 +2,7 @@
 // Mono's own System.Data.OleDb only throws NotImplementedException, so these classes, compiled into the
 // shop's assembly, win over it and hand every call on to SQLite through Mono.Data.Sqlite. The connection
 // string's "Data Source=" names the SQLite file. Only the members the shop calls are here, and only the
-// Access SQL it uses is adapted: ? parameters, SELECT TOP n, @@IDENTITY, Now() and DateDiff().
+// Access SQL it uses is adapted: ? parameters, SELECT TOP n, @@IDENTITY, Now(), DateDiff() and Hour().
 namespace System.Data.OleDb
 {
     using System.Collections;
@@ -230,7 +230,7 @@ namespace System.Data.OleDb
         }
     }
 
-    /// <summary>Access functions registered with SQLite: Now() and DateDiff(interval, date1, date2).</summary>
+    /// <summary>Access functions registered with SQLite: Now(), DateDiff(interval, date1, date2) and Hour(date).</summary>
     internal static class AccessFunctions
     {
         private static bool registered;
@@ -240,6 +240,7 @@ namespace System.Data.OleDb
             if (registered) return;
             SqliteFunction.RegisterFunction(typeof(NowFunction));
             SqliteFunction.RegisterFunction(typeof(DateDiffFunction));
+            SqliteFunction.RegisterFunction(typeof(HourFunction));
             registered = true;
         }
 
@@ -278,6 +279,16 @@ namespace System.Data.OleDb
             }
 
             private static long Trunc(DateTime d, long unit) { return d.Ticks / unit; }
+        }
+
+        [SqliteFunction(Name = "Hour", Arguments = 1, FuncType = FunctionType.Scalar)]
+        private sealed class HourFunction : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                if (args[0] == null || args[0] is DBNull) return DBNull.Value;
+                return (long)ToDate(args[0]).Hour;
+            }
         }
     }
 }

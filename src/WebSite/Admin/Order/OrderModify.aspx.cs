@@ -121,7 +121,7 @@ namespace MeltaRo.WebUI.Admin
 		}
 		public string GetIsDiscount(string isDiscount)
 		{
-			if(isDiscount == "True") return "是";
+			if(isDiscount == "1") return "是";
 			else return "否";
 		}
 		
