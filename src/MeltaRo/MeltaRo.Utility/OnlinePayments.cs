@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
-using System.Web;
 
 namespace MeltaRo.Utility
 {
@@ -13,7 +12,7 @@ namespace MeltaRo.Utility
     {
         /// <summary>
         /// Makes a gateway URL: the non-empty parameters sorted by name, then sign, the lower-case hex MD5 (UTF-8) of
-        /// "name=value&amp;…" sorted the same way followed by the key, as Alipay_Notify checks it, then sign_type
+        /// "name=value&amp;…" sorted the same way followed by the key, as Alipay_Notify checks it, then sign_type; values are escaped in UTF-8
         /// </summary>
         protected static string CreateSignedUrl(string gateway, IDictionary<string, string> parameters, string key, string signType)
         {
@@ -27,7 +26,7 @@ namespace MeltaRo.Utility
             foreach (string name in names)
             {
                 signed.Append((signed.Length > 0 ? "&" : "") + name + "=" + parameters[name]);
-                url.Append(name + "=" + HttpUtility.UrlEncode(parameters[name], Encoding.UTF8) + "&");
+                url.Append(name + "=" + Uri.EscapeDataString(parameters[name]) + "&");
             }
             byte[] hash = new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(signed.ToString() + key));
             StringBuilder sign = new StringBuilder();
