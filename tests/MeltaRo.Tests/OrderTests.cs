@@ -18,9 +18,6 @@ namespace MeltaRo.Tests
         public OrderTests()
         {
             Db.Fresh();
-            // the Product table belongs to the catalogue; only the columns the cart reads
-            Run("CREATE TABLE IF NOT EXISTS Product (ProductID INTEGER PRIMARY KEY AUTOINCREMENT, [Name] TEXT NOT NULL DEFAULT '', Weight DECIMAL NOT NULL DEFAULT 0,"
-                + " MemberPrice DECIMAL NOT NULL DEFAULT 0, Score INT NOT NULL DEFAULT 0, IsDiscount BIT NOT NULL DEFAULT 1)");
             Run("INSERT INTO Product (ProductID, [Name], MemberPrice, Weight, Score, IsDiscount) VALUES (" + A + ", 'A', 10, 1.5, 2, 1), (" + B + ", 'B', 20, 0.5, 1, 0)");
         }
 
