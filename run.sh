@@ -1,7 +1,9 @@
 #!/bin/bash
 # Starts the shop at http://127.0.0.1:PORT/ (default 8080): builds it, makes src/App_Data/MeltaRo.db from
 # src/App_Data/MeltaRo.sql when the database is missing (or anew with "fresh"), then runs
-# mono-fastcgi-server4 behind nginx-light, both on 127.0.0.1 only, and stops both on Ctrl-C.
+# mono-fastcgi-server4 behind nginx-light, both on 127.0.0.1 only, with the stand-in for the outside servers
+# (stubs/Outside: the SMTP sink writing mails to src/App_Data/Mail/, and the plain-http outside services,
+# reached through http_proxy), and stops them all on Ctrl-C.
 # Usage: ./run.sh [port] [fresh]
 set -e
 cd "$(dirname "$0")"
@@ -10,11 +12,16 @@ ROOT=$PWD/src
 DB=$ROOT/App_Data/MeltaRo.db
 
 dotnet build MeltaRo.csproj -nologo -v q
-if [ "$2" = fresh ]; then rm -f "$DB"; fi
+if [ "$2" = fresh ]; then rm -rf "$DB" "$ROOT/App_Data/Mail"; fi
 [ -f "$DB" ] || sqlite3 "$DB" < "$ROOT/App_Data/MeltaRo.sql"
 
 TMP=$(mktemp -d)
-FCGI=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+freeport() { python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])'; }
+FCGI=$(freeport)
+SMTP=$(freeport)
+OUTSIDE=$(freeport)
+# the seed configuration sends mail to the SMTP sink on this machine
+sqlite3 "$DB" "UPDATE Config SET SmtpPort = '$SMTP' WHERE SmtpServer = '127.0.0.1'"
 cat > "$TMP/nginx.conf" <<CONF
 $([ "$(id -u)" = 0 ] && echo "user root;")
 daemon off;
@@ -47,10 +54,14 @@ http {
 }
 CONF
 
-fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:$FCGI /printlog=false &
+python3 stubs/Outside/outside.py $SMTP $OUTSIDE "$ROOT/App_Data/Mail" &
+STANDIN=$!
+http_proxy=http://127.0.0.1:$OUTSIDE no_proxy=127.0.0.1,localhost \
+    fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:$FCGI /printlog=false &
 MONO=$!
 nginx -p "$TMP" -c "$TMP/nginx.conf" &
 NGINX=$!
-trap 'kill $MONO $NGINX 2>/dev/null; wait; rm -rf "$TMP"; exit 0' INT TERM
+trap 'kill $MONO $NGINX $STANDIN 2>/dev/null; wait; rm -rf "$TMP"; exit 0' INT TERM
+echo "outside servers: http://127.0.0.1:$OUTSIDE/ smtp 127.0.0.1:$SMTP"
 echo "MeltaRo: http://127.0.0.1:$PORT/"
 wait

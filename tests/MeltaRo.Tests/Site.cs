@@ -86,6 +86,24 @@ namespace MeltaRo.Tests
             return this;
         }
 
+        /// <summary>Logs in as a member at /Login.aspx.</summary>
+        public Browser Login(string name, string password)
+        {
+            Get("LoginCode.aspx");
+            Post("Login.aspx", new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", "" }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            return this;
+        }
+
+        /// <summary>The newest mail the SMTP sink received, as sent (MIME).</summary>
+        public static string LastMail()
+        {
+            var folder = new DirectoryInfo(Path.Combine(Db.RepoRoot, "src/App_Data/Mail"));
+            if (!folder.Exists) return "";
+            FileInfo last = null;
+            foreach (var f in folder.GetFiles("*.eml")) if (last == null || string.CompareOrdinal(f.Name, last.Name) > 0) last = f;
+            return last == null ? "" : File.ReadAllText(last.FullName);
+        }
+
         public string Get(string path)
         {
             return Read(client.GetAsync(baseUrl + path).Result);

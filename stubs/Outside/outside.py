@@ -1,0 +1,90 @@
+#!/usr/bin/env python3
+"""Stand-in for the outside servers the shop talks to, which can't be had here.
+
+  smtp: an SMTP sink in place of the shop's mail server. It accepts every message and writes it,
+        as received, to a .eml file in the mail folder.
+  http: the plain-http outside services (SOAP services, payment gateways' verification calls).
+        run.sh starts mono with http_proxy pointing here, so the shop's own code reaches this
+        server without changes; each outside host gets a handler in HOSTS. Hosts without a
+        handler answer 502.
+
+Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER   (both bound to 127.0.0.1)
+"""
+import os, socketserver, sys, threading, time
+from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import urlsplit
+
+MAIL = sys.argv[3] if len(sys.argv) > 3 else "mail"
+
+
+class Smtp(socketserver.StreamRequestHandler):
+    def reply(self, line):
+        self.wfile.write((line + "\r\n").encode())
+
+    def handle(self):
+        self.reply("220 localhost SMTP sink")
+        data = None
+        while True:
+            line = self.rfile.readline()
+            if not line:
+                return
+            if data is not None:
+                if line in (b".\r\n", b".\n"):
+                    name = os.path.join(MAIL, "%.6f.eml" % time.time())
+                    with open(name, "wb") as f:
+                        f.write(b"".join(data))
+                    data = None
+                    self.reply("250 OK")
+                else:
+                    data.append(line[1:] if line.startswith(b"..") else line)
+                continue
+            verb = line[:4].decode("ascii", "replace").upper()
+            if verb == "EHLO":
+                self.reply("250-localhost")
+                self.reply("250 AUTH PLAIN LOGIN")
+            elif verb == "AUTH":
+                self.reply("235 OK")
+            elif verb == "DATA":
+                data = []
+                self.reply("354 End data with <CR><LF>.<CR><LF>")
+            elif verb == "QUIT":
+                self.reply("221 Bye")
+                return
+            else:
+                self.reply("250 OK")
+
+
+# outside host -> function(handler, path, body) returning (status, content type, body)
+HOSTS = {}
+
+
+class Http(BaseHTTPRequestHandler):
+    def answer(self):
+        url = urlsplit(self.path)
+        length = int(self.headers.get("Content-Length") or 0)
+        body = self.rfile.read(length).decode("utf-8", "replace")
+        host = (url.hostname or self.headers.get("Host", "")).split(":")[0]
+        handler = HOSTS.get(host)
+        if handler is None:
+            status, ctype, text = 502, "text/plain", "no stand-in for " + host
+        else:
+            status, ctype, text = handler(self, url, body)
+        data = text.encode("utf-8")
+        self.send_response(status)
+        self.send_header("Content-Type", ctype + "; charset=utf-8")
+        self.send_header("Content-Length", str(len(data)))
+        self.end_headers()
+        self.wfile.write(data)
+
+    do_GET = do_POST = answer
+
+    def log_message(self, *args):
+        pass
+
+
+if __name__ == "__main__":
+    os.makedirs(MAIL, exist_ok=True)
+    socketserver.ThreadingTCPServer.allow_reuse_address = True
+    smtp = socketserver.ThreadingTCPServer(("127.0.0.1", int(sys.argv[1])), Smtp)
+    threading.Thread(target=smtp.serve_forever, daemon=True).start()
+    ThreadingHTTPServer(("127.0.0.1", int(sys.argv[2])), Http).serve_forever()
