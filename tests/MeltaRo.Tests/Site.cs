@@ -19,6 +19,8 @@ namespace MeltaRo.Tests
     {
         private readonly Process process;
         public readonly string BaseUrl;
+        /// <summary>The stand-in for the outside servers (stubs/Outside), as run.sh prints it.</summary>
+        public string OutsideUrl;
 
         public SiteFixture()
         {
@@ -34,7 +36,11 @@ namespace MeltaRo.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             });
-            process.OutputDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) =>
+            {
+                var m = e.Data == null ? Match.Empty : Regex.Match(e.Data, "^outside servers: (http://\\S+)");
+                if (m.Success) OutsideUrl = m.Groups[1].Value;
+            };
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
@@ -44,7 +50,7 @@ namespace MeltaRo.Tests
                 try
                 {
                     using (var client = new HttpClient())
-                        if (client.GetAsync(BaseUrl + "AdminLogin.aspx").Result.StatusCode == HttpStatusCode.OK) break;
+                        if (client.GetAsync(BaseUrl + "AdminLogin.aspx").Result.StatusCode == HttpStatusCode.OK && OutsideUrl != null) break;
                 }
                 catch (AggregateException) { }
                 if (process.HasExited || DateTime.Now > deadline) throw new Exception("run.sh did not start the site");
