@@ -100,14 +100,18 @@ namespace MeltaRo.Tests
             return this;
         }
 
-        /// <summary>The newest mail the SMTP sink received, as sent (MIME).</summary>
+        /// <summary>The newest mail the SMTP sink received: its headers, then its body (base64 decoded).</summary>
         public static string LastMail()
         {
             var folder = new DirectoryInfo(Path.Combine(Db.RepoRoot, "src/App_Data/Mail"));
             if (!folder.Exists) return "";
             FileInfo last = null;
             foreach (var f in folder.GetFiles("*.eml")) if (last == null || string.CompareOrdinal(f.Name, last.Name) > 0) last = f;
-            return last == null ? "" : File.ReadAllText(last.FullName);
+            if (last == null) return "";
+            string mail = File.ReadAllText(last.FullName);
+            int body = mail.IndexOf("\r\n\r\n");
+            if (body < 0 || !mail.Substring(0, body).Contains("Content-Transfer-Encoding: base64")) return mail;
+            return mail.Substring(0, body) + "\r\n\r\n" + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(body + 4)));
         }
 
         public string Get(string path)

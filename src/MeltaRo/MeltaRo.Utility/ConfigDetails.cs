@@ -204,7 +204,7 @@ namespace MeltaRo.Utility
         /// <summary>
         /// Extension of rewritten addresses, empty for .aspx
         /// </summary>
-        public string html;
+        public string html = "";
         /// <summary>
         /// Security code of the Com.aspx interface
         /// </summary>
