@@ -421,7 +421,7 @@ namespace MeltaRo.Utility
             {
                 myConnection.Close(); //Close connection
             }
-            System.Web.HttpContext.Current.Cache.Remove("SystemConfig");       //Delete Cache
+            System.Web.HttpContext.Current.Cache.Remove("ShopConfig");       //Delete Cache
 
             return result;              //return
         }
