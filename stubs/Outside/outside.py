@@ -7,12 +7,14 @@
         run.sh starts mono with http_proxy pointing here, so the shop's own code reaches this
         server without changes; each outside host gets a handler in HOSTS. Hosts without a
         handler answer 502.
+        Alipay's verification calls answer "false" (not paid) for every notify id but those
+        marked paid by a POST to this server's own address: /mark?notify_id=ID (tests do it).
 
 Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER   (both bound to 127.0.0.1)
 """
 import os, socketserver, sys, threading, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
-from urllib.parse import urlsplit
+from urllib.parse import parse_qs, urlsplit
 
 MAIL = sys.argv[3] if len(sys.argv) > 3 else "mail"
 
@@ -57,6 +59,21 @@ class Smtp(socketserver.StreamRequestHandler):
 # outside host -> function(handler, path, body) returning (status, content type, body)
 HOSTS = {}
 
+# Alipay (billing): notify ids that a POST to /mark has marked paid
+PAID = set()
+
+
+def alipay_verify(handler, url, body):
+    """gateway.do?service=notify_verify&notify_id= and trade/notify_query.do?msg_id=: "true" only for a marked id"""
+    query = parse_qs(url.query)
+    ids = query.get("notify_id", []) + query.get("msg_id", [])
+    return 200, "text/plain", "true" if ids and ids[0] in PAID else "false"
+
+
+# the shop asks www.alipay.com over https, which reaches no stand-in (the README says so); only a plain-http
+# call to it would be answered here
+HOSTS["www.alipay.com"] = HOSTS["notify.alipay.com"] = alipay_verify
+
 
 class Http(BaseHTTPRequestHandler):
     def answer(self):
@@ -65,7 +82,11 @@ class Http(BaseHTTPRequestHandler):
         body = self.rfile.read(length).decode("utf-8", "replace")
         host = (url.hostname or self.headers.get("Host", "")).split(":")[0]
         handler = HOSTS.get(host)
-        if handler is None:
+        if url.hostname is None and url.path == "/mark" and self.command == "POST":
+            # asked of this server itself, not through the proxy: marks a notify id paid
+            PAID.update(parse_qs(url.query).get("notify_id", []))
+            status, ctype, text = 200, "text/plain", "marked"
+        elif handler is None:
             status, ctype, text = 502, "text/plain", "no stand-in for " + host
         else:
             status, ctype, text = handler(self, url, body)
