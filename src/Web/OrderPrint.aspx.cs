@@ -46,7 +46,7 @@ namespace MeltaRo.WebUI
                     //----------------当前用户是否有权查看该订单-----------------
                     try
                     {
-                        if (ConfigurationSettings.AppSettings["OrderByMember"].ToString() == "1" && order.MemberID != WebUtils.CurrentUser.MemberID)
+                        if (ConfigurationSettings.AppSettings["OrderByMember"].ToString() == "1" && (WebUtils.CurrentUser == null || order.MemberID != WebUtils.CurrentUser.MemberID))
                         {
                             Response.Write(WebUtils.ShowMsg(GetResourceString("MsgPleaseSignInFirst")));
                             Response.Write(WebUtils.CloseWindow());

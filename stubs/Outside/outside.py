@@ -57,6 +57,25 @@ class Smtp(socketserver.StreamRequestHandler):
 # outside host -> function(handler, path, body) returning (status, content type, body)
 HOSTS = {}
 
+SOAP = ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/">'
+        '<soap:Body>%s</soap:Body></soap:Envelope>')
+
+# the SMS service (src/Components/Message.cs), as an account with no message credit:
+# no messages left, and a message order is refused (0); SOAP method -> result
+MESSAGE_SERVICE = {"GetMessageCount": "0", "AddMessageOrders": "0"}
+
+
+def message_service(handler, url, body):
+    method = handler.headers.get("SOAPAction", "").strip('"').rsplit("/", 1)[-1]
+    if method not in MESSAGE_SERVICE:
+        return 500, "text/xml", SOAP % ("<soap:Fault><faultcode>soap:Client</faultcode>"
+                                        "<faultstring>no stand-in for %s</faultstring></soap:Fault>" % method)
+    return 200, "text/xml", SOAP % ('<{0}Response xmlns="http://tempuri.org/"><{0}Result>{1}</{0}Result></{0}Response>'
+                                    .format(method, MESSAGE_SERVICE[method]))
+
+
+HOSTS["www.messageservice.example"] = message_service
+
 
 class Http(BaseHTTPRequestHandler):
     def answer(self):
