@@ -43,6 +43,9 @@ http {
         # pages the code links in another letter case than their files
         rewrite ^/admin/default\.aspx$ /Admin/Default.aspx last;
         rewrite ^/default\.aspx$ /Default.aspx last;
+        rewrite ^/show\.aspx$ /Show.aspx last;
+        rewrite ^/list\.aspx$ /List.aspx last;
+        rewrite ^/actions\.aspx$ /Actions.aspx last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

@@ -1,0 +1,11 @@
+<%@ Control Language="C#" Inherits="MeltaRo.WebUI.Modules.NewProduct" %>
+<h3><a href="ListOther.aspx?Type=new"><%= GetResourceString("NewProducts") %></a></h3>
+<% BindNewProductList(config.NewProductSizeInIndex); %>
+<asp:DataList ID="dlNewProducts" runat="server" RepeatColumns="4">
+    <ItemTemplate>
+        <a href="Show.aspx?PID=<%# Eval("ProductID") %>"><%# Eval("Name") %></a><br />
+        <s><%# GetCurrency() %><%# Eval("MarketPrice", "{0:f2}") %></s>
+        <%# GetCurrency() %><%# getMemberPrice(Eval("ProductID").ToString()).ToString("f2") %>
+        <%# GetAliPayButton(Eval("ProductID").ToString()) %>
+    </ItemTemplate>
+</asp:DataList>

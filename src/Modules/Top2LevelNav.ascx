@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="MeltaRo.WebUI.Modules.Top2LevelNav" %>
+<div><%= GetNavList() %></div>
