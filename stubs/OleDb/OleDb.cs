@@ -3,6 +3,7 @@
 // shop's assembly, win over it and hand every call on to SQLite through Mono.Data.Sqlite. The connection
 // string's "Data Source=" names the SQLite file. Only the members the shop calls are here, and only the
 // Access SQL it uses is adapted: ? parameters, SELECT TOP n, @@IDENTITY, Now(), DateDiff() and Hour().
+// An Excel connection (the Jet provider's "Extended Properties=Excel 8.0") is read with the ExcelDataReader package.
 namespace System.Data.OleDb
 {
     using System.Collections;
@@ -158,6 +159,34 @@ namespace System.Data.OleDb
         public OleDbDataAdapter(OleDbCommand selectCommand) { SelectCommand = selectCommand; }
         public OleDbDataAdapter(string selectCommandText, OleDbConnection connection) { SelectCommand = new OleDbCommand(selectCommandText, connection); }
         public new OleDbCommand SelectCommand { get { return (OleDbCommand)base.SelectCommand; } set { base.SelectCommand = value; } }
+
+        /// <summary>Fills the table; from an Excel connection ("Extended Properties=Excel 8.0", Data Source = the .xls), the sheet
+        /// that "Select * from [Sheet1$]" names, read with ExcelDataReader, its first row naming the columns as Jet does.</summary>
+        public new int Fill(DataSet dataSet, string srcTable)
+        {
+            OleDbConnection connection = SelectCommand.Connection;
+            if (connection.ConnectionString.IndexOf("Excel", StringComparison.OrdinalIgnoreCase) < 0)
+                return base.Fill(dataSet, srcTable);
+            string sheet = Regex.Match(SelectCommand.CommandText, @"\[(.+)\$\]").Groups[1].Value;
+            using (System.IO.Stream stream = System.IO.File.OpenRead(connection.DataSource))
+            using (ExcelDataReader.IExcelDataReader reader = ExcelDataReader.ExcelReaderFactory.CreateReader(stream))
+            {
+                while (reader.Name != sheet)
+                    if (!reader.NextResult()) throw new InvalidOperationException("'" + sheet + "$' is not a valid name.");
+                DataTable table = dataSet.Tables.Add(srcTable);
+                if (reader.Read())
+                    for (int i = 0; i < reader.FieldCount; i++)
+                        table.Columns.Add(reader.IsDBNull(i) ? "F" + (i + 1) : reader.GetValue(i).ToString());
+                while (reader.Read())
+                {
+                    DataRow row = table.NewRow();
+                    for (int i = 0; i < table.Columns.Count; i++)
+                        row[i] = reader.GetValue(i) ?? DBNull.Value;
+                    table.Rows.Add(row);
+                }
+                return table.Rows.Count;
+            }
+        }
     }
 
     public sealed class OleDbParameter : DbParameter
