@@ -115,15 +115,32 @@ namespace MeltaRo.Tests
             return Read(client.GetAsync(baseUrl + path).Result);
         }
 
-        /// <summary>Opens the page, then posts its hidden fields with the given fields back to it.</summary>
-        public string Post(string path, IDictionary<string, string> fields)
+        /// <summary>Opens the page, then posts its hidden fields with the given fields back to it
+        /// (as multipart/form-data when files are given: input name → (file name, content)).</summary>
+        public string Post(string path, IDictionary<string, string> fields, IDictionary<string, Tuple<string, byte[]>> files = null)
         {
             Get(path);
+            return PostBack(path, fields, files);
+        }
+
+        /// <summary>Posts the hidden fields of the page last shown with the given fields to path (a further postback, e.g. Update after Edit).</summary>
+        public string PostBack(string path, IDictionary<string, string> fields, IDictionary<string, Tuple<string, byte[]>> files = null)
+        {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
             foreach (var f in fields) form[f.Key] = f.Value;
-            return Read(client.PostAsync(baseUrl + path, new FormUrlEncodedContent(form)).Result);
+            if (files == null)
+                return Read(client.PostAsync(baseUrl + path, new FormUrlEncodedContent(form)).Result);
+            var content = new MultipartFormDataContent();
+            foreach (var f in form) content.Add(new StringContent(f.Value), "\"" + f.Key + "\"");
+            foreach (var f in files)
+            {
+                var file = new ByteArrayContent(f.Value.Item2);
+                file.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + f.Key + "\"", FileName = "\"" + f.Value.Item1 + "\"" };
+                content.Add(file);
+            }
+            return Read(client.PostAsync(baseUrl + path, content).Result);
         }
 
         private string Read(HttpResponseMessage response)

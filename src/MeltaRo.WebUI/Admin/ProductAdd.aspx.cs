@@ -110,7 +110,7 @@ namespace MeltaRo.WebUI.Admin
 					cbxNeedAlert.Checked = product.MiniNum == -1 ? false : true;
 					txtStorage.Text = product.Storage.ToString();
 					txtMininum.Text = product.MiniNum == -1 ? "0" : product.MiniNum.ToString();
-					cbxIsCard.Checked = !product.IsVirtual;
+					cbxIsCard.Checked = product.IsVirtual;
 					cbxForSale.Checked = product.IsForSale;
 					cbxCommend.Checked = product.IsCommend;
 					cbxSpecialOffer.Checked =product.IsSpecialOffer;
