@@ -20,7 +20,6 @@
         <% if (IsPowerIncluded("ProductManage")) { %><li><a href="ProductAdd_excel.aspx" target="Main">Excel 导入</a></li><% } %>
         <% if (IsPowerIncluded("ProductCategory")) { %><li><a href="Category.aspx" target="Main">商品分类</a></li><% } %>
         <% if (IsPowerIncluded("ProductField")) { %><li><a href="ProductField.aspx" target="Main">商品字段</a></li><% } %>
-        <li><a href="ProductCustomField.aspx" target="Main">自定义选项</a></li>
         <li><a href="Review.aspx" target="Main">商品评论</a></li>
     </ul>
     <h4>订单管理</h4>
