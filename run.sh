@@ -12,7 +12,7 @@ ROOT=$PWD/src
 DB=$ROOT/App_Data/MeltaRo.db
 
 dotnet build MeltaRo.csproj -nologo -v q
-if [ "$2" = fresh ]; then rm -rf "$DB" "$ROOT/App_Data/Mail"; fi
+if [ "$2" = fresh ]; then rm -rf "$DB" "$DB-wal" "$DB-shm" "$ROOT/App_Data/Mail"; fi
 [ -f "$DB" ] || sqlite3 "$DB" < "$ROOT/App_Data/MeltaRo.sql"
 
 TMP=$(mktemp -d)
@@ -43,6 +43,8 @@ http {
         # pages the code links in another letter case than their files
         rewrite ^/admin/default\.aspx$ /Admin/Default.aspx last;
         rewrite ^/default\.aspx$ /Default.aspx last;
+        rewrite ^/Admin/main\.aspx$ /Admin/Main.aspx last;
+        rewrite ^/show\.aspx$ /Show.aspx last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

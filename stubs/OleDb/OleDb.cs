@@ -32,7 +32,9 @@ namespace System.Data.OleDb
         public override void Open()
         {
             AccessFunctions.Register();
-            Inner = new SqliteConnection("Data Source=" + DataSourceOf(connectionString) + ";Version=3;Default Timeout=30");
+            // write-ahead log: a page may write while a reader on another connection is still open, as Access
+            // allowed (e.g. Admin/OrderModify updates stock while it reads the order items)
+            Inner = new SqliteConnection("Data Source=" + DataSourceOf(connectionString) + ";Version=3;Default Timeout=30;Journal Mode=WAL");
             Inner.Open();
         }
 

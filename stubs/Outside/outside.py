@@ -13,6 +13,7 @@ Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER   (both bound to 127.0.0.1)
 import os, socketserver, sys, threading, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit
+from xml.sax.saxutils import escape
 
 MAIL = sys.argv[3] if len(sys.argv) > 3 else "mail"
 
@@ -54,8 +55,23 @@ class Smtp(socketserver.StreamRequestHandler):
                 self.reply("250 OK")
 
 
+def soap(method, result):
+    """A SOAP 1.1 answer of the tempuri.org services the shop's proxies (src/Components) call."""
+    return (200, "text/xml", '<?xml version="1.0" encoding="utf-8"?>'
+            '<soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/"><soap:Body>'
+            '<%sResponse xmlns="http://tempuri.org/"><%sResult>%s</%sResult></%sResponse>'
+            '</soap:Body></soap:Envelope>' % (method, method, escape(result), method, method))
+
+
+def shopnews(handler, url, body):
+    """The vendor's news service (xpshopwebsite.asmx): GetNews answers the news shown on the admin desk."""
+    return soap("GetNews", "<ul><li>MeltaRo vendor news (stand-in): no news.</li></ul>")
+
+
 # outside host -> function(handler, path, body) returning (status, content type, body)
-HOSTS = {}
+HOSTS = {
+    "www.shopnews.example": shopnews,
+}
 
 
 class Http(BaseHTTPRequestHandler):

@@ -119,6 +119,12 @@ namespace MeltaRo.Tests
         public string Post(string path, IDictionary<string, string> fields)
         {
             Get(path);
+            return PostBack(path, fields);
+        }
+
+        /// <summary>Posts the hidden fields of the page last seen, with the given fields, to the page (a second postback).</summary>
+        public string PostBack(string path, IDictionary<string, string> fields)
+        {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
@@ -150,7 +156,7 @@ namespace MeltaRo.Tests
         public static void Fresh()
         {
             string db = AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationManager.AppSettings["MDBpath"];
-            File.Delete(db);
+            foreach (var file in new[] { db, db + "-wal", db + "-shm" }) File.Delete(file);
             var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + db + "\"") { UseShellExecute = false, RedirectStandardInput = true });
             p.StandardInput.Write(File.ReadAllText(Path.Combine(RepoRoot, "src/App_Data/MeltaRo.sql")));
             p.StandardInput.Close();
