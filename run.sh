@@ -12,7 +12,7 @@ ROOT=$PWD/src
 DB=$ROOT/App_Data/MeltaRo.db
 
 dotnet build MeltaRo.csproj -nologo -v q
-if [ "$2" = fresh ]; then rm -rf "$DB" "$ROOT/App_Data/Mail"; fi
+if [ "$2" = fresh ]; then rm -rf "$DB" "$DB-wal" "$DB-shm" "$ROOT/App_Data/Mail"; fi
 [ -f "$DB" ] || sqlite3 "$DB" < "$ROOT/App_Data/MeltaRo.sql"
 
 TMP=$(mktemp -d)
@@ -46,6 +46,7 @@ http {
         rewrite ^/show\.aspx$ /Show.aspx last;
         rewrite ^/list\.aspx$ /List.aspx last;
         rewrite ^/actions\.aspx$ /Actions.aspx last;
+        rewrite ^/Admin/main\.aspx$ /Admin/Main.aspx last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

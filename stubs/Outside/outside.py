@@ -15,6 +15,7 @@ Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER   (both bound to 127.0.0.1)
 import os, socketserver, sys, threading, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, urlsplit
+from xml.sax.saxutils import escape
 
 MAIL = sys.argv[3] if len(sys.argv) > 3 else "mail"
 
@@ -56,8 +57,25 @@ class Smtp(socketserver.StreamRequestHandler):
                 self.reply("250 OK")
 
 
+ENVELOPE = ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/">'
+            '<soap:Body>%s</soap:Body></soap:Envelope>')
+
+
+def soap(method, result):
+    """A SOAP 1.1 answer of the tempuri.org services the shop's proxies (src/Components) call."""
+    return 200, "text/xml", ENVELOPE % ('<{0}Response xmlns="http://tempuri.org/"><{0}Result>{1}</{0}Result></{0}Response>'
+                                        .format(method, escape(result)))
+
+
+def shopnews(handler, url, body):
+    """The vendor's news service (xpshopwebsite.asmx): GetNews answers the news shown on the admin desk."""
+    return soap("GetNews", "<ul><li>MeltaRo vendor news (stand-in): no news.</li></ul>")
+
+
 # outside host -> function(handler, path, body) returning (status, content type, body)
-HOSTS = {}
+HOSTS = {
+    "www.shopnews.example": shopnews,
+}
 
 # Alipay (billing): notify ids that a POST to /mark has marked paid
 PAID = set()
@@ -75,9 +93,6 @@ def alipay_verify(handler, url, body):
 HOSTS["www.alipay.com"] = HOSTS["notify.alipay.com"] = alipay_verify
 
 
-SOAP = ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/">'
-        '<soap:Body>%s</soap:Body></soap:Envelope>')
-
 # the SMS service (src/Components/Message.cs), as an account with no message credit:
 # no messages left, and a message order is refused (0); SOAP method -> result
 MESSAGE_SERVICE = {"GetMessageCount": "0", "AddMessageOrders": "0"}
@@ -86,10 +101,9 @@ MESSAGE_SERVICE = {"GetMessageCount": "0", "AddMessageOrders": "0"}
 def message_service(handler, url, body):
     method = handler.headers.get("SOAPAction", "").strip('"').rsplit("/", 1)[-1]
     if method not in MESSAGE_SERVICE:
-        return 500, "text/xml", SOAP % ("<soap:Fault><faultcode>soap:Client</faultcode>"
-                                        "<faultstring>no stand-in for %s</faultstring></soap:Fault>" % method)
-    return 200, "text/xml", SOAP % ('<{0}Response xmlns="http://tempuri.org/"><{0}Result>{1}</{0}Result></{0}Response>'
-                                    .format(method, MESSAGE_SERVICE[method]))
+        return 500, "text/xml", ENVELOPE % ("<soap:Fault><faultcode>soap:Client</faultcode>"
+                                            "<faultstring>no stand-in for %s</faultstring></soap:Fault>" % method)
+    return soap(method, MESSAGE_SERVICE[method])
 
 
 HOSTS["www.messageservice.example"] = message_service

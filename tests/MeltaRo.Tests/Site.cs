@@ -171,7 +171,7 @@ namespace MeltaRo.Tests
         public static void Fresh()
         {
             string db = AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationManager.AppSettings["MDBpath"];
-            File.Delete(db);
+            foreach (var file in new[] { db, db + "-wal", db + "-shm" }) File.Delete(file);
             var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + db + "\"") { UseShellExecute = false, RedirectStandardInput = true });
             p.StandardInput.Write(File.ReadAllText(Path.Combine(RepoRoot, "src/App_Data/MeltaRo.sql")));
             p.StandardInput.Close();
