@@ -183,17 +183,16 @@ namespace MeltaRo.Utility
         /// <summary>
         /// Gets a member's details
         /// </summary>
-        /// <returns>null when there is no such member</returns>
+        /// <returns>empty details (MemberID 0) when there is no such member</returns>
         public MemberDetails GetMemberDetails(int memberID)
         {
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("SELECT " + MemberColumns + " FROM Member WHERE MemberID = " + memberID, myConnection);
             myConnection.Open();
             OleDbDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-            MemberDetails result = null;
+            MemberDetails result = new MemberDetails();
             if (myReader.Read())
             {
-                result = new MemberDetails();
                 result.MemberID = myReader.GetInt32(0);
                 result.Name = myReader.GetString(1);
                 result.Password = myReader.GetString(2);
