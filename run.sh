@@ -43,6 +43,8 @@ http {
         # pages the code links in another letter case than their files
         rewrite ^/admin/default\.aspx$ /Admin/Default.aspx last;
         rewrite ^/default\.aspx$ /Default.aspx last;
+        rewrite ^/Admin/Ad\.aspx$ /Admin/AD.aspx last;
+        rewrite ^/Admin/main\.aspx$ /Admin/Main.aspx last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

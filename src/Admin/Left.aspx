@@ -6,7 +6,7 @@
     <h4>系统设置</h4>
     <ul>
         <% if (IsPowerIncluded("SystemConfig")) { %><li><a href="SystemConfig.aspx" target="Main">系统设置</a></li><% } %>
-        <% if (IsPowerIncluded("Template")) { %><li><a href="Template.aspx" target="Main">模板管理</a></li><% } %>
+        <% if (IsPowerIncluded("Template")) { %><li><a href="Template.aspx?Action=Manage" target="Main">模板管理</a></li><% } %>
         <% if (IsPowerIncluded("Email")) { %><li><a href="Email.aspx?type=1" target="Main">邮件模板</a></li><% } %>
         <% if (IsPowerIncluded("Cache")) { %><li><a href="CacheViewer.aspx" target="Main">缓存管理</a></li><% } %>
         <% if (IsPowerIncluded("IP")) { %><li><a href="FiltrateIP.aspx" target="Main">IP 过滤</a></li><% } %>

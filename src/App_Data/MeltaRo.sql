@@ -377,3 +377,15 @@ INSERT INTO Payment (PaymentID, [Name], InterfaceID, Description, Status) VALUES
     (10, '腾讯财付通即时到帐支付', 10, '', 0),
     (11, '支付宝鲜花支付', 11, '', 0),
     (12, '腾讯财付通中介担保支付', 12, '', 0);
+
+-- issue 14: adverts and the live-chat code
+-- read positionally (SELECT *): 0 ADID, 2 Content; types: 1 static, 2 side, 3 custom (size and position), 8 live-chat code
+CREATE TABLE AD (
+    ADID INTEGER PRIMARY KEY,
+    [Name] TEXT NOT NULL DEFAULT '', Content TEXT NOT NULL DEFAULT '', ADWidth INT NOT NULL DEFAULT 0,
+    ADHight INT NOT NULL DEFAULT 0, ADTop INT NOT NULL DEFAULT 0, ADLeft INT NOT NULL DEFAULT 0,
+    IsOpen INT NOT NULL DEFAULT 0, AdType INT NOT NULL DEFAULT 1
+);
+
+INSERT INTO AD (ADID, [Name], Content, IsOpen, AdType) VALUES (1, '首页横幅广告', '', 0, 1);
+INSERT INTO AD (ADID, [Name], Content, IsOpen, AdType) VALUES (2, '页尾广告', '', 0, 1);

@@ -201,7 +201,7 @@ namespace MeltaRo.WebUI.Admin
                     adDB.AddAD(txtName.Text.Trim(), ftbContent.Text, 0, 0, 0, 0, cbOpen.Checked, int.Parse(ddlAdType.SelectedValue));
                 else
                 {
-                    if (Request.QueryString["ADID"] == "3")//自定义广告
+                    if (ddlAdType.SelectedValue == "3")//自定义广告
                     {
                         result = adDB.UpdateAD(int.Parse(Request.QueryString["ADID"]), txtName.Text.Trim(), ftbContent.Text, int.Parse(txtWidth.Text.Trim()), int.Parse(txtHigth.Text.Trim()), int.Parse(txtTop.Text.Trim()), int.Parse(txtLeft.Text.Trim()), cbOpen.Checked);
                     }
