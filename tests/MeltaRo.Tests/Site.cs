@@ -123,7 +123,25 @@ namespace MeltaRo.Tests
             foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
             foreach (var f in fields) form[f.Key] = f.Value;
-            return Read(client.PostAsync(baseUrl + path, new FormUrlEncodedContent(form)).Result);
+            return Read(client.PostAsync(baseUrl + path, Content(form)).Result);
+        }
+
+        /// <summary>The fields as the page's form sends them: multipart, with each file input left empty, where the form says so.</summary>
+        private HttpContent Content(Dictionary<string, string> form)
+        {
+            if (!Html.Contains("enctype=\"multipart/form-data\"")) return new FormUrlEncodedContent(form);
+            var content = new MultipartFormDataContent();
+            foreach (var f in form) content.Add(Part(f.Key, null, System.Text.Encoding.UTF8.GetBytes(f.Value)));
+            foreach (Match m in Regex.Matches(Html, "<input name=\"([^\"]+)\"[^>]* type=\"file\""))
+                content.Add(Part(m.Groups[1].Value, "", new byte[0]));
+            return content;
+        }
+
+        private static HttpContent Part(string name, string fileName, byte[] data)
+        {
+            var part = new ByteArrayContent(data);
+            part.Headers.Add("Content-Disposition", "form-data; name=\"" + name + "\"" + (fileName == null ? "" : "; filename=\"" + fileName + "\""));
+            return part;
         }
 
         private string Read(HttpResponseMessage response)
