@@ -134,17 +134,28 @@ namespace MeltaRo.Tests
             foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
             foreach (var f in fields) form[f.Key] = f.Value;
-            if (files == null)
-                return Read(client.PostAsync(baseUrl + path, new FormUrlEncodedContent(form)).Result);
+            return Read(client.PostAsync(baseUrl + path, Content(form, files)).Result);
+        }
+
+        /// <summary>The fields as the page's form sends them: multipart where the form says so (or files are given),
+        /// with the given files and every other file input left empty.</summary>
+        private HttpContent Content(Dictionary<string, string> form, IDictionary<string, Tuple<string, byte[]>> files)
+        {
+            if (files == null && !Html.Contains("enctype=\"multipart/form-data\"")) return new FormUrlEncodedContent(form);
+            files = files ?? new Dictionary<string, Tuple<string, byte[]>>();
             var content = new MultipartFormDataContent();
-            foreach (var f in form) content.Add(new StringContent(f.Value), "\"" + f.Key + "\"");
-            foreach (var f in files)
-            {
-                var file = new ByteArrayContent(f.Value.Item2);
-                file.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + f.Key + "\"", FileName = "\"" + f.Value.Item1 + "\"" };
-                content.Add(file);
-            }
-            return Read(client.PostAsync(baseUrl + path, content).Result);
+            foreach (var f in form) content.Add(Part(f.Key, null, System.Text.Encoding.UTF8.GetBytes(f.Value)));
+            foreach (var f in files) content.Add(Part(f.Key, f.Value.Item1, f.Value.Item2));
+            foreach (Match m in Regex.Matches(Html, "<input name=\"([^\"]+)\"[^>]* type=\"file\""))
+                if (!files.ContainsKey(m.Groups[1].Value)) content.Add(Part(m.Groups[1].Value, "", new byte[0]));
+            return content;
+        }
+
+        private static HttpContent Part(string name, string fileName, byte[] data)
+        {
+            var part = new ByteArrayContent(data);
+            part.Headers.Add("Content-Disposition", "form-data; name=\"" + name + "\"" + (fileName == null ? "" : "; filename=\"" + fileName + "\""));
+            return part;
         }
 
         private string Read(HttpResponseMessage response)
@@ -171,7 +182,7 @@ namespace MeltaRo.Tests
         public static void Fresh()
         {
             string db = AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationManager.AppSettings["MDBpath"];
-            foreach (var file in new[] { db, db + "-wal", db + "-shm" }) File.Delete(file);
+            File.Delete(db);
             var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + db + "\"") { UseShellExecute = false, RedirectStandardInput = true });
             p.StandardInput.Write(File.ReadAllText(Path.Combine(RepoRoot, "src/App_Data/MeltaRo.sql")));
             p.StandardInput.Close();
