@@ -184,7 +184,7 @@ namespace MeltaRo.WebUI
         public string GetNavLink(string categoryID,string categoryName,string url)
         {
             if (url.Trim()=="")
-                url="list.aspx?cid="+categoryID;
+                url="list.aspx?CatID="+categoryID;
             return "<a href='" + url + "'>" + categoryName + "</a>";
         }
 
