@@ -4,7 +4,8 @@ using MeltaRo.Utility;
 namespace MeltaRo.WebUI
 {
     /// <summary>
-    /// PayPal's return page (return=OrderComplete.aspx?orderID=): shows the order paid for
+    /// PayPal's return page (return=OrderComplete.aspx?orderID=): shows the order paid for;
+    /// the other gateways' return pages find their order in their own way
     /// </summary>
     public class OrderComplete : System.Web.UI.Page
     {
@@ -12,10 +13,17 @@ namespace MeltaRo.WebUI
 
         private void Page_Load(object sender, System.EventArgs e)
         {
-            OrderDB orderDB = new OrderDB();
+            order = new OrderDB().GetOrderDetails(GetReturnedOrderID());
+        }
+
+        /// <summary>
+        /// The order the gateway returns for, 0 when there is none
+        /// </summary>
+        protected virtual int GetReturnedOrderID()
+        {
             int orderID;
-            if (int.TryParse(Request.QueryString["orderID"], out orderID))
-                order = orderDB.GetOrderDetails(orderID);
+            int.TryParse(Request.QueryString["orderID"], out orderID);
+            return orderID;
         }
 
         public string GetResourceString(string str)
