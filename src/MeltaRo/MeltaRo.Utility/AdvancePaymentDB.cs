@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -31,7 +32,7 @@ namespace MeltaRo.Utility
         /// </summary>
         public DataTable GetPaymentsTable()
         {
-            return Fill(Columns + " ORDER BY a.AdvancePaymentID DESC");
+            return Table(Columns + " ORDER BY a.AdvancePaymentID DESC");
         }
 
         /// <summary>
@@ -39,15 +40,7 @@ namespace MeltaRo.Utility
         /// </summary>
         public DataTable GetPaymentsTable(int memberID)
         {
-            return Fill(Columns + " WHERE a.MemberID = " + memberID + " ORDER BY a.AdvancePaymentID DESC");
-        }
-
-        private static DataTable Fill(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            DataTable result = new DataTable();
-            new OleDbDataAdapter(sql, myConnection).Fill(result);
-            return result;
+            return Table(Columns + " WHERE a.MemberID = " + memberID + " ORDER BY a.AdvancePaymentID DESC");
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -95,15 +96,6 @@ namespace MeltaRo.Utility
         public void DeleteFavoriteByProductID(int productID)
         {
             Execute("DELETE FROM Favorite WHERE ProductID = " + productID);
-        }
-
-        private static void Execute(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -453,27 +454,6 @@ namespace MeltaRo.Utility
         {
             foreach (object value in values)
                 command.Parameters.AddWithValue("@Value", value ?? "");
-        }
-
-        private static int Count(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            AddValues(myCommand, values);
-            myConnection.Open();
-            int result = int.Parse(myCommand.ExecuteScalar().ToString());
-            myConnection.Close();
-            return result;
-        }
-
-        private static void Execute(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            AddValues(myCommand, values);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 using System.Text;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -492,29 +493,6 @@ namespace MeltaRo.Utility
         {
             object result = Scalar(sql);
             return result is DBNull ? 0 : Convert.ToDecimal(result);
-        }
-
-        private static object Scalar(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            object result = myCommand.ExecuteScalar();
-            myConnection.Close();
-            return result;
-        }
-
-        private static void Execute(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -76,25 +77,6 @@ namespace MeltaRo.Utility
         public void DeleteOrderReview(int orderReviewID)
         {
             Execute("DELETE FROM OrderReview WHERE OrderReviewID = " + orderReviewID);
-        }
-
-        private static DataTable Table(string sql)
-        {
-            OleDbDataAdapter myAdapter = new OleDbDataAdapter(sql, new OleDbConnection(ConnectionString.GetConnectionString()));
-            DataTable result = new DataTable();
-            myAdapter.Fill(result);
-            return result;
-        }
-
-        private static void Execute(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
         }
     }
 }

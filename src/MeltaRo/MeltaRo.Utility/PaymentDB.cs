@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -138,23 +139,6 @@ namespace MeltaRo.Utility
         {
             foreach (string value in values)
                 command.Parameters.AddWithValue("@Value", value ?? "");
-        }
-
-        private static OleDbDataReader Reader(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-        }
-
-        private static void Execute(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -126,38 +127,6 @@ namespace MeltaRo.Utility
     {
         private const string ListColumns = "ProductID,[Name],ProductNo,Brand,ShortDesc,Unit,MarketPrice,MemberPrice,ThumbnailImg,ProductImg,Storage,Score,Sort,Hits,AddTime,Status,IsForSale,IsCommend,IsHot,IsSpecialOffer,IsVirtual,IsDiscount";
         private const string ItemColumns = "ItemID,ShopProductID,ProductID,FieldID,ItemName,Price,IsSelected";
-
-        private static DataTable Table(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            DataTable result = new DataTable();
-            new OleDbDataAdapter(myCommand).Fill(result);
-            return result;
-        }
-
-        private static void Execute(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
-        }
-
-        private static OleDbDataReader Reader(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-        }
 
         /// <summary>The whole numbers of a ','-separated list, "0" when there are none (no record has ID 0).</summary>
         private static string IDList(string ids)

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -25,24 +26,6 @@ namespace MeltaRo.Utility
     public class ReviewDB
     {
         private const string ReviewColumns = "ReviewID,ProductID,MemberID,Email,Body,Reply,Score,Status,AddTime";
-
-        private static DataTable Table(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            DataTable result = new DataTable();
-            new OleDbDataAdapter(sql, myConnection).Fill(result);
-            return result;
-        }
-
-        private static int Count(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            int count = int.Parse(myCommand.ExecuteScalar().ToString());
-            myConnection.Close();
-            return count;
-        }
 
         /// <summary>
         /// Gets all product reviews, newest first

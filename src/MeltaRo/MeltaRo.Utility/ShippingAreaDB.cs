@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -144,24 +145,6 @@ namespace MeltaRo.Utility
                 + shippingAreaID + " OR ParentID = " + shippingAreaID + ")", myConnection).ExecuteNonQuery();
             new OleDbCommand("DELETE FROM ShippingArea WHERE ShippingAreaID = " + shippingAreaID + " OR ParentID = " + shippingAreaID, myConnection).ExecuteNonQuery();
             myConnection.Close();
-        }
-
-        private static OleDbDataReader Reader(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-        }
-
-        private static object Scalar(string sql)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myConnection.Open();
-            object result = myCommand.ExecuteScalar();
-            myConnection.Close();
-            return result;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.Web;
+using static MeltaRo.Utility.OleDbHelper;
 
 namespace MeltaRo.Utility
 {
@@ -262,25 +263,9 @@ namespace MeltaRo.Utility
             return result;
         }
 
-        private static void Execute(string sql, params object[] values)
-        {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            foreach (object value in values)
-                myCommand.Parameters.AddWithValue("@Value", value);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
-        }
-
         private static long Scalar(string sql, string cartID)
         {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
-            myCommand.Parameters.AddWithValue("@CartID", cartID);
-            myConnection.Open();
-            object result = myCommand.ExecuteScalar();
-            myConnection.Close();
+            object result = OleDbHelper.Scalar(sql, cartID);
             return result is DBNull ? 0 : long.Parse(result.ToString());
         }
     }
