@@ -148,24 +148,7 @@ namespace MeltaRo.Utility
         /// </summary>
         public void ChangeSort(int categoryID, string type)
         {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            myConnection.Open();
-            OleDbDataReader myReader = new OleDbCommand("SELECT TOP 1 o.ArticleCategoryID,o.Sort,c.Sort FROM ArticleCategory o,ArticleCategory c WHERE c.ArticleCategoryID = " + categoryID
-                + " AND o.[Type] = c.[Type] AND o.Sort " + (type == "U" ? "< c.Sort ORDER BY o.Sort DESC" : "> c.Sort ORDER BY o.Sort"), myConnection).ExecuteReader();
-            int otherID = 0, otherSort = 0, sort = 0;
-            if (myReader.Read())
-            {
-                otherID = myReader.GetInt32(0);
-                otherSort = myReader.GetInt32(1);
-                sort = myReader.GetInt32(2);
-            }
-            myReader.Close();
-            if (otherID != 0)
-            {
-                new OleDbCommand("UPDATE ArticleCategory SET Sort = " + sort + " WHERE ArticleCategoryID = " + otherID, myConnection).ExecuteNonQuery();
-                new OleDbCommand("UPDATE ArticleCategory SET Sort = " + otherSort + " WHERE ArticleCategoryID = " + categoryID, myConnection).ExecuteNonQuery();
-            }
-            myConnection.Close();
+            OleDbHelper.SwapSort("ArticleCategory", "ArticleCategoryID", categoryID, "[Type]", type);
         }
 
         /// <summary>

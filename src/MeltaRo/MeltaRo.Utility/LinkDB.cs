@@ -162,24 +162,7 @@ namespace MeltaRo.Utility
         /// </summary>
         public void ChangeSort(int linkID, string type)
         {
-            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            myConnection.Open();
-            OleDbDataReader myReader = new OleDbCommand("SELECT TOP 1 o.LinkID,o.Sort,l.Sort FROM Link o,Link l WHERE l.LinkID = " + linkID
-                + " AND o.Sort " + (type == "U" ? "< l.Sort ORDER BY o.Sort DESC" : "> l.Sort ORDER BY o.Sort"), myConnection).ExecuteReader();
-            int otherID = 0, otherSort = 0, sort = 0;
-            if (myReader.Read())
-            {
-                otherID = myReader.GetInt32(0);
-                otherSort = myReader.GetInt32(1);
-                sort = myReader.GetInt32(2);
-            }
-            myReader.Close();
-            if (otherID != 0)
-            {
-                new OleDbCommand("UPDATE Link SET Sort = " + sort + " WHERE LinkID = " + otherID, myConnection).ExecuteNonQuery();
-                new OleDbCommand("UPDATE Link SET Sort = " + otherSort + " WHERE LinkID = " + linkID, myConnection).ExecuteNonQuery();
-            }
-            myConnection.Close();
+            OleDbHelper.SwapSort("Link", "LinkID", linkID, null, type);
         }
 
         /// <summary>

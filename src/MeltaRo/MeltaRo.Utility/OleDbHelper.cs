@@ -66,5 +66,32 @@ namespace MeltaRo.Utility
             myCommand.Connection.Open();
             return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
         }
+
+        /// <summary>
+        /// Moves a row one place up ("U") or down ("D"): swaps its Sort with the nearest row's among those with the
+        /// same value of groupColumn (all rows when it is null)
+        /// </summary>
+        internal static void SwapSort(string table, string key, int id, string groupColumn, string type)
+        {
+            OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
+            myConnection.Open();
+            OleDbDataReader myReader = new OleDbCommand("SELECT TOP 1 o." + key + ",o.Sort,c.Sort FROM " + table + " o," + table + " c WHERE c." + key + " = " + id
+                + (groupColumn == null ? "" : " AND o." + groupColumn + " = c." + groupColumn)
+                + " AND o.Sort " + (type == "U" ? "< c.Sort ORDER BY o.Sort DESC" : "> c.Sort ORDER BY o.Sort"), myConnection).ExecuteReader();
+            int otherID = 0, otherSort = 0, sort = 0;
+            if (myReader.Read())
+            {
+                otherID = myReader.GetInt32(0);
+                otherSort = myReader.GetInt32(1);
+                sort = myReader.GetInt32(2);
+            }
+            myReader.Close();
+            if (otherID != 0)
+            {
+                new OleDbCommand("UPDATE " + table + " SET Sort = " + sort + " WHERE " + key + " = " + otherID, myConnection).ExecuteNonQuery();
+                new OleDbCommand("UPDATE " + table + " SET Sort = " + otherSort + " WHERE " + key + " = " + id, myConnection).ExecuteNonQuery();
+            }
+            myConnection.Close();
+        }
     }
 }
