@@ -88,7 +88,11 @@ namespace MeltaRo.Utility
             return result;
         }
 
-        private static void AddChildren(DataTable categories, DataTable result, int parentID)
+        /// <summary>
+        /// Copies the children of parentID, each followed by its own children, from categories to result (tree order;
+        /// also for the news and software category trees)
+        /// </summary>
+        internal static void AddChildren(DataTable categories, DataTable result, int parentID)
         {
             foreach (DataRow row in categories.Select("ParentID = " + parentID, "Sort, CategoryID"))
             {

@@ -46,20 +46,8 @@ namespace MeltaRo.Utility
             new OleDbDataAdapter("SELECT CategoryID,CategoryName,ParentID,RootID,Depth,Sort,IsActive,Readme FROM NewsCategory WHERE 1 = 1"
                 + (showAll ? "" : " AND IsActive = 1") + (rootID != 0 ? " AND RootID = " + rootID : "") + " ORDER BY Sort,CategoryID", myConnection).Fill(categories);
             DataTable result = categories.Clone();
-            AddChildren(categories, result, 0);
+            CategoryDB.AddChildren(categories, result, 0);
             return result;
-        }
-
-        /// <summary>
-        /// Copies the children of parentID, each followed by its own children, from categories to result
-        /// </summary>
-        private void AddChildren(DataTable categories, DataTable result, int parentID)
-        {
-            foreach (DataRow row in categories.Select("ParentID = " + parentID, "Sort,CategoryID"))
-            {
-                result.ImportRow(row);
-                AddChildren(categories, result, Convert.ToInt32(row["CategoryID"]));
-            }
         }
 
         /// <summary>
@@ -197,7 +185,7 @@ namespace MeltaRo.Utility
             DataTable categories = new DataTable();
             new OleDbDataAdapter("SELECT CategoryID,ParentID,Sort FROM NewsCategory", myConnection).Fill(categories);
             DataTable branch = categories.Clone();
-            AddChildren(categories, branch, categoryID);
+            CategoryDB.AddChildren(categories, branch, categoryID);
             string ids = categoryID.ToString();
             foreach (DataRow row in branch.Rows)
                 ids += "," + row["CategoryID"];

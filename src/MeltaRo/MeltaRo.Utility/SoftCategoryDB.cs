@@ -38,20 +38,8 @@ namespace MeltaRo.Utility
             new OleDbDataAdapter("SELECT CategoryID,CategoryName,ParentID,RootID,Depth,Sort,IsActive,Readme FROM SoftCategory"
                 + (showAll ? "" : " WHERE IsActive = 1") + " ORDER BY Sort,CategoryID", myConnection).Fill(categories);
             DataTable result = categories.Clone();
-            AddChildren(categories, result, 0);
+            CategoryDB.AddChildren(categories, result, 0);
             return result;
-        }
-
-        /// <summary>
-        /// Copies the children of parentID, each followed by its own children, from categories to result
-        /// </summary>
-        private void AddChildren(DataTable categories, DataTable result, int parentID)
-        {
-            foreach (DataRow row in categories.Select("ParentID = " + parentID, "Sort,CategoryID"))
-            {
-                result.ImportRow(row);
-                AddChildren(categories, result, Convert.ToInt32(row["CategoryID"]));
-            }
         }
 
         /// <summary>
