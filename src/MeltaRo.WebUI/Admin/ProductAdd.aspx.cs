@@ -1381,7 +1381,10 @@ namespace MeltaRo.WebUI.Admin
 		{
 			string ext = sourcePicPath.Substring(sourcePicPath.LastIndexOf('.'));
 			if(ext.Equals(".gif"))
+			{
+				File.Copy(sourcePicPath, targetPath, true);
 				return;
+			}
 			Bitmap bmp = new Bitmap(sourcePicPath);
 			Graphics g = Graphics.FromImage(bmp);
 

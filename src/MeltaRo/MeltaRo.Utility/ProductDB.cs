@@ -599,12 +599,13 @@ namespace MeltaRo.Utility
         }
 
         /// <summary>
-        /// Gives a newly added product the option fields and items kept for it under a cart ID (those whose owner is no product)
+        /// Gives a newly added product the option fields and items kept for it under this session's cart ID
         /// </summary>
         public void AddProductFields(int productID)
         {
-            Execute("UPDATE CustomFieldItem SET ProductID = '" + productID + "' WHERE ProductID NOT IN (SELECT ProductID FROM Product)");
-            Execute("UPDATE ProductCustomField SET ProductID = '" + productID + "' WHERE ProductID NOT IN (SELECT ProductID FROM Product)");
+            string shoppingCartID = new ShoppingCartDB().GetShoppingCartId();
+            Execute("UPDATE CustomFieldItem SET ProductID = ? WHERE ProductID = ?", productID.ToString(), shoppingCartID);
+            Execute("UPDATE ProductCustomField SET ProductID = ? WHERE ProductID = ?", productID.ToString(), shoppingCartID);
         }
     }
 }

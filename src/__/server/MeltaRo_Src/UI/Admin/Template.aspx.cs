@@ -115,7 +115,7 @@ namespace MeltaRo.WebUI.Admin
 					{
 						lblDescription.Text = tem4.Attributes["description"].Value;
 						string imgPath = tem4.Attributes["image"].Value;
-						imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath + "/Template/" + folderName + "/" + imgPath;
+						imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath.TrimEnd('/') + "/Template/" + folderName + "/" + imgPath;
 						break;
 					}
 				}
@@ -200,7 +200,7 @@ namespace MeltaRo.WebUI.Admin
 							txtTName.Text = tem4.Attributes["name"].Value;
 							lblDescription.Text = tem4.Attributes["description"].Value;
 							string imgPath = tem4.Attributes["image"].Value;
-							imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath + "/Template/" + folderName + "/" + imgPath;
+							imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath.TrimEnd('/') + "/Template/" + folderName + "/" + imgPath;
 							break;
 						}
 					}
