@@ -118,6 +118,9 @@ namespace MeltaRo.Tests
             Assert.Contains("service=trade_create_by_buyer", b.Html);
             Assert.Contains("price=635.00", b.Html);
             string orderID = Regex.Match(b.Url.Query, "OrderID=(\\d+)").Groups[1].Value;
+            string orderNo = Regex.Match(b.Html, "订单号：(\\d+)").Groups[1].Value;
+            b.Get("Actions.aspx?action=SendOrderEmail&OrderID=" + orderID + "&BEmail=buyer@example.com");
+            Assert.Contains("您的订单 " + orderNo + " 已收到", Browser.LastMail()); // the shop's copy, sent after the buyer's
             b.Get("OrderPrint.aspx?OrderID=" + orderID);
             Assert.Contains("Li Si", b.Html);
             Assert.Contains("frmPay", b.Html);
