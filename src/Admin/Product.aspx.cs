@@ -191,8 +191,8 @@ namespace MeltaRo.WebUI.Admin
           try
           {
             ProductDetails pro =productDB.GetProductDetails(int.Parse(dgProductList.DataKeys[i].ToString()));
-            File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ProductImg));
-            File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ThumbnailImg));
+            if (pro.ProductImg != "nopic.gif") File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ProductImg));
+            if (pro.ThumbnailImg != "nopic.gif") File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ThumbnailImg));
             if (pro.RelatedImgs!="")
             {
               string[] relatedImg = pro.RelatedImgs.Split(',');
@@ -222,8 +222,8 @@ namespace MeltaRo.WebUI.Admin
       ProductDetails pro = productDB.GetProductDetails(int.Parse(dgProductList.DataKeys[e.Item.ItemIndex].ToString()));
       try
       {
-        File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ProductImg));
-        File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ThumbnailImg));
+        if (pro.ProductImg != "nopic.gif") File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ProductImg));
+        if (pro.ThumbnailImg != "nopic.gif") File.Delete(Server.MapPath("../" + config.Path + "Upload/" + pro.ThumbnailImg));
         if (pro.RelatedImgs != "")
         {
           string[] relatedImg = pro.RelatedImgs.Split(',');

@@ -87,11 +87,16 @@ namespace MeltaRo.Tests
             b.Post("Admin/ProductAdd.aspx", ProductForm("带图的衬衫", category, ""), Pictures("shirt.gif"));
             Assert.Contains("alert('市场价格必须填写')", b.Html);
 
-            b.Post("Admin/ProductAdd.aspx", ProductForm("带图的衬衫", category, "100"), Pictures("shirt.gif"));
+            Sql("INSERT INTO ProductCustomField (ProductID, FieldName) VALUES ('another-session', '别人的尺码')");
+            var form = ProductForm("带图的衬衫", category, "100");
+            form["watermark"] = "rbFontWatermark";   // a .gif is kept without it
+            b.Post("Admin/ProductAdd.aspx", form, Pictures("shirt.gif"));
             Assert.Contains("成功添加商品", b.Html);
             string picture = Sql("SELECT ProductImg FROM Product WHERE [Name] = '带图的衬衫'");
             Assert.EndsWith("_b.gif", picture);
             Assert.True(File.Exists(Path.Combine(Db.RepoRoot, "src/Upload", picture)));
+            Assert.StartsWith("GIF8", b.Get("upload/" + picture));   // as the storefront links it
+            Assert.Equal("another-session", Sql("SELECT ProductID FROM ProductCustomField WHERE FieldName = '别人的尺码'"));
             b.Get(ProductList("带图的衬衫"));
             Assert.Contains("name=\"marketPrice1\" value=\"100\"", b.Html);
         }
