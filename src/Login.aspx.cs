@@ -366,7 +366,7 @@ namespace MeltaRo.WebUI
                     //User keep login
                     if (keepTime != 0)
                     {
-                        HttpCookie LoginCookie = new HttpCookie("Login");
+                        HttpCookie LoginCookie = new HttpCookie(Request.ServerVariables["SERVER_NAME"]+"Login");
                         LoginCookie.Values.Add("mid", memberID.ToString());
                         LoginCookie.Expires = keepTimeStep;
                         Response.Cookies.Add(LoginCookie);

@@ -20,7 +20,7 @@
         <% if (IsPowerIncluded("ProductManage")) { %><li><a href="ProductAdd_excel.aspx" target="Main">Excel 导入</a></li><% } %>
         <% if (IsPowerIncluded("ProductCategory")) { %><li><a href="Category.aspx" target="Main">商品分类</a></li><% } %>
         <% if (IsPowerIncluded("ProductField")) { %><li><a href="ProductField.aspx" target="Main">商品字段</a></li><% } %>
-        <li><a href="Review.aspx" target="Main">商品评论</a></li>
+        <li><a href="Review.aspx?type=product" target="Main">商品评论</a></li>
     </ul>
     <h4>订单管理</h4>
     <ul>
@@ -31,10 +31,10 @@
     </ul>
     <h4>支付与配送</h4>
     <ul>
-        <% if (IsPowerIncluded("Payment")) { %><li><a href="Payment.aspx" target="Main">支付方式</a></li><% } %>
-        <% if (IsPowerIncluded("Currency")) { %><li><a href="Currency.aspx" target="Main">货币</a></li><% } %>
-        <li><a href="Shipping.aspx" target="Main">配送方式</a></li>
-        <li><a href="ShippingArea.aspx" target="Main">配送地区</a></li>
+        <% if (IsPowerIncluded("Payment")) { %><li><a href="Payment.aspx?Action=Manage" target="Main">支付方式</a></li><% } %>
+        <% if (IsPowerIncluded("Currency")) { %><li><a href="Currency.aspx?Action=Manage" target="Main">货币</a></li><% } %>
+        <li><a href="Shipping.aspx?Action=Manage" target="Main">配送方式</a></li>
+        <li><a href="ShippingArea.aspx?Action=Manage" target="Main">配送地区</a></li>
         <li><a href="ShippingPrice.aspx" target="Main">配送价格</a></li>
         <li><a href="PriceTest.aspx" target="Main">运费测试</a></li>
     </ul>

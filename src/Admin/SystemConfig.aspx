@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="MeltaRo.WebUI.Admin.SystemConfig" ValidateRequest="false" %>
+<%@ Page Language="C#" Inherits="MeltaRo.WebUI.Admin.SystemConfig" ValidateRequest="false" EnableEventValidation="false" %>
+<%-- no event validation: Mono's RadioButton refuses a post whose group has nothing ticked, which .NET let through --%>
 <%@ Register TagPrefix="FTB" Namespace="FreeTextBoxControls" Assembly="MeltaRo" %>
 <!DOCTYPE html>
 <html>

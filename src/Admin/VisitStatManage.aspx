@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="MeltaRo.WebUI.Admin.VisitStatManage" ValidateRequest="false" %>
+<%@ Page Language="C#" Inherits="MeltaRo.WebUI.Admin.VisitStatManage" ValidateRequest="false" EnableEventValidation="false" %>
+<%-- no event validation: Mono's RadioButton refuses a post whose group has nothing ticked, which .NET let through --%>
 <!DOCTYPE html>
 <html>
 <head><meta charset="utf-8" /><title>流量统计设置</title></head>

@@ -29,7 +29,7 @@ CREATE TABLE Config (
 INSERT INTO Config (ConfigID, SiteName, SiteUrl, CompanyName, Email, SiteTitle, Copyright,
     SmtpServer, SmtpMailbox, SmtpPort, ShopStopWords, AliPaySettings, Settings, UKeyCode, uKeyEnabled, SCode)
 VALUES (1, 'MeltaRo', 'http://127.0.0.1:8080/', 'MeltaRo', 'shop@meltaro.example', 'MeltaRo 网上商城', 'Copyright MeltaRo',
-    '127.0.0.1', 'shop@meltaro.example', '2525', '本店暂停营业', '0|', '1||||', '', 0,
+    '127.0.0.1', 'shop@meltaro.example', '2525', '本店暂停营业', '0|', '1|||1|', '', 0,
     -- security code of the Com.aspx interface (vc=); the administrator makes a new one in SystemConfig
     'd41d8cd98f00b204e9800998ecf8427e');
 
@@ -68,7 +68,7 @@ VALUES (2, 'anonymous', '7d9d00b3d2d8a1e6', 'anonymous@meltaro.example', 'anonym
 CREATE TABLE MemberGroup (
     GroupID INTEGER PRIMARY KEY AUTOINCREMENT,
     GroupName TEXT NOT NULL DEFAULT '',
-    Discount TEXT NOT NULL DEFAULT '100'
+    Discount INTEGER NOT NULL DEFAULT 100
 );
 
 INSERT INTO MemberGroup (GroupID, GroupName, Discount) VALUES (1, 'VIP会员', '90');

@@ -33,8 +33,6 @@ namespace System.Data.OleDb
         public override void Open()
         {
             AccessFunctions.Register();
-            // write-ahead log: a page may write while a reader on another connection is still open, as Access
-            // allowed (e.g. Admin/OrderModify updates stock while it reads the order items)
             Inner = new SqliteConnection("Data Source=" + DataSourceOf(connectionString) + ";Version=3;Default Timeout=30");
             Inner.Open();
         }
@@ -84,11 +82,7 @@ namespace System.Data.OleDb
         public override void Prepare() { }
         protected override DbParameter CreateDbParameter() { return new OleDbParameter(); }
 
-        public override int ExecuteNonQuery()
-        {
-            OleDbDataReader.DetachAll();
-            using (SqliteCommand c = Build()) return c.ExecuteNonQuery();
-        }
+        public override int ExecuteNonQuery() { using (SqliteCommand c = Build()) return c.ExecuteNonQuery(); }
 
         public override object ExecuteScalar()
         {
@@ -116,118 +110,90 @@ namespace System.Data.OleDb
     public sealed class OleDbDataReader : DbDataReader
     {
         // Access lets the shop write while it still reads (e.g. deleting a category's articles one by one as it
-        // reads them); SQLite makes the write wait for every open reader, which on the same thread never ends.
-        // So before a write, the readers this thread still has open are read to the end into memory ("detached")
-        // and their statements closed; they go on from memory.
-        [ThreadStatic] private static List<OleDbDataReader> open;
-        private readonly SqliteDataReader inner;
+        // reads them), and a request that fails with a reader open must not lock the database for the others;
+        // SQLite makes a write wait for every open statement. So a reader reads its whole result into memory at
+        // once and closes its statement; it goes on from memory.
         private readonly OleDbConnection connection;
-        private readonly SqliteConnection innerConnection;
         private readonly bool closeConnection;
-        private bool started, onRow, hasRows;
-        private List<object[]> rows;     // detached: the current row (when on one), then the rest
-        private List<string[]> texts;    // their text and date cells as SQLite's GetString gives them
+        private readonly bool hasRows;
+        private readonly int recordsAffected;
+        private List<object[]> rows = new List<object[]>();
+        private readonly List<string[]> texts = new List<string[]>();    // their text and date cells as SQLite's GetString gives them
         private int pos = -1;
-        private string[] names;
-        private Type[] types;
-        private string[] typeNames;
-        private DataTable schema;
+        private readonly string[] names;
+        private readonly Type[] types;
+        private readonly string[] typeNames;
+        private readonly DataTable schema;
 
         internal OleDbDataReader(SqliteDataReader inner, OleDbConnection connection, bool closeConnection)
         {
-            this.inner = inner;
             this.connection = connection;
-            innerConnection = connection.Inner;
             this.closeConnection = closeConnection;
-            if (open == null) open = new List<OleDbDataReader>();
-            open.Add(this);
-        }
-
-        /// <summary>Detaches the readers this thread has open (see above); called before a write.</summary>
-        internal static void DetachAll()
-        {
-            if (open != null)
-                foreach (OleDbDataReader r in open.ToArray()) r.Detach();
-        }
-
-        private void Detach()
-        {
-            open.Remove(this);
-            if (rows != null || inner.IsClosed || connection.Inner != innerConnection) return;   // its connection closed since
-            int n = inner.FieldCount;
-            names = new string[n]; types = new Type[n]; typeNames = new string[n];
-            for (int i = 0; i < n; i++) { names[i] = inner.GetName(i); types[i] = inner.GetFieldType(i); typeNames[i] = inner.GetDataTypeName(i); }
-            schema = inner.GetSchemaTable();
-            hasRows = inner.HasRows;
-            rows = new List<object[]>(); texts = new List<string[]>();
-            for (bool row = started ? onRow : inner.Read(); row; row = inner.Read())
+            using (inner)
             {
-                object[] values = new object[n];
-                string[] text = new string[n];
-                inner.GetValues(values);
-                for (int i = 0; i < n; i++)
-                    if (values[i] is string || values[i] is DateTime) text[i] = inner.GetString(i);
-                rows.Add(values); texts.Add(text);
+                int n = inner.FieldCount;
+                names = new string[n]; types = new Type[n]; typeNames = new string[n];
+                for (int i = 0; i < n; i++) { names[i] = inner.GetName(i); types[i] = inner.GetFieldType(i); typeNames[i] = inner.GetDataTypeName(i); }
+                schema = inner.GetSchemaTable();
+                hasRows = inner.HasRows;
+                recordsAffected = inner.RecordsAffected;
+                while (inner.Read())
+                {
+                    object[] values = new object[n];
+                    string[] text = new string[n];
+                    inner.GetValues(values);
+                    for (int i = 0; i < n; i++)
+                        if (values[i] is string || values[i] is DateTime) text[i] = inner.GetString(i);
+                    rows.Add(values); texts.Add(text);
+                }
             }
-            pos = started && onRow ? 0 : -1;
-            inner.Close();
         }
 
         private object V(int ordinal) { return rows[pos][ordinal]; }
 
         public override void Close()
         {
-            if (open != null) open.Remove(this);
             rows = null;
-            inner.Close();
             if (closeConnection) connection.Close();
         }
 
-        public override object this[int ordinal] { get { return rows == null ? inner[ordinal] : V(ordinal); } }
-        public override object this[string name] { get { return rows == null ? inner[name] : V(GetOrdinal(name)); } }
+        public override object this[int ordinal] { get { return V(ordinal); } }
+        public override object this[string name] { get { return V(GetOrdinal(name)); } }
         public override int Depth { get { return 0; } }
-        public override int FieldCount { get { return rows == null ? inner.FieldCount : names.Length; } }
-        public override bool HasRows { get { return rows == null ? inner.HasRows : hasRows; } }
-        public override bool IsClosed { get { return inner.IsClosed && rows == null; } }
-        public override int RecordsAffected { get { return rows == null ? inner.RecordsAffected : -1; } }
-        public override bool GetBoolean(int ordinal) { return rows == null ? inner.GetBoolean(ordinal) : Convert.ToBoolean(V(ordinal)); }
-        public override byte GetByte(int ordinal) { return rows == null ? inner.GetByte(ordinal) : Convert.ToByte(V(ordinal)); }
-        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) { return inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length); }
-        public override char GetChar(int ordinal) { return rows == null ? inner.GetChar(ordinal) : Convert.ToChar(V(ordinal)); }
-        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) { return inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length); }
-        public override string GetDataTypeName(int ordinal) { return rows == null ? inner.GetDataTypeName(ordinal) : typeNames[ordinal]; }
-        public override DateTime GetDateTime(int ordinal) { return rows == null ? inner.GetDateTime(ordinal) : AccessFunctions.ToDate(V(ordinal)); }
-        public override decimal GetDecimal(int ordinal) { return rows == null ? inner.GetDecimal(ordinal) : Convert.ToDecimal(V(ordinal), CultureInfo.InvariantCulture); }
-        public override double GetDouble(int ordinal) { return rows == null ? inner.GetDouble(ordinal) : Convert.ToDouble(V(ordinal), CultureInfo.InvariantCulture); }
+        public override int FieldCount { get { return names.Length; } }
+        public override bool HasRows { get { return hasRows; } }
+        public override bool IsClosed { get { return rows == null; } }
+        public override int RecordsAffected { get { return recordsAffected; } }
+        public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(V(ordinal)); }
+        public override byte GetByte(int ordinal) { return Convert.ToByte(V(ordinal)); }
+        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) { throw new NotSupportedException(); }
+        public override char GetChar(int ordinal) { return Convert.ToChar(V(ordinal)); }
+        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) { throw new NotSupportedException(); }
+        public override string GetDataTypeName(int ordinal) { return typeNames[ordinal]; }
+        public override DateTime GetDateTime(int ordinal) { return AccessFunctions.ToDate(V(ordinal)); }
+        public override decimal GetDecimal(int ordinal) { return Convert.ToDecimal(V(ordinal), CultureInfo.InvariantCulture); }
+        public override double GetDouble(int ordinal) { return Convert.ToDouble(V(ordinal), CultureInfo.InvariantCulture); }
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, false); }
-        public override Type GetFieldType(int ordinal) { return rows == null ? inner.GetFieldType(ordinal) : types[ordinal]; }
-        public override float GetFloat(int ordinal) { return rows == null ? inner.GetFloat(ordinal) : Convert.ToSingle(V(ordinal), CultureInfo.InvariantCulture); }
-        public override Guid GetGuid(int ordinal) { return rows == null ? inner.GetGuid(ordinal) : (Guid)V(ordinal); }
-        public override short GetInt16(int ordinal) { return rows == null ? inner.GetInt16(ordinal) : Convert.ToInt16(V(ordinal)); }
-        public override int GetInt32(int ordinal) { return rows == null ? inner.GetInt32(ordinal) : Convert.ToInt32(V(ordinal)); }
-        public override long GetInt64(int ordinal) { return rows == null ? inner.GetInt64(ordinal) : Convert.ToInt64(V(ordinal)); }
-        public override string GetName(int ordinal) { return rows == null ? inner.GetName(ordinal) : names[ordinal]; }
-        public override int GetOrdinal(string name) { return rows == null ? inner.GetOrdinal(name) : Array.FindIndex(names, x => string.Equals(x, name, StringComparison.OrdinalIgnoreCase)); }
-        public override DataTable GetSchemaTable() { return rows == null ? inner.GetSchemaTable() : schema; }
-        public override string GetString(int ordinal) { return rows == null ? inner.GetString(ordinal) : texts[pos][ordinal] ?? Convert.ToString(V(ordinal), CultureInfo.InvariantCulture); }
-        public override object GetValue(int ordinal) { return rows == null ? inner.GetValue(ordinal) : V(ordinal); }
+        public override Type GetFieldType(int ordinal) { return types[ordinal]; }
+        public override float GetFloat(int ordinal) { return Convert.ToSingle(V(ordinal), CultureInfo.InvariantCulture); }
+        public override Guid GetGuid(int ordinal) { return (Guid)V(ordinal); }
+        public override short GetInt16(int ordinal) { return Convert.ToInt16(V(ordinal)); }
+        public override int GetInt32(int ordinal) { return Convert.ToInt32(V(ordinal)); }
+        public override long GetInt64(int ordinal) { return Convert.ToInt64(V(ordinal)); }
+        public override string GetName(int ordinal) { return names[ordinal]; }
+        public override int GetOrdinal(string name) { return Array.FindIndex(names, x => string.Equals(x, name, StringComparison.OrdinalIgnoreCase)); }
+        public override DataTable GetSchemaTable() { return schema; }
+        public override string GetString(int ordinal) { return texts[pos][ordinal] ?? Convert.ToString(V(ordinal), CultureInfo.InvariantCulture); }
+        public override object GetValue(int ordinal) { return V(ordinal); }
         public override int GetValues(object[] values)
         {
-            if (rows == null) return inner.GetValues(values);
             int n = Math.Min(values.Length, names.Length);
             Array.Copy(rows[pos], values, n);
             return n;
         }
-        public override bool IsDBNull(int ordinal) { return rows == null ? inner.IsDBNull(ordinal) : V(ordinal) is DBNull; }
-        public override bool NextResult() { return rows == null ? inner.NextResult() : false; }
-
-        public override bool Read()
-        {
-            if (rows != null) return ++pos < rows.Count;
-            started = true;
-            onRow = inner.Read();
-            return onRow;
-        }
+        public override bool IsDBNull(int ordinal) { return V(ordinal) is DBNull; }
+        public override bool NextResult() { return false; }
+        public override bool Read() { return ++pos < rows.Count; }
     }
 
     public sealed class OleDbDataAdapter : DbDataAdapter

@@ -92,7 +92,7 @@ namespace MeltaRo.Tests
             var b = site.NewBrowser().AdminLogin();
             string title = Unique("MeltaRo 商城 ");
             var form = Form(b.Get("Admin/SystemConfig.aspx"));
-            Assert.Equal("0", form["ddlCode"]);       // the login captcha stays off for the other tests
+            Assert.Equal("1", form["ddlCode"]);       // the login captcha on, as seeded
             Assert.Equal("1", form["ddlShopStop"]);   // and the shop open
             form["txtSiteTitle"] = title;
             form["btnSave"] = "保存";
@@ -100,7 +100,7 @@ namespace MeltaRo.Tests
             Assert.Contains(Alert("修改成功"), b.Html);
             form = Form(b.Get("Admin/SystemConfig.aspx"));
             Assert.Equal(title, form["txtSiteTitle"]);
-            Assert.Equal("0", form["ddlCode"]);
+            Assert.Equal("1", form["ddlCode"]);
 
             form["txtProductPageSize"] = "";
             form["txtSiteTitle"] = "not saved";
@@ -178,8 +178,7 @@ namespace MeltaRo.Tests
             Assert.Contains("一统统计</span>", b.Html);
             Assert.Contains("value=\"http://beta.1tong.com.cn/?m=index\"", b.Html);
 
-            // the configuration is cached: the saved tool shows once the cache is cleared
-            b.Post("Admin/CacheViewer.aspx", F("__EVENTTARGET", "lbRemoveAll", "__EVENTARGUMENT", ""));
+            // the cached configuration is renewed by the save
             b.Get("Admin/VisitStatManage.aspx");
             Assert.Matches("<input id=\"rb3\"[^>]* checked=\"checked\"", b.Html);
             Assert.Contains(WebUtility.HtmlEncode(code), b.Html);
@@ -196,7 +195,8 @@ namespace MeltaRo.Tests
 
             b.Post("Admin/NewsAdd.aspx", F("txtTitle", "", "ddlNewsCategories", id, "btnSave", "保存"));
             Assert.Contains(Alert("请输入文章标题"), b.Html);
-            b.Post("Admin/NewsAdd.aspx", F("txtTitle", title, "ddlNewsCategories", id, "txtAuthor", "admin", "ftbContent", "<p>开张</p>", "btnSave", "保存"));
+            b.Post("Admin/NewsAdd.aspx", F("txtTitle", title, "ddlNewsCategories", id, "txtAuthor", "admin", "ftbContent", "<p>开张</p>", "btnSave", "保存"),
+                new Dictionary<string, Tuple<string, byte[]>> { { "File1", Tuple.Create("news.gif", File.ReadAllBytes(Path.Combine(Db.RepoRoot, "src/Upload/waterImage_s.gif"))) } });
             Assert.Contains(Alert("操作成功"), b.Html);
             b.Get("Admin/News.aspx?CatID=" + id);
             Assert.Contains("<td>" + title + "</td><td>" + category + "</td>", b.Html);
@@ -332,6 +332,7 @@ namespace MeltaRo.Tests
             Click(b, "Admin/Template.aspx?Action=Manage", "默认模板", "使用此模板");
             Assert.Contains("成功更新系统模板！", b.Html);
             Assert.Contains("publish_True.png", Row(b.Html, "默认模板"));
+            Assert.Contains("src=\"/Template/default/preview.gif\"", b.Get("Admin/Template.aspx?Action=Modify&TemplateID=1"));
             b.Post("Admin/Template.aspx?Action=Add", F("txtFolder", Unique("none"), "txtTName", "x", "btnSave", "保存"));
             Assert.Contains("该文件夹不在模板目录，请检查", b.Html);
         }
@@ -382,7 +383,8 @@ namespace MeltaRo.Tests
         }
     }
 
-    /// <summary>The rule the category deletions rest on: as with Access, the shop writes while it still reads.</summary>
+    /// <summary>The rule the category deletions rest on: as with Access, the shop writes while it still reads; and a reader
+    /// that a failed request left open does not lock the database for the others.</summary>
     public class ReadWhileWritingTests
     {
         public ReadWhileWritingTests() { Db.Fresh(); }
@@ -405,6 +407,17 @@ namespace MeltaRo.Tests
             var left = articles.GetArticlesByCategoryID(1);
             Assert.False(left.Read());
             left.Close();
+        }
+
+        [Fact]
+        public void AReaderLeftOpenOnAnotherThreadLocksNothing()
+        {
+            var articles = new ArticleDB();
+            articles.AddArticle("a", "", 1, DateTime.Now);
+            var request = new System.Threading.Thread(() => articles.GetArticlesByCategoryID(1).Read());
+            request.Start();
+            request.Join();
+            articles.AddArticle("b", "", 1, DateTime.Now);   // waited 30 s and failed with "database is locked"
         }
     }
 }

@@ -11,9 +11,9 @@ namespace MeltaRo.Tests
 
         public AdminLoginTests(SiteFixture site) { this.site = site; }
 
-        private static Dictionary<string, string> Login(string name, string password)
+        private static Dictionary<string, string> Login(string name, string password, string code)
         {
-            return new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", "" }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } };
+            return new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", code }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } };
         }
 
         [Fact]
@@ -23,11 +23,15 @@ namespace MeltaRo.Tests
             b.Get("Admin/Left.aspx");
             Assert.Equal("/AdminLogin.aspx", b.Url.AbsolutePath);
 
-            b.Get("LoginCode.aspx");
-            b.Post(LoginPage, Login("admin", "wrong"));
+            string code = b.LoginCode();
+            b.Post(LoginPage, Login("admin", "wrong", code));
             Assert.Contains("用户名或密码错误", b.Html);
+            b.Post(LoginPage, Login("admin", "admin", "wrong"));
+            Assert.Contains("验证码错误", b.Html);   // the captcha is checked with the seed settings
+            b.Get("Admin/Left.aspx");
+            Assert.Equal("/AdminLogin.aspx", b.Url.AbsolutePath);
 
-            b.Post(LoginPage, Login("admin", "admin"));
+            b.Post(LoginPage, Login("admin", "admin", code));
             Assert.Equal("/Admin/Default.aspx", b.Url.AbsolutePath);
             Assert.Contains("Left.aspx", b.Html);
             b.Get("Admin/Left.aspx");
@@ -39,7 +43,7 @@ namespace MeltaRo.Tests
         public void LoginWithoutTheCaptchaCookieIsNotAccepted()
         {
             var b = site.NewBrowser();
-            b.Post(LoginPage, Login("admin", "admin"));
+            b.Post(LoginPage, Login("admin", "admin", ""));
             b.Get("Admin/Left.aspx");
             Assert.Equal("/AdminLogin.aspx", b.Url.AbsolutePath);
         }

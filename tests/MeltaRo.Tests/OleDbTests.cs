@@ -69,7 +69,7 @@ namespace MeltaRo.Tests
         public void SeedConfigurationReadsAndTheShopStaysUnlicensed()
         {
             var config = new ConfigDB().GetConfigDetails(1);
-            Assert.Equal("1||||", config.Settings);
+            Assert.Equal("1|||1|", config.Settings);
             Assert.Equal("", config.UKeyCode);
             Assert.False(config.uKeyEnabled);
             Assert.True(config.ProductPageSize > 0);

@@ -74,6 +74,7 @@ namespace MeltaRo.Tests
     public sealed class Browser
     {
         private readonly HttpClient client;
+        private readonly CookieContainer cookies = new CookieContainer();
         private readonly string baseUrl;
         public string Html = "";
         public Uri Url;
@@ -81,22 +82,27 @@ namespace MeltaRo.Tests
         public Browser(string baseUrl)
         {
             this.baseUrl = baseUrl;
-            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+            client = new HttpClient(new HttpClientHandler { CookieContainer = cookies });
         }
 
-        /// <summary>Logs in as the administrator admin/admin (with the captcha cookie the login needs).</summary>
-        public Browser AdminLogin()
+        /// <summary>Fetches the captcha picture; answers its code, which LoginCode.aspx keeps in the cookie LoginCode.</summary>
+        public string LoginCode()
         {
             Get("LoginCode.aspx");
-            Post("AdminLogin.aspx", new Dictionary<string, string> { { "txtName", "admin" }, { "txtPass", "admin" }, { "logincode", "" }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            return cookies.GetCookies(new Uri(baseUrl))["LoginCode"].Value;
+        }
+
+        /// <summary>Logs in as the administrator admin/admin, reading the captcha.</summary>
+        public Browser AdminLogin()
+        {
+            Post("AdminLogin.aspx", new Dictionary<string, string> { { "txtName", "admin" }, { "txtPass", "admin" }, { "logincode", LoginCode() }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
             return this;
         }
 
         /// <summary>Logs in as a member at /Login.aspx.</summary>
         public Browser Login(string name, string password)
         {
-            Get("LoginCode.aspx");
-            Post("Login.aspx", new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", "" }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            Post("Login.aspx", new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", LoginCode() }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
             return this;
         }
 

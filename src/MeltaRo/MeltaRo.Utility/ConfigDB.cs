@@ -492,6 +492,7 @@ namespace MeltaRo.Utility
             myConnection.Open(); //Open connection
             myCommand.ExecuteNonQuery();  //Perform operations
             myConnection.Close(); //Close connection		
+            System.Web.HttpContext.Current.Cache.Remove("ShopConfig");       //Delete Cache
         }
 
         /// <summary>
@@ -673,6 +674,7 @@ namespace MeltaRo.Utility
             myConnection.Open(); //Open connection
             myCommand.ExecuteNonQuery();  //Perform operations
             myConnection.Close(); //Close connection
+            System.Web.HttpContext.Current.Cache.Remove("ShopConfig");       //Delete Cache
 
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.OleDb;
 
@@ -74,7 +75,7 @@ namespace MeltaRo.Utility
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("INSERT INTO MemberGroup (GroupName,Discount) VALUES (?,?)", myConnection);
             myCommand.Parameters.AddWithValue("@GroupName", groupName);
-            myCommand.Parameters.AddWithValue("@Discount", discount);
+            myCommand.Parameters.AddWithValue("@Discount", Convert.ToInt32(float.Parse(discount)));   // a whole number, as in an Access integer column
             myConnection.Open();
             myCommand.ExecuteNonQuery();
             myConnection.Close();
@@ -88,7 +89,7 @@ namespace MeltaRo.Utility
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("UPDATE MemberGroup SET GroupName = ?,Discount = ? WHERE GroupID = " + groupID, myConnection);
             myCommand.Parameters.AddWithValue("@GroupName", groupName);
-            myCommand.Parameters.AddWithValue("@Discount", discount);
+            myCommand.Parameters.AddWithValue("@Discount", Convert.ToInt32(float.Parse(discount)));   // a whole number, as in an Access integer column
             myConnection.Open();
             myCommand.ExecuteNonQuery();
             myConnection.Close();
