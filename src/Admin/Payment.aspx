@@ -1,7 +1,15 @@
 <%@ Page Language="C#" Inherits="MeltaRo.WebUI.Admin.Payment" %>
 <!DOCTYPE html>
 <html>
-<head><meta charset="utf-8" /><title>支付方式</title></head>
+<head><meta charset="utf-8" /><title>支付方式</title>
+<script type="text/javascript">
+function ShowAlipayButton() {
+    var button = document.getElementById('ddlAliPaySetting').value, img = document.getElementById('imgAlipayButton');
+    img.src = '../upload/alipay_buttons/' + button;
+    img.style.display = button == '0' ? 'none' : '';
+}
+</script>
+</head>
 <body>
     <form id="Form1" runat="server">
         <h3><asp:Label ID="lblAction" runat="server" /></h3>
@@ -54,7 +62,8 @@
         <asp:Panel ID="pnlParent" runat="server" Visible="false">合作伙伴 ID（ParentID）：<asp:TextBox ID="txtParentID" runat="server" /></asp:Panel>
         <asp:Panel ID="pnlPaypal" runat="server" Visible="false">Email 帐号：<asp:TextBox ID="txtEmail" runat="server" /></asp:Panel>
         <asp:Panel ID="pnlAliPaySettings" runat="server" Visible="false">
-            支付宝按钮：<asp:DropDownList ID="ddlAliPaySetting" runat="server"><asp:ListItem Value="0">不显示支付宝按钮</asp:ListItem></asp:DropDownList>
+            支付宝按钮：<asp:DropDownList ID="ddlAliPaySetting" runat="server"><asp:ListItem Value="0">不显示支付宝按钮</asp:ListItem><asp:ListItem Value="alipay_button.gif">alipay_button.gif</asp:ListItem></asp:DropDownList>
+            <img id="imgAlipayButton" alt="" /><script type="text/javascript">ShowAlipayButton();</script>
         </asp:Panel>
         <p>支持的币种：<asp:CheckBoxList ID="cblSupportCoins" runat="server" RepeatDirection="Horizontal" /></p>
         <p>说明：<asp:TextBox ID="txtDescription" runat="server" TextMode="MultiLine" Rows="3" Columns="50" /></p>

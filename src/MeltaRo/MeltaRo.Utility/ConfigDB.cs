@@ -283,6 +283,7 @@ namespace MeltaRo.Utility
             {
                 myConnection.Close(); //Close connection
             }
+            System.Web.HttpContext.Current.Cache.Remove("ShopConfig");       //Delete Cache
             return result;
 
         }
