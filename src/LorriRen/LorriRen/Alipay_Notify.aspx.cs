@@ -21,7 +21,7 @@ namespace MeltaRo.WebUI
         {
             if (!IsPostBack)
             {
-                OrderDetails od = orderDB.GetOrderDetails(orderDB.GetOrderID(Request.QueryString["out_trade_no"]));
+                OrderDetails od = orderDB.GetOrderDetails(orderDB.GetOrderID(Request.Form["out_trade_no"]));
                 PaymentDetails pd = paymentDB.GetPaymentDetails(od.PaymentType);
 
                 string Gateway = "https://www.alipay.com/cooperate/gateway.do?";
@@ -140,6 +140,8 @@ namespace MeltaRo.WebUI
                 {
                     strBuilder.Append(sr.ReadLine());
                 }
+                sr.Close();
+                HttpWResp.Close();
 
                 strResult = strBuilder.ToString();
             }
