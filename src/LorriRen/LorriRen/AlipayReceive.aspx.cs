@@ -45,6 +45,7 @@ namespace MeltaRo.WebUI
                 Stream strm = req.GetResponse().GetResponseStream();
                 StreamReader sr = new StreamReader(strm);
                 strResp = sr.ReadToEnd();
+                sr.Close();
                 if (strAction == "test")//被操作的类型是测试 
                     strResult = "Y"; //返回给支付宝世纪服务器成功信息
                 else if (strAction == "sendOff")

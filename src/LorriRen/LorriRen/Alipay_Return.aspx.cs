@@ -148,6 +148,8 @@ namespace MeltaRo.WebUI
                 {
                     strBuilder.Append(sr.ReadLine());
                 }
+                sr.Close();
+                HttpWResp.Close();
 
                 strResult = strBuilder.ToString();
             }
