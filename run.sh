@@ -2,8 +2,8 @@
 # Starts the shop at http://127.0.0.1:PORT/ (default 8080): builds it, makes src/App_Data/MeltaRo.db from
 # src/App_Data/MeltaRo.sql when the database is missing (or anew with "fresh"), then runs
 # mono-fastcgi-server4 behind nginx-light, both on 127.0.0.1 only, with the stand-in for the outside servers
-# (stubs/Outside: the SMTP sink writing mails to src/App_Data/Mail/, and the plain-http outside services,
-# reached through http_proxy), and stops them all on Ctrl-C.
+# (stubs/Outside: the SMTP sink writing mails to src/App_Data/Mail/, and the outside services, reached through
+# http_proxy; https ones with a certificate made here that only this mono trusts), and stops them all on Ctrl-C.
 # Usage: ./run.sh [port] [fresh]
 set -e
 cd "$(dirname "$0")"
@@ -60,9 +60,14 @@ http {
 }
 CONF
 
-python3 stubs/Outside/outside.py $SMTP $OUTSIDE "$ROOT/App_Data/Mail" &
+# the stand-in's certificate for the https outside hosts, trusted by the shop's mono only (a HOME of its own)
+openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=www.alipay.com -addext subjectAltName=DNS:www.alipay.com \
+    -keyout "$TMP/key.pem" -out "$TMP/cert.pem" 2>/dev/null
+mkdir "$TMP/home"
+HOME=$TMP/home cert-sync --quiet --user "$TMP/cert.pem"
+python3 stubs/Outside/outside.py $SMTP $OUTSIDE "$ROOT/App_Data/Mail" "$TMP/cert.pem" "$TMP/key.pem" &
 STANDIN=$!
-http_proxy=http://127.0.0.1:$OUTSIDE no_proxy=127.0.0.1,localhost \
+HOME=$TMP/home http_proxy=http://127.0.0.1:$OUTSIDE no_proxy=127.0.0.1,localhost \
     fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:$FCGI /printlog=false &
 MONO=$!
 nginx -p "$TMP" -c "$TMP/nginx.conf" &

@@ -9,10 +9,12 @@
         handler answer 502.
         Alipay's verification calls answer "false" (not paid) for every notify id but those
         marked paid by a POST to this server's own address: /mark?notify_id=ID (tests do it).
+ https: mono sends an https call through the proxy as a CONNECT; the stand-in speaks TLS with the
+        certificate run.sh makes (and has mono trust) and answers from the same HOSTS.
 
-Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER   (both bound to 127.0.0.1)
+Usage: outside.py SMTP_PORT HTTP_PORT MAIL_FOLDER CERT KEY   (both bound to 127.0.0.1)
 """
-import os, socketserver, sys, threading, time
+import os, socketserver, ssl, sys, threading, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, urlsplit
 from xml.sax.saxutils import escape
@@ -88,8 +90,7 @@ def alipay_verify(handler, url, body):
     return 200, "text/plain", "true" if ids and ids[0] in PAID else "false"
 
 
-# the shop asks www.alipay.com over https, which reaches no stand-in (the README says so); only a plain-http
-# call to it would be answered here
+# the shop asks www.alipay.com over https (through CONNECT) and notify.alipay.com over plain http
 HOSTS["www.alipay.com"] = HOSTS["notify.alipay.com"] = alipay_verify
 
 
@@ -133,12 +134,23 @@ class Http(BaseHTTPRequestHandler):
 
     do_GET = do_POST = answer
 
+    def do_CONNECT(self):
+        """An https call: TLS on the tunnel, then its requests are answered as plain-http ones."""
+        self.send_response(200, "Connection established")
+        self.end_headers()
+        self.connection = TLS.wrap_socket(self.connection, server_side=True)
+        self.rfile = self.connection.makefile("rb")
+        self.wfile = self.connection.makefile("wb")
+        self.handle()
+
     def log_message(self, *args):
         pass
 
 
 if __name__ == "__main__":
     os.makedirs(MAIL, exist_ok=True)
+    TLS = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+    TLS.load_cert_chain(sys.argv[4], sys.argv[5])
     socketserver.ThreadingTCPServer.allow_reuse_address = True
     smtp = socketserver.ThreadingTCPServer(("127.0.0.1", int(sys.argv[1])), Smtp)
     threading.Thread(target=smtp.serve_forever, daemon=True).start()

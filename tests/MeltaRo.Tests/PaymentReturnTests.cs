@@ -85,29 +85,32 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
-        public async Task AlipayNotifyIsNeverVerifiedOverHttpsTheLegacyNotifyAsksTheStandIn()
+        public async Task AlipayNotifySignedRightWithANotifyIdHeldPaidMarksTheOrderPaid()
         {
             var (id, no) = Order(2, "seller@x|2088", "akey");
             var fields = new Dictionary<string, string> { { "notify_id", "n" + no }, { "out_trade_no", no }, { "total_fee", "12.50" }, { "trade_status", "TRADE_FINISHED" } };
             fields["sign"] = Md5("notify_id=n" + no + "&out_trade_no=" + no + "&total_fee=12.50&trade_status=TRADE_FINISHED" + "akey").ToLower();
             fields["sign_type"] = "MD5";
+            var wrongSign = new Dictionary<string, string>(fields) { ["sign"] = new string('0', 32) };
             using (var client = new HttpClient())
             {
+                // Alipay posts to the plain notify_url; notify_verify goes to https://www.alipay.com, answered by the stand-in
+                Func<Dictionary<string, string>, Task<string>> notify = async f =>
+                {
+                    (await client.PostAsync(site.BaseUrl + "Alipay_Notify.aspx", new FormUrlEncodedContent(f))).EnsureSuccessStatusCode();
+                    return Paid("OrderComplete.aspx?orderID=" + id);
+                };
+                Assert.Equal("unpaid", await notify(fields));
                 (await client.PostAsync(site.OutsideUrl + "mark?notify_id=n" + no, null)).EnsureSuccessStatusCode();
-                // notify_verify goes to https://www.alipay.com, which no stand-in answers here: even a notify id held paid is not verified
-                (await client.PostAsync(site.BaseUrl + "Alipay_Notify.aspx?out_trade_no=" + no, new FormUrlEncodedContent(fields))).EnsureSuccessStatusCode();
-                Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + id));
-                Assert.Contains("支付失败", site.NewBrowser().Get("Alipay_Return.aspx?" + await new FormUrlEncodedContent(fields).ReadAsStringAsync()));
+                Assert.Equal("unpaid", await notify(wrongSign));
+                Assert.Equal("paid", await notify(fields));
+                Assert.Contains("支付成功", site.NewBrowser().Get("Alipay_Return.aspx?" + await new FormUrlEncodedContent(fields).ReadAsStringAsync()));
             }
-            // the legacy notification asks notify.alipay.com over plain http: the stand-in answers "false" (not marked),
-            // which the page takes as it takes "true"
+            // the legacy notification asks notify.alipay.com over plain http, and answers call after call
             string legacy = "AlipayReceive.aspx?msg_id=m" + no + "&order_no=" + no + "&gross=12.50&buyer_email=b&buyer_name=b&buyer_address=a&buyer_zipcode=1"
-                + "&buyer_tel=1&buyer_mobile=1&date=20250101&ac=1&action=";
+                + "&buyer_tel=1&buyer_mobile=1&date=20250101&ac=1&action=unknown";
             var b = site.NewBrowser();
-            Assert.Equal("Error", b.Get(legacy + "unknown"));
-            Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + id));
-            Assert.Equal("Y", b.Get(legacy + "sendOff"));
-            Assert.Equal("paid", Paid("OrderComplete.aspx?orderID=" + id));
+            for (int i = 0; i < 20; i++) Assert.Equal("Error", b.Get(legacy));
         }
     }
 }
