@@ -48,7 +48,7 @@ http {
         rewrite ^/actions\.aspx$ /Actions.aspx last;
         rewrite ^/Admin/Ad\.aspx$ /Admin/AD.aspx last;
         rewrite ^/Admin/main\.aspx$ /Admin/Main.aspx last;
-        rewrite ^/Images/(.*)$ /images/$1 last;
+        rewrite ^/Images/(.*)$ /images/\$1 last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";
