@@ -126,12 +126,12 @@ namespace MeltaRo.WebUI
                     EmailDetails emailConfig = emailDB.GetEmailDetails(3);
                     try
                     {
-                        WebUtils.SendEMail(Request.QueryString["BEmail"],GetResourceString("OrderInfo"),emailConfig.Centent.Replace("[OrderNumber]",order.GetOrderNo(OrderID)).Replace("[Pay]",String.Format("{0:f}",(details.TotalPrice-details.AdvancePayment))).Replace("[Order]",sb.ToString()));
+                        WebUtils.SendEMail(Request.QueryString["BEmail"],GetResourceString("OrderInfo"),emailConfig.Centent.Replace("[OrderNumber]",details.OrderNo).Replace("[Pay]",String.Format("{0:f}",(details.TotalPrice-details.AdvancePayment))).Replace("[Order]",sb.ToString()));
                     }
                     catch{}
                     try
                     {
-                        WebUtils.SendEMail(sysConfig.Email,GetResourceString("OrderInfo"),emailConfig.Centent.Replace("[OrderNumber]",order.GetOrderNo(OrderID)).Replace("[Pay]",String.Format("{0:f}",(details.TotalPrice-details.AdvancePayment))).Replace("[Order]",sb.ToString()));
+                        WebUtils.SendEMail(sysConfig.Email,GetResourceString("OrderInfo"),emailConfig.Centent.Replace("[OrderNumber]",details.OrderNo).Replace("[Pay]",String.Format("{0:f}",(details.TotalPrice-details.AdvancePayment))).Replace("[Order]",sb.ToString()));
                     }
                     catch{}
                     break;
