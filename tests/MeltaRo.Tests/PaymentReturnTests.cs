@@ -106,11 +106,15 @@ namespace MeltaRo.Tests
                 Assert.Equal("paid", await notify(fields));
                 Assert.Contains("支付成功", site.NewBrowser().Get("Alipay_Return.aspx?" + await new FormUrlEncodedContent(fields).ReadAsStringAsync()));
             }
-            // the legacy notification asks notify.alipay.com over plain http, and answers call after call
-            string legacy = "AlipayReceive.aspx?msg_id=m" + no + "&order_no=" + no + "&gross=12.50&buyer_email=b&buyer_name=b&buyer_address=a&buyer_zipcode=1"
-                + "&buyer_tel=1&buyer_mobile=1&date=20250101&ac=1&action=unknown";
+            // the legacy notification asks notify.alipay.com over plain http, answers call after call, and sendOff sets paid
+            var (legacyId, legacyNo) = Order(2, "seller@x|2088", "akey");
+            string legacy = "AlipayReceive.aspx?msg_id=m" + legacyNo + "&order_no=" + legacyNo + "&gross=12.50&buyer_email=b&buyer_name=b&buyer_address=a&buyer_zipcode=1"
+                + "&buyer_tel=1&buyer_mobile=1&date=20250101&ac=1&action=";
             var b = site.NewBrowser();
-            for (int i = 0; i < 20; i++) Assert.Equal("Error", b.Get(legacy));
+            for (int i = 0; i < 20; i++) Assert.Equal("Error", b.Get(legacy + "unknown"));
+            Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + legacyId));
+            Assert.Equal("Y", b.Get(legacy + "sendOff"));
+            Assert.Equal("paid", Paid("OrderComplete.aspx?orderID=" + legacyId));
         }
     }
 }
