@@ -99,6 +99,17 @@ namespace MeltaRo.Tests
             return this;
         }
 
+        /// <summary>Logs in as an administrator (Flag 1) holding only the given rights (Admin.Power, comma-separated),
+        /// made on first use as a member of that name with the password admin.</summary>
+        public Browser LimitedAdminLogin(string name, string power)
+        {
+            Db.SiteSql("INSERT INTO Member ([Name], [Password], Email) SELECT '" + name + "', '7a57a5a743894a0e', '" + name + "@meltaro.example' WHERE NOT EXISTS (SELECT 1 FROM Member WHERE [Name] = '" + name + "');" +
+                "DELETE FROM Admin WHERE MemberID = (SELECT MemberID FROM Member WHERE [Name] = '" + name + "');" +
+                "INSERT INTO Admin (MemberID, Flag, Power) SELECT MemberID, 1, '" + power + "' FROM Member WHERE [Name] = '" + name + "';");
+            Post("AdminLogin.aspx", new Dictionary<string, string> { { "txtName", name }, { "txtPass", "admin" }, { "logincode", LoginCode() }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            return this;
+        }
+
         /// <summary>Logs in as a member at /Login.aspx.</summary>
         public Browser Login(string name, string password)
         {
@@ -183,6 +194,18 @@ namespace MeltaRo.Tests
                 while (!File.Exists(Path.Combine(dir.FullName, "MeltaRo.csproj"))) dir = dir.Parent;
                 return dir.FullName;
             }
+        }
+
+        /// <summary>Runs SQL on the site's database (src/App_Data/MeltaRo.db) with sqlite3; answers what it prints.</summary>
+        public static string SiteSql(string sql)
+        {
+            var p = Process.Start(new ProcessStartInfo("sqlite3", "-cmd \".timeout 10000\" \"" + Path.Combine(RepoRoot, "src/App_Data/MeltaRo.db") + "\"")
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            p.StandardInput.Write(sql);
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output.Trim();
         }
 
         public static void Fresh()
