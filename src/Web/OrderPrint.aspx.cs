@@ -91,12 +91,12 @@ namespace MeltaRo.WebUI
                             string payment_type = "1";
                             string price = order.TotalPrice.ToString("0.00");
                             string logistics_type = "1";
-                            string show_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
+                            string show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
                             string mykey = payment.UserID.Split('|')[0].ToString();
                             string privatekey = payment.PrivateKey;
-                            string return_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                            string return_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
 
-                            string notify_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                            string notify_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
 
                             string encoding = "utf-8";
                             string method = "POST";
@@ -121,7 +121,7 @@ namespace MeltaRo.WebUI
                             string date_number = dt.ToString("yyyyMMdd", DateTimeFormatInfo.InvariantInfo);
                             string out_trade_no1 = dt.ToString("HHmmss", DateTimeFormatInfo.InvariantInfo);
                             string service_order = date_number + "-" + userID + "-" + out_trade_no1;
-                            string successnotifyURL = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
+                            string successnotifyURL = Request.Url.GetLeftPart(UriPartial.Authority) + "/ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
 
                             string orderPayTotalPrice = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
                             string currency = "0";
@@ -152,8 +152,8 @@ namespace MeltaRo.WebUI
                             payUrl += "<input type=hidden name=item_name value=orderNo:" + order.OrderNo + ">";
                             payUrl += "<input type=hidden name=quantity value=1>";
                             payUrl += "<input type=hidden name=amount value=" + paypalTotalPrice + ">";
-                            payUrl += "<input type=hidden name=return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/OrderComplete.aspx?orderID=" + order.OrderID + ">";
-                            payUrl += "<input type=hidden name=cancel_return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/default.aspx>";
+                            payUrl += "<input type=hidden name=return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/OrderComplete.aspx?orderID=" + order.OrderID + ">";
+                            payUrl += "<input type=hidden name=cancel_return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/default.aspx>";
                             payUrl += "<input type=hidden name=first_name value=" + order.BuyerName + ">";
                             payUrl += "<input type=hidden name=address1 value=" + order.BuyerAddress + ">";
                             payUrl += "<input type=hidden name=shipping value=" + string.Format("{0:f}",order.ShipPrice) + ">";
@@ -175,7 +175,7 @@ namespace MeltaRo.WebUI
                             string date_number1 = dt1.ToString("yyyyMMdd", DateTimeFormatInfo.InvariantInfo);
                             string out_trade_no2 = dt1.ToString("HHmmss", DateTimeFormatInfo.InvariantInfo);
                             string service_order1 = date_number1 + "-" + userID1 + "-" + out_trade_no2;
-                            string successnotifyURL1 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
+                            string successnotifyURL1 = Request.Url.GetLeftPart(UriPartial.Authority) + "/ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
 
                             string orderPayTotalPrice1 = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
                             string currency1 = "0";
@@ -211,7 +211,7 @@ namespace MeltaRo.WebUI
                             string amm = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
                             string currencymark = "1";
                             string paytype = "2";
-                            string strNotifyUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";
+                            string strNotifyUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";
                             string pm = System.Web.HttpUtility.UrlEncode(order.BuyerName, System.Text.Encoding.GetEncoding("GB2312"));
                             string cif = "";
                             string mp = "";
@@ -257,7 +257,7 @@ namespace MeltaRo.WebUI
                             string p5_Pid = order.OrderNo;
                             string p8_Url = "";
                             string p9_SAF = "";
-                            string pb_ServerNotifyUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
+                            string pb_ServerNotifyUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
                             string p7_Ver = "0";
                             string pa_MP = "";
                             string html = Buy.CreateForm(p2_Order, productcat, "", p3_Amt, p4_Cur, p5_Pid, pd_FrpId, pa_MP, pb_ServerNotifyUrl, p9_SAF, "", "", "frmPay");
@@ -277,7 +277,7 @@ namespace MeltaRo.WebUI
                             string chk_value = payment.PrivateKey;
                             string strOrderNo = order.OrderNo;
                             string strAmount = string.Format("{0:F}", (order.TotalPrice - order.AdvancePayment));
-                            string strNotifyUrl1 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "OrderReturnBy.aspx";
+                            string strNotifyUrl1 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "OrderReturnBy.aspx";
                             string billDate = System.DateTime.Now.ToString("yyyyMMdd");
 
                             string para = sp_billno + strOrderNo + strAmount + chk_value;
@@ -355,7 +355,7 @@ namespace MeltaRo.WebUI
                             long money =long.Parse(moneys.ToString());
                             m.Total_fee = money;
                             m.Attach = "订单："+order.OrderNo+"的费用";
-                            m.ReturnURL = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+                            m.ReturnURL = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
 
                             string url = "";
                             if (!m.GetPayUrl(out url))
@@ -379,11 +379,11 @@ namespace MeltaRo.WebUI
                             string body11 = "订单："+order.OrderNo+"的费用";
                             string price11 = order.TotalPrice.ToString("0.00");
                             string logistics_type11 = "15";
-                            string show_url11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
+                            string show_url11 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
                             string mykey11 = payment.UserID.Split('|')[0].ToString();
                             string privatekey11 = payment.PrivateKey;
-                            string return_url11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
-                            string notify_url11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                            string return_url11 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                            string notify_url11 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
 
 
                             AliPayFlower alipFlower = new AliPayFlower();

@@ -412,7 +412,7 @@ namespace MeltaRo.WebUI
                 string _service = isInland ? "create_flower_direct_pay_by_user" : "trade_create_by_buyer";
                 string _partner = pad.UserID.Split('|')[1].ToString();
                 string _sign_type = "MD5"; 
-                string _notify_url = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
+                string _notify_url = this.Request.Url.GetLeftPart(UriPartial.Authority) + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
                 string _memberid = pad.UserID.Split('|')[0].ToString();
                 string _key = pad.PrivateKey;
 
@@ -423,8 +423,8 @@ namespace MeltaRo.WebUI
                 string _total_fee = o.TotalPrice.ToString("0.00");
 
                 //1.与支付宝有关的信息
-                string _return_url = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
-                string _notifyserver_url = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                string _return_url = this.Request.Url.GetLeftPart(UriPartial.Authority) + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                string _notifyserver_url = this.Request.Url.GetLeftPart(UriPartial.Authority) + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
 
                 string input_charset = "utf-8";
                 string schame = "POST";//接受方式

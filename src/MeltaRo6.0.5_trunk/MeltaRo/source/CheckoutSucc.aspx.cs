@@ -81,11 +81,11 @@ namespace MeltaRo.WebUI
              string lb_quantity="1";
              string lb_price = order.TotalPrice.ToString("0.00");
              string lb_payment_type = "1";
-             string lb_show_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
+             string lb_show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
              string lb_seller_email = payment.UserID.Split('|')[0].ToString();           //卖家email string:30
              string lb_key = payment.PrivateKey;
-             string lb_return_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
-             string lb_notify_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+             string lb_return_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+             string lb_notify_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
              string lb_input_charset="utf-8";        //字符集
              string lb_req_method = "POST";
              string lb_logistics_fee = "0";
@@ -109,7 +109,7 @@ namespace MeltaRo.WebUI
             string datetime2 = dtNow.ToString("HHmmss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
             string strRequestString = datetime1 + "-" + strMrchantAccount + "-" + datetime2;
 
-            string strReturnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
+            string strReturnUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
 						string Order_Amt = string.Format("{0:f}", order.TotalPrice - order.AdvancePayment);
 						
 						string Order_no = "0";
@@ -143,8 +143,8 @@ namespace MeltaRo.WebUI
 						strPayString += "<input type=hidden name=item_name value=orderNo:" + order.OrderNo + ">";
 						strPayString += "<input type=hidden name=quantity value=1>";
 						strPayString += "<input type=hidden name=amount value=" + orderMoney + ">";
-						strPayString += "<input type=hidden name=return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + "OrderComplete.aspx?orderID=" + order.OrderID + ">";
-						strPayString += "<input type=hidden name=cancel_return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + "default.aspx>";
+						strPayString += "<input type=hidden name=return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/" + "OrderComplete.aspx?orderID=" + order.OrderID + ">";
+						strPayString += "<input type=hidden name=cancel_return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/" + "default.aspx>";
 						strPayString += "<input type=hidden name=first_name value=" + order.BuyerName + ">";
 						strPayString += "<input type=hidden name=address1 value=" + order.BuyerAddress + ">";
 						strPayString += "<input type=hidden name=shipping value=" + string.Format("{0:f}", order.ShipPrice) + ">";
@@ -162,7 +162,7 @@ namespace MeltaRo.WebUI
 						string datetime1 = dtNow.ToString("yyyyMMdd", System.Globalization.DateTimeFormatInfo.InvariantInfo);
 						string datetime2 = dtNow.ToString("HHmmss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
 						string strRequestString = datetime1 + "-" + strMrchantAccount + "-" + datetime2;
-						string strReturnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
+						string strReturnUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx?OrderID=" + order.OrderID.ToString();
 						
 						string Order_no = "0";
 						string plaintext = Order_Amt + Order_no + strRequestString + strMrchantAccount + strReturnUrl + payment.PrivateKey;
@@ -190,7 +190,7 @@ namespace MeltaRo.WebUI
 						string amount = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
 						string currency = "1";
 						string isSupportDES="2";
-						string merchant_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";
+						string merchant_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";
 						string pname=System.Web.HttpUtility.UrlEncode(order.BuyerName,System.Text.Encoding.GetEncoding("GB2312"));
 						string commodity_info="";
 						string merchant_param="";
@@ -227,7 +227,7 @@ namespace MeltaRo.WebUI
 						string p5_OrderNo = order.OrderNo;
 						string pd_FrpId = "";
 						string pa_MP = "";
-						string p8_Url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + "CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
+						string p8_Url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + "CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
 						string	p9_SAF = "0";
 						string	pm_Period = "";
 						string	pr_NeedResponse = com.yeepay.Buy.CreateForm(p1_MerId,keyValue,p2_Order,p3_Amt,p4_Cur,p5_OrderNo,pd_FrpId,pa_MP,p8_Url,p9_SAF,pm_Period,"","frmPay");
@@ -242,7 +242,7 @@ namespace MeltaRo.WebUI
 						string keyValue= payment.PrivateKey;
 						string billNo = order.OrderNo;
 						string amount = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
-						string backUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "OrderReturnBy.aspx";
+						string backUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "OrderReturnBy.aspx";
 					
 						string strDate = System.DateTime.Now.ToString("yyyyMMdd");
 						string Remark="";
@@ -297,7 +297,7 @@ namespace MeltaRo.WebUI
              long totalFee = long.Parse(dblTotalPrice.ToString()); 
              md5pay.Total_fee = totalFee;
              md5pay.Attach = "订单：" + order.OrderNo + "的费用"; 
-             md5pay.ReturnURL ="http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+             md5pay.ReturnURL =Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
              string sPayURL = "";
              if (md5pay.GetPayUrl(out sPayURL))
              {
@@ -318,11 +318,11 @@ namespace MeltaRo.WebUI
             string lf_body = "订单：" + order.OrderNo + "的费用";
             string lf_quantity = "15";
             string lf_price = order.TotalPrice.ToString("0.00");
-            string lf_show_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
+            string lf_show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
             string lf_seller_email = payment.UserID.Split('|')[0].ToString();           //卖家email string:30
             string lf_key = payment.PrivateKey;
-            string lf_return_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
-            string lf_notify_url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+            string lf_return_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+            string lf_notify_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
             Utility.AliPayFlower aliPayFlower = new Utility.AliPayFlower();
             string lf_url_all = aliPayFlower.CreatUrl(lf_url, lf_service, lf_partner, lf_sign_type, lf_out_trade_no, lf_subjiect, lf_body, lf_quantity, lf_price, lf_show_url, lf_seller_email, lf_key, lf_return_url, lf_notify_url);
             ltrPayment.Text = "<form id=frmPay name=frmPay method=post action=" + lf_url_all + "></form>";
@@ -352,7 +352,7 @@ namespace MeltaRo.WebUI
               md5pay.Transport_fee = 0;
               md5pay.Mch_vno = "1122334455";
               md5pay.Key = payment.PrivateKey;
-              md5pay.mch_Returl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+              md5pay.mch_Returl = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
              
               string sPayURL_med = "";
               string js_window = "<script language='javascript'>";
