@@ -89,7 +89,7 @@ namespace MeltaRo.WebUI
                             string subject = "订单："+order.OrderNo+"的费用";
                             string body = "订单："+order.OrderNo+"的费用";
                             string payment_type = "1";
-                            string price = order.TotalPrice.ToString("0.00");
+                            string price = (order.TotalPrice - order.AdvancePayment).ToString("0.00");
                             string logistics_type = "1";
                             string show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
                             string mykey = payment.UserID.Split('|')[0].ToString();
@@ -377,8 +377,8 @@ namespace MeltaRo.WebUI
                             string _input_charset11 = "MD5";
                             string subject11 = "订单："+order.OrderNo+"的费用";
                             string body11 = "订单："+order.OrderNo+"的费用";
-                            string price11 = order.TotalPrice.ToString("0.00");
-                            string logistics_type11 = "15";
+                            string price11 = (order.TotalPrice - order.AdvancePayment).ToString("0.00");
+                            string logistics_type11 = "1";
                             string show_url11 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
                             string mykey11 = payment.UserID.Split('|')[0].ToString();
                             string privatekey11 = payment.PrivateKey;

@@ -419,7 +419,7 @@ namespace MeltaRo.WebUI
                 //商品信息
                 string _subject = "订单：" + o.OrderNo + "的费用";
                 string _body = "订单：" + o.OrderNo + "的费用";
-                string _transport_type = isInland ? "15" : "1";
+                string _transport_type = "1";
                 string _total_fee = o.TotalPrice.ToString("0.00");
 
                 //1.与支付宝有关的信息

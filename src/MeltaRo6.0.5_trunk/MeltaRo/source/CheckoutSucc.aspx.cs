@@ -79,7 +79,7 @@ namespace MeltaRo.WebUI
              string lb_subjiect = "订单：" + order.OrderNo + "的费用";
              string lb_body = "订单：" + order.OrderNo + "的费用";
              string lb_quantity="1";
-             string lb_price = order.TotalPrice.ToString("0.00");
+             string lb_price = (order.TotalPrice - order.AdvancePayment).ToString("0.00");
              string lb_payment_type = "1";
              string lb_show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
              string lb_seller_email = payment.UserID.Split('|')[0].ToString();           //卖家email string:30
@@ -316,8 +316,8 @@ namespace MeltaRo.WebUI
             string lf_sign_type = "MD5";
             string lf_subjiect = "订单：" + order.OrderNo + "的费用";
             string lf_body = "订单：" + order.OrderNo + "的费用";
-            string lf_quantity = "15";
-            string lf_price = order.TotalPrice.ToString("0.00");
+            string lf_quantity = "1";
+            string lf_price = (order.TotalPrice - order.AdvancePayment).ToString("0.00");
             string lf_show_url = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"];
             string lf_seller_email = payment.UserID.Split('|')[0].ToString();           //卖家email string:30
             string lf_key = payment.PrivateKey;
