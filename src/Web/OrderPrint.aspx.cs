@@ -154,8 +154,8 @@ namespace MeltaRo.WebUI
                             payUrl += "<input type=hidden name=amount value=" + paypalTotalPrice + ">";
                             payUrl += "<input type=hidden name=return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/OrderComplete.aspx?orderID=" + order.OrderID + ">";
                             payUrl += "<input type=hidden name=cancel_return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/default.aspx>";
-                            payUrl += "<input type=hidden name=first_name value=" + order.BuyerName + ">";
-                            payUrl += "<input type=hidden name=address1 value=" + order.BuyerAddress + ">";
+                            payUrl += "<input type=hidden name=first_name value='" + System.Web.HttpUtility.HtmlEncode(order.BuyerName) + "'>";
+                            payUrl += "<input type=hidden name=address1 value='" + System.Web.HttpUtility.HtmlEncode(order.BuyerAddress) + "'>";
                             payUrl += "<input type=hidden name=shipping value=" + string.Format("{0:f}",order.ShipPrice) + ">";
                             payUrl += "</form>";
 

@@ -145,8 +145,8 @@ namespace MeltaRo.WebUI
 						strPayString += "<input type=hidden name=amount value=" + orderMoney + ">";
 						strPayString += "<input type=hidden name=return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/" + "OrderComplete.aspx?orderID=" + order.OrderID + ">";
 						strPayString += "<input type=hidden name=cancel_return value=" + Request.Url.GetLeftPart(UriPartial.Authority) + "/" + "default.aspx>";
-						strPayString += "<input type=hidden name=first_name value=" + order.BuyerName + ">";
-						strPayString += "<input type=hidden name=address1 value=" + order.BuyerAddress + ">";
+						strPayString += "<input type=hidden name=first_name value='" + System.Web.HttpUtility.HtmlEncode(order.BuyerName) + "'>";
+						strPayString += "<input type=hidden name=address1 value='" + System.Web.HttpUtility.HtmlEncode(order.BuyerAddress) + "'>";
 						strPayString += "<input type=hidden name=shipping value=" + string.Format("{0:f}", order.ShipPrice) + ">";
 						strPayString += "</form>";
             ltrPayment.Text = strPayString;
@@ -446,6 +446,12 @@ namespace MeltaRo.WebUI
       Utility.OrderDB orderDB = new Utility.OrderDB();
       int orderID = int.Parse(Request.QueryString["OrderID"]);
       order = orderDB.GetOrderDetails(orderID);
+      if (WebUtils.CurrentUser == null || order.MemberID != WebUtils.CurrentUser.MemberID)
+      {
+        Response.Write(WebUtils.ShowMsg(GetResourceString("MsgPleaseSignInFirst")));
+        Response.Write(WebUtils.CloseWindow());
+        return;
+      }
 
       PayPal.Web.Controls.CartItem CartItem_Obj = new PayPal.Web.Controls.CartItem();
       CartItem_Obj.ItemName = "OrderNo:" + order.OrderNo;
