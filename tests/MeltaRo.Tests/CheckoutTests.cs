@@ -132,6 +132,32 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void GatewayFormsCarryWhatIsLeftToPayAndGoOnlyToTheBuyer()
+        {
+            string name = NewMember();
+            var b = site.NewBrowser().Login(name, "admin");
+            // 100.00 of which 30.00 was paid in advance, by the seed's payment methods 2 Alipay, 11 Alipay flower, 4 PayPal
+            Func<string, string> order = payment => Sql("INSERT INTO Orders (OrderNo, MemberID, BuyerName, BuyerAddress, TotalPrice, AdvancePayment, ShipPrice, PaymentType, ShippingType)"
+                + " SELECT '" + Unique("A") + "', MemberID, 'Li Si', 'Road 1 <b>', 100, 30, 10, " + payment + ", 1 FROM Member WHERE Name = '" + name + "'; SELECT last_insert_rowid();");
+            string alipay = order("2"), flower = order("11"), paypal = order("4");
+            foreach (string page in new[] { "CheckoutSucc.aspx?OrderID=", "OrderPrint.aspx?OrderID=" })
+            {
+                Assert.Contains("&price=70.00&quantity=1&", b.Get(page + alipay));
+                Assert.Contains("&price=70.00&quantity=1&", b.Get(page + flower));
+                Assert.Contains("name=first_name value='Li Si'><input type=hidden name=address1 value='Road 1 &lt;b&gt;'>", b.Get(page + paypal));
+            }
+
+            // the PayPal button pressed once the buyer's session has ended, then by the buyer
+            var guest = site.NewBrowser();
+            guest.Html = b.Html;
+            guest.PostBack("CheckoutSucc.aspx?OrderID=" + paypal, new Dictionary<string, string> { { "UploadCompleteCartButton1", "PayPal" } });
+            Assert.Contains("alert('请先登录')", guest.Html);
+            b.Get("CheckoutSucc.aspx?OrderID=" + paypal);
+            b.PostBack("CheckoutSucc.aspx?OrderID=" + paypal, new Dictionary<string, string> { { "UploadCompleteCartButton1", "PayPal" } });
+            Assert.Contains("name=\"amount_1\" value=\"70.00\"", b.Html);
+        }
+
+        [Fact]
         public async Task ShopperBuysOneProductDirectlyWithAlipay()
         {
             string payment = AlipayPayment();
@@ -141,17 +167,20 @@ namespace MeltaRo.Tests
 
             // the page sends the shopper on to Alipay: read where, without following
             string page = "AliPay.aspx?pid=" + NewProduct(), receiver = Unique("Zhao");
+            foreach (string settings in new[] { "0|", "1|a|b" })   // the seed's Alipay settings, then three parts: the flower gateway
             using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }))
             {
+                Sql("UPDATE Config SET AliPaySettings = '" + settings + "';");
                 var form = Order(receiver, payment);
                 foreach (Match m in Regex.Matches(await client.GetStringAsync(site.BaseUrl + page), "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                     form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
                 string location = (await client.PostAsync(site.BaseUrl + page, new FormUrlEncodedContent(form))).Headers.Location.ToString();
                 Assert.StartsWith("https://www.alipay.com/cooperate/gateway.do?", location);
-                Assert.Contains("service=trade_create_by_buyer", location);
-                Assert.Contains("price=35.60", location); // 25.00 + shipping 10+W*2 at W = 300/1000
+                Assert.Contains(settings == "0|" ? "service=trade_create_by_buyer" : "service=create_flower_direct_pay_by_user", location);
+                Assert.Contains("&price=35.60&quantity=1&", location); // 25.00 + shipping 10+W*2 at W = 300/1000, once
             }
-            Assert.Equal("0|1", Sql("SELECT MemberID, Quantity FROM Orders WHERE ReceiverName = '" + receiver + "';"));
+            Sql("UPDATE Config SET AliPaySettings = '0|';");
+            Assert.Equal("0|1\n0|1", Sql("SELECT MemberID, Quantity FROM Orders WHERE ReceiverName = '" + receiver + "';"));
         }
 
         [Fact]
