@@ -73,6 +73,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
 			}
 
 			if (Request.QueryString["MemberID"] != null
@@ -81,6 +82,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				Response.Write(WebUtils.ShowMsg("您没有权限修改超级管理员的资料"));
 				Response.Write(WebUtils.Redirect("Member.aspx"));
+				Response.End();
 			}
 
 			if (!IsPostBack)

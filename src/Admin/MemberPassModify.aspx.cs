@@ -63,6 +63,12 @@ namespace MeltaRo.WebUI.Admin
 			if (WebUtils.CurrentUser!=null)
 			{
 				AdminDB adb = new AdminDB();
+				if (adb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("MemberManage")<0)//如果该用户没有访问的权限
+				{
+					Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
+					Response.Write(WebUtils.Redirect("Main.aspx"));
+					return;
+				}
 				if (adb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Flag < 3 && memberDB.GetMemberIDByName(txtMemberName.Text.Trim())==1)
 				{
 					Response.Write(WebUtils.ShowMsg("您没有权限修改超级管理员的密码"));

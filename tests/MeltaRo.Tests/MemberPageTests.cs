@@ -163,6 +163,27 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void AdministratorWithoutTheRightChangesNothing()
+        {
+            Register("unrighted", "pw", "pw");
+            Db.SiteSql("INSERT INTO AdvancePayment (MemberID, AdvancePayment) SELECT MemberID, 5 FROM Member WHERE [Name] = 'unrighted';");
+            const string state = "SELECT [Name], [Password], Email, AdvancePayment FROM Member WHERE [Name] IN ('admin', 'unrighted', 'sneaked');" +
+                "SELECT * FROM MemberGroup; SELECT COUNT(*) FROM AdvancePayment; SELECT COUNT(*) FROM ProductField; SELECT Status FROM Payment WHERE PaymentID = 1;";
+            var before = Db.SiteSql(state);
+            var b = site.NewBrowser().LimitedAdminLogin("unrighted_admin", "");
+            b.Post("Admin/MemberPassModify.aspx", new Dictionary<string, string> { { "txtMemberName", "unrighted" }, { "txtNewPassword", "new" }, { "txtManagerPassword", "admin" }, { "btnSubmit", "修改" } });
+            b.Post("Admin/MemberAdd.aspx", MemberForm("sneaked", "sneaked@example.com"));
+            b.Post("Admin/MemberGroupAdd.aspx", new Dictionary<string, string> { { "txtName", "无权组" }, { "txtDiscount", "10" }, { "btnSave", "保存" } });
+            b.Post("Admin/MemberGroup.aspx", new Dictionary<string, string> { { "__EVENTTARGET", "dgList$ctl01$ctl01" } });
+            b.Post("Admin/AdvancePaymentAdd.aspx", new Dictionary<string, string> { { "txtName", "unrighted" }, { "txtCost", "50" }, { "txtRemark", "" }, { "btnAdd", "添加" } });
+            b.Post("Admin/AdvancePayment.aspx", new Dictionary<string, string> { { "__EVENTTARGET", "dgList$ctl02$ctl00" } });
+            b.Post("Admin/ProductField.aspx", new Dictionary<string, string> { { "txtFieldName", "无权字段" }, { "txtFieldValues", "甲" }, { "newMultiple", "rbNotMultiple" }, { "btnSubmit", "添加" } });
+            b.Get("Admin/Actions.aspx?Action=ChangePaymentStatus&PaymentID=1&Status=" + Db.SiteSql("SELECT Status FROM Payment WHERE PaymentID = 1"));
+            site.NewBrowser().LimitedAdminLogin("member_admin", "MemberManage").Post("Admin/MemberAdd.aspx?MemberID=1", MemberForm("admin", "taken@example.com"));
+            Assert.Equal(before, Db.SiteSql(state));
+        }
+
+        [Fact]
         public void AdministratorEditsAnEmailTemplate()
         {
             var b = site.NewBrowser().AdminLogin();

@@ -46,6 +46,7 @@ namespace MeltaRo.WebUI.Admin
             {
                 Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
                 Response.Write(WebUtils.Redirect("Main.aspx"));
+                Response.End();
             }
             cbAddToAdvSearch.Attributes.Add("onClick", "advsearch()");
             if (!Page.IsPostBack)
