@@ -381,6 +381,44 @@ namespace MeltaRo.Tests
                 File.Delete(Path.Combine(Db.RepoRoot, "src", file));
             }
         }
+
+        [Fact] // issue 26
+        public void AnAdminWithoutTheRightChangesNoContent()
+        {
+            var full = site.NewBrowser().AdminLogin();
+            string n = Unique("Right"), state = "SELECT * FROM Article; SELECT * FROM ArticleCategory; SELECT * FROM Link; SELECT * FROM AD; SELECT * FROM Template; SELECT * FROM Category;";
+            Db.SiteSql("INSERT INTO ArticleCategory (CategoryName, [Type]) VALUES ('" + n + "', 3), ('" + n + "H', 4);" +
+                "INSERT INTO Article (ArticleCategoryID, Title) SELECT ArticleCategoryID, CategoryName || 'A' FROM ArticleCategory WHERE CategoryName LIKE '" + n + "%';" +
+                "INSERT INTO Article (ArticleCategoryID, Title) VALUES (1, '" + n + "B'), (2, '" + n + "P'); INSERT INTO Link ([Name]) VALUES ('" + n + "');" +
+                "INSERT INTO AD (ADID, [Name], AdType) SELECT MAX(ADID) + 1, '" + n + "', 3 FROM AD; INSERT INTO Template ([Name], Folder) VALUES ('" + n + "', 'none'); INSERT INTO Category ([Name]) VALUES ('" + n + "');");
+            string before = Db.SiteSql(state);
+            // the grid's command as the list shows it to the full administrator, posted by another
+            Action<Browser, string, string> command = (who, page, rowText) =>
+            {
+                var m = Regex.Match(Row(full.Get(page), rowText), "__doPostBack\\(&#39;([^&]+)&#39;[^>]*>删除<|name=\"([^\"]+)\" value=\"删除\"");
+                who.Html = full.Html;
+                who.PostBack(page, m.Groups[1].Success ? F("__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", "") : F(m.Groups[2].Value, "删除"));
+            };
+
+            var b = site.NewBrowser().LimitedAdminLogin("catadmin", "ArticleCategory,HelpCategory");
+            Assert.Contains(n, b.Get("Admin/ArticleCategory.aspx"));
+            Assert.DoesNotContain(n + "A", b.Get("Admin/Article.aspx"));     // the category right is not the article right
+            Assert.DoesNotContain(n + "HA", b.Get("Admin/Help.aspx"));
+            Assert.DoesNotContain("\"Help.aspx\"", b.Get("Admin/Left.aspx"));
+            string[] rows = { "Article.aspx", n + "A", "Help.aspx", n + "HA", "Bulletin.aspx", n + "B", "Publication.aspx", n + "P", "Link.aspx", n, "AD.aspx", n, "Template.aspx?Action=Manage", n, "Category.aspx", n };
+            for (int i = 0; i < rows.Length; i += 2) command(b, "Admin/" + rows[i], rows[i + 1]);
+            b.Post("Admin/ArticleAdd.aspx", F("txtName", n, "ddlCategory", Db.SiteSql("SELECT ArticleCategoryID FROM ArticleCategory WHERE CategoryName = '" + n + "'"), "btnSave", "保存"));
+            b.Post("Admin/HelpAdd.aspx", F("txtName", n, "ddlCategory", Db.SiteSql("SELECT ArticleCategoryID FROM ArticleCategory WHERE CategoryName = '" + n + "H'"), "btnSave", "保存"));
+            foreach (string page in new[] { "BulletinAdd.aspx", "PublicationAdd.aspx", "LinkAdd.aspx", "AD.aspx?ADID=0" })
+                b.Post("Admin/" + page, F("txtName", n, "txtUrl", "http://a.example/", "btnSave", "保存"));
+            b.Post("Admin/CategoryAdd.aspx", F("txtName", n, "ddlCategory", "0", "txtProductPageSize", "12", "ynInBar", "0", "ynInNav", "1", "ddlCategories", "0", "btnSave", "保存"));
+
+            var c = site.NewBrowser().LimitedAdminLogin("artadmin", "Article,Help");
+            command(c, "Admin/ArticleCategory.aspx", n);
+            foreach (string page in new[] { "ArticleCategoryAdd.aspx", "HelpCategoryAdd.aspx" })
+                c.Post("Admin/" + page, F("txtName", n, "ynNewWindow", "0", "btnSave", "保存"));
+            Assert.Equal(before, Db.SiteSql(state));
+        }
     }
 
     /// <summary>The rule the category deletions rest on: as with Access, the shop writes while it still reads; and a reader

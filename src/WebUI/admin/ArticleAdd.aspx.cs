@@ -41,10 +41,11 @@ namespace MeltaRo.WebUI.Admin
 			//meltaro v5.0 后台权限检查程序
 			AdminDB admin = new AdminDB();
 			AdminDetails ad = admin.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID);
-			if(ad.Power.IndexOf("Article") < 0)
+			if(("," + ad.Power + ",").IndexOf(",Article,") < 0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
 			}
 
 			if (!IsPostBack)

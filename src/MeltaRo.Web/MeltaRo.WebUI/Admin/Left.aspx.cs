@@ -40,7 +40,7 @@ namespace MeltaRo.WebUI.Admin
 
         public bool IsPowerIncluded(string power)
         {
-            if (admin.Power.IndexOf(power) >= 0)
+            if (("," + admin.Power + ",").IndexOf("," + power + ",") >= 0)
                 return true;
             else
                 return false;

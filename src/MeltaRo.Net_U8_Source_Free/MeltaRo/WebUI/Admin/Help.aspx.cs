@@ -41,7 +41,7 @@ namespace MeltaRo.WebUI.Admin
 			
 			//判断他是否有对该页面的权限
 			AdminDB adminDB=new AdminDB();
-			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Help")<0)
+			if(("," + adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power + ",").IndexOf(",Help,")<0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
