@@ -9,7 +9,7 @@
     <asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="false" DataKeyField="LinkID">
         <Columns>
             <asp:TemplateColumn HeaderText="网站名称">
-                <ItemTemplate><a href="<%# Eval("Url") %>" target="_blank"><%# Eval("Name") %></a></ItemTemplate>
+                <ItemTemplate><a href="<%# HttpUtility.HtmlEncode(Eval("Url").ToString()) %>" target="_blank"><%# Eval("Name") %></a></ItemTemplate>
             </asp:TemplateColumn>
             <asp:TemplateColumn HeaderText="Logo">
                 <ItemTemplate><%# GetLogo(Eval("Url").ToString(), Eval("Logo").ToString()) %></ItemTemplate>

@@ -129,10 +129,11 @@ namespace MeltaRo.Tests
             Assert.True(b.Html.IndexOf(second, StringComparison.Ordinal) < b.Html.IndexOf(first, StringComparison.Ordinal));
 
             string id = Regex.Match(Row(b.Html, first), "LinkAdd\\.aspx\\?LinkID=(\\d+)").Groups[1].Value;
-            b.Post("Admin/LinkAdd.aspx?LinkID=" + id + "&type=", F("txtName", first + "X", "txtUrl", "http://a.example/", "btnSave", "保存"));
+            b.Post("Admin/LinkAdd.aspx?LinkID=" + id + "&type=", F("txtName", first + "X", "txtUrl", "http://a.example/?a=1&b=2", "txtLogo", "/upload/o'brien.gif", "btnSave", "保存"));
             Click(b, "Admin/Link.aspx", second, "删除");
             Assert.DoesNotContain(second, b.Html);
-            Assert.Contains(first + "X", b.Html);
+            Assert.Contains("<a href=\"http://a.example/?a=1&amp;b=2\" target=\"_blank\">" + first + "X", b.Html);
+            Assert.Contains("<a href='http://a.example/?a=1&amp;b=2' target=_blank><img src='/upload/o&#39;brien.gif'", b.Html);
         }
 
         [Fact] // job 47
@@ -315,6 +316,8 @@ namespace MeltaRo.Tests
             form["txtSoftSize"] = "2";
             form["SizeUnit"] = "rbtMB";
             form["rblLicenceType"] = "免费版";
+            form["txtLogo"] = "logo.gif";
+            form["txtImages"] = "shot.gif";
             form["btnSave"] = "保存";
             b.Post("Admin/SoftwareAdd.aspx", form);
             Assert.Contains(Alert("操作成功"), b.Html);
@@ -323,6 +326,23 @@ namespace MeltaRo.Tests
             Assert.Contains("<td>" + category + "</td><td>2048</td>", row);
             string id = Regex.Match(row, "SoftID=(\\d+)").Groups[1].Value;
             Assert.Contains("value=\"" + url + "\"", b.Get("Admin/SoftwareLinks.aspx?sid=" + id + "&num=1"));
+
+            // editing keeps the logo and screenshots; a category opened with the action in lower case offers its parent
+            form = Form(b.Get("Admin/SoftwareAdd.aspx?SoftID=" + id));
+            form["SizeUnit"] = "rbtKB";
+            form["btnSave"] = "保存";
+            b.Post("Admin/SoftwareAdd.aspx?SoftID=" + id, form);
+            Assert.Equal("logo.gif|shot.gif", Db.SiteSql("SELECT Logo, Images FROM SoftInfo WHERE SoftID = " + id));
+            string categoryID = Option(b.Get("Admin/Software.aspx"), category);
+            Assert.DoesNotContain("<option selected=\"selected\" value=\"" + categoryID + "\"", b.Get("Admin/SoftwareCategory.aspx?Action=modify&CategoryID=" + categoryID));
+
+            // deleting the only entry of the last page shows the page before it
+            Db.SiteSql("INSERT INTO SoftInfo (SoftName) VALUES ('" + name + "2')");
+            string list = "Admin/Software.aspx?keyword=" + name + "&PageSize=1";
+            b.Post(list, F("txtPage", "2", "btnJump", "确定"));
+            var delete = Regex.Match(Row(b.Html, "<td>" + name + "</td>"), "__doPostBack\\(&#39;([^&]+)&#39;[^>]*>删除<");
+            b.PostBack(list, F("__EVENTTARGET", delete.Groups[1].Value, "__EVENTARGUMENT", ""));
+            Assert.Contains("<td>" + name + "2</td>", b.Html);
         }
 
         [Fact] // job 58

@@ -73,6 +73,14 @@ namespace MeltaRo.Utility
         /// Software type
         /// </summary>
         public string SoftType;
+        /// <summary>
+        /// Screenshots
+        /// </summary>
+        public string Images;
+        /// <summary>
+        /// Logo
+        /// </summary>
+        public string Logo;
     }
 
     /// <summary>
@@ -121,7 +129,7 @@ namespace MeltaRo.Utility
         public SoftInfoDetails GetSoftInfoDetails(int softID)
         {
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbCommand myCommand = new OleDbCommand("SELECT SoftID,SoftName,SoftVer,Content,CategoryID,SoftSize,SoftFrom,AuthorEmail,RegURL,IsCommend,IsTop,[System],Lang,Rank,LicenceType,SoftType FROM SoftInfo WHERE SoftID = " + softID, myConnection);
+            OleDbCommand myCommand = new OleDbCommand("SELECT SoftID,SoftName,SoftVer,Content,CategoryID,SoftSize,SoftFrom,AuthorEmail,RegURL,IsCommend,IsTop,[System],Lang,Rank,LicenceType,SoftType,Images,Logo FROM SoftInfo WHERE SoftID = " + softID, myConnection);
             myConnection.Open();
             OleDbDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
             SoftInfoDetails result = new SoftInfoDetails();
@@ -143,6 +151,8 @@ namespace MeltaRo.Utility
                 result.Rank = myReader.GetInt32(13);
                 result.LicenceType = myReader.GetString(14);
                 result.SoftType = myReader.GetString(15);
+                result.Images = myReader.GetString(16);
+                result.Logo = myReader.GetString(17);
             }
             myReader.Close();
             return result;

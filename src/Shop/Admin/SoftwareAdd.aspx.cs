@@ -71,6 +71,8 @@ namespace MeltaRo.WebUI.Admin
                     txtAuthorWebsite.Text = softInfo.SoftFrom;
                     txtAuthorEmail.Text = softInfo.AuthorEmail;
                     txtRegisterUrl.Text = softInfo.RegURL;
+                    txtLogo.Text = softInfo.Logo;
+                    txtImages.Text = softInfo.Images;
                     cbxCommend.Checked = softInfo.IsCommend;
                     cbxTop.Checked = softInfo.IsTop;
 

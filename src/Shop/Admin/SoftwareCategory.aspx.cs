@@ -77,7 +77,7 @@ namespace MeltaRo.WebUI.Admin
             if (Request.QueryString["CategoryID"] != null)
             {
                 strCategoryID = Request.QueryString["CategoryID"];
-                if (Request.QueryString["Action"] == "Modify")
+                if (String.Compare(Request.QueryString["Action"], "Modify", true) == 0)
                     strCategoryID = scDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();
             }
 

@@ -73,6 +73,7 @@ namespace MeltaRo.WebUI.Admin
                 dt.Rows.Add(dr);
                 i++;
             }
+            ModemReader.Close();
             for (int c = 0; c < LinkNum - i; c++)
             {
                 DataRow Newdr = dt.NewRow();

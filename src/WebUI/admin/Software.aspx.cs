@@ -185,18 +185,26 @@ namespace MeltaRo.WebUI.Admin
             int softID = int.Parse(dgSoftwareList.DataKeys[e.Item.ItemIndex].ToString());
             SoftInfoDB softDB = new SoftInfoDB();
             softDB.DeleteSoftInfo(softID);
+            if (dgSoftwareList.Items.Count == 1 && dgSoftwareList.CurrentPageIndex > 0 && dgSoftwareList.CurrentPageIndex == dgSoftwareList.PageCount - 1)
+                dgSoftwareList.CurrentPageIndex--;
             SearchSoftware();
         }
 
         private void btnDelete_Click(object sender, EventArgs e)
         {
             SoftInfoDB softDB = new SoftInfoDB();
+            int deleted = 0;
             for (int i = 0; i < dgSoftwareList.Items.Count; i++)
             {
                 CheckBox chkItem = (CheckBox)dgSoftwareList.Items[i].FindControl("chkItem");
                 if (chkItem.Checked)
+                {
                     softDB.DeleteSoftInfo(int.Parse(dgSoftwareList.DataKeys[i].ToString()));
+                    deleted++;
+                }
             }
+            if (deleted == dgSoftwareList.Items.Count && dgSoftwareList.CurrentPageIndex > 0 && dgSoftwareList.CurrentPageIndex == dgSoftwareList.PageCount - 1)
+                dgSoftwareList.CurrentPageIndex--;
             SearchSoftware();
         }
 

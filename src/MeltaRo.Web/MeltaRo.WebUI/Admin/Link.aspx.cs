@@ -82,7 +82,7 @@ namespace MeltaRo.WebUI.Admin
         {
             String str="";
             if (logo != "")
-                str = "<a href='" + url + "' target=_blank><img src='" + logo + "' border='0'></a>";
+                str = "<a href='" + HttpUtility.HtmlEncode(url) + "' target=_blank><img src='" + HttpUtility.HtmlEncode(logo) + "' border='0'></a>";
             return str;
         }
         #region Web 窗体设计器生成的代码
