@@ -79,6 +79,8 @@ namespace MeltaRo.WebUI
                     OrderDB order = new OrderDB();
                     //获取订单信息
                     OrderDetails details = order.GetOrderDetails(OrderID);
+                    if (System.Configuration.ConfigurationSettings.AppSettings["OrderByMember"] == "1" && (WebUtils.CurrentUser == null || details.MemberID != WebUtils.CurrentUser.MemberID))
+                        break;
                     ConfigDB sysDB = new ConfigDB();
                     ConfigDetails sysConfig = sysDB.GetSystemConfig();
 

@@ -254,6 +254,11 @@ namespace MeltaRo.WebUI
 		#endregion
 		private void btnSent_Click(object sender, System.EventArgs e)
 		{
+			if (ConfigurationSettings.AppSettings["OrderByMember"] == "1" && new Utility.OrderDB().GetOrderDetails(int.Parse(Request.QueryString["OrderID"])).MemberID != WebUtils.CurrentUser.MemberID)
+			{
+				Response.Write(WebUtils.ShowMsg(GetResourceString("MsgPleaseSignInFirst")));
+				return;
+			}
 			Utility.OrderReviewDB or = new Utility.OrderReviewDB();
 			or.AddOrderReview(int.Parse(Request.QueryString["OrderID"]),txtContent.Text,"",
 				int.Parse(Request.QueryString["type"]),System.DateTime.Now,Request.ServerVariables["REMOTE_ADDR"]);

@@ -129,6 +129,9 @@ namespace MeltaRo.Tests
             other.Get("CheckoutSucc.aspx?OrderID=" + orderID);
             Assert.Contains("alert('请先登录')", other.Html);
             Assert.DoesNotContain("Li Si", other.Html);
+            int mails = Directory.GetFiles(Path.Combine(Db.RepoRoot, "src/App_Data/Mail")).Length;
+            other.Get("Actions.aspx?action=SendOrderEmail&OrderID=" + orderID + "&BEmail=other@example.com");
+            Assert.Equal(mails, Directory.GetFiles(Path.Combine(Db.RepoRoot, "src/App_Data/Mail")).Length);
         }
 
         [Fact]
@@ -185,6 +188,9 @@ namespace MeltaRo.Tests
             Assert.Contains("OrderFeedback.aspx?OrderID=" + orderID, b.Html);
             b.Get("OrderFeedback.aspx?OrderID=" + orderID);
             Assert.Contains("Please cancel it", b.Html);
+
+            site.NewBrowser().Login(NewMember(), "admin").Post(page, new Dictionary<string, string> { { "txtContent", "Not my order" }, { "btnSent", "x" } });
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM OrderReview WHERE OrderID = " + orderID + ";"));
         }
     }
 }
