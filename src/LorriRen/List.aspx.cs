@@ -479,6 +479,7 @@ namespace MeltaRo.WebUI
 
                 int oldImgHeight = img.Height;
                 int oldImgWidth = img.Width;
+                img.Dispose();
                 
                 
 

@@ -143,11 +143,13 @@ namespace MeltaRo.Tests
         public void VisitorReadsNewsAndABulletin()
         {
             int news = Sql("INSERT INTO News (Title, Content) VALUES ('News" + u + "', 'Story" + u + "')");
+            int quoted = Sql("INSERT INTO Article (ArticleCategoryID, Title) VALUES (1, 'Tom''s offer" + u + "')");
             int bulletin = Sql("INSERT INTO Article (ArticleCategoryID, Title, Content) VALUES (1, 'Bulletin" + u + "', 'Notice" + u + "')");
             var b = site.NewBrowser();
             b.Get("Default.aspx");
             Assert.Contains("NewsShow.aspx?NewsID=" + news + "\">News" + u, b.Html);
             Assert.Contains("NewsDetail.aspx?nid=" + bulletin + "'>Bulletin" + u, b.Html);
+            Assert.Contains("NewsDetail.aspx?nid=" + quoted + "'>Tom&#39;s offer" + u + "</a>", b.Html);
 
             b.Get("NewsShow.aspx?NewsID=" + news);
             Assert.Contains("Story" + u, b.Html);

@@ -72,7 +72,7 @@ namespace MeltaRo.WebUI.Modules
 			System.Data.OleDb.OleDbDataReader dr = adb.GetNews(categoryID,topNumber);
 			while(dr.Read())
 			{
-				str = str + " ·<a href='NewsDetail.aspx?nid=" + dr["ArticleID"].ToString() + "'>" + dr["Title"].ToString() + "</a><br>";
+				str = str + " ·<a href='NewsDetail.aspx?nid=" + dr["ArticleID"].ToString() + "'>" + HttpUtility.HtmlEncode(dr["Title"].ToString()) + "</a><br>";
 			}
 			dr.Close();
 			return str;
@@ -85,7 +85,7 @@ namespace MeltaRo.WebUI.Modules
 			System.Data.OleDb.OleDbDataReader dr = adb.GetNews(categoryID,topNumber);
 			while(dr.Read())
 			{
-				str = str + " <img src='" + picUrl + "' border=0><a href='NewsDetail.aspx?nid=" + dr["ArticleID"].ToString() + "' title='" + dr["Title"].ToString() + "'>" + ((dr["Title"].ToString().Length>titleNumber)? dr["Title"].ToString().Remove(titleNumber, dr["Title"].ToString().Length - titleNumber) +"..." :dr["Title"].ToString()) + "</a><br>";
+				str = str + " <img src='" + picUrl + "' border=0><a href='NewsDetail.aspx?nid=" + dr["ArticleID"].ToString() + "' title='" + HttpUtility.HtmlEncode(dr["Title"].ToString()) + "'>" + HttpUtility.HtmlEncode((dr["Title"].ToString().Length>titleNumber)? dr["Title"].ToString().Remove(titleNumber, dr["Title"].ToString().Length - titleNumber) +"..." :dr["Title"].ToString()) + "</a><br>";
 			}
 			dr.Close();
 			return str;
