@@ -50,7 +50,7 @@ namespace MeltaRo.WebUI
                     strResult = "Y"; //返回给支付宝世纪服务器成功信息
                 else if (strAction == "sendOff")
                 {//被操作的类型是"付款方发送付款通知" 
-                    if ((strResp == "true") || (strResp == "false"))
+                    if (strResp == "true")
                     {
                         dbOrder.UpdateOrderPayStatus(strReqOrderID, 2);
                         strResult = "Y";
@@ -58,7 +58,7 @@ namespace MeltaRo.WebUI
                 }
                 else if (strAction == "checkOut")
                 {//被操作的类型是"收款方发送发货通知" 
-                    if ((strResp == "true") || (strResp == "false"))
+                    if (strResp == "true")
                     {
                         strResult = "Y";
                         dbOrder.UpdateOrderShippingStatus(strReqOrderID, 2);
@@ -79,7 +79,7 @@ namespace MeltaRo.WebUI
         public string DelStr(string Str)
         {
             String mStr = "";
-            if (Str != "")
+            if (!String.IsNullOrEmpty(Str))
             {
                 mStr = Str.Replace(";", "");
                 mStr = mStr.Replace("'", "");

@@ -55,8 +55,9 @@ namespace MeltaRo.WebUI
 
                 mysign = GetMD5(preSignStr);
                 Sign = Request.Form["sign"];
+                string status = Request.Form["trade_status"];
                  
-                if (mysign == Sign && responseTxt == "true")
+                if (mysign == Sign && responseTxt == "true" && (status == "WAIT_SELLER_SEND_GOODS" || status == "WAIT_BUYER_CONFIRM_GOODS" || status == "TRADE_FINISHED" || status == "TRADE_SUCCESS"))
                 {
                     orderDB.UpdateOrderPayStatus(Request.Form["out_trade_no"], 2);                
                 }

@@ -57,9 +57,10 @@ namespace MeltaRo.WebUI
 
                 //从支付宝返回的签名结果sign，与上方处理后的结果mysign对比，如果一致才是支付宝返回的结果
                 string sign = Request.QueryString["sign"];
+                string status = Request.QueryString["trade_status"];
 
                 //验证消息是否是合法的支付宝发出的消息并且返回的判断是TRUE 
-                if (mysign == sign && responseTxt == "true")
+                if (mysign == sign && responseTxt == "true" && (status == "WAIT_SELLER_SEND_GOODS" || status == "WAIT_BUYER_CONFIRM_GOODS" || status == "TRADE_FINISHED" || status == "TRADE_SUCCESS"))
                 {
                     orderDB.UpdateOrderPayStatus(Request.QueryString["out_trade_no"], 2);
                     Response.Write("支付成功");
