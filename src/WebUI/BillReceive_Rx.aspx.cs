@@ -49,7 +49,7 @@ namespace MeltaRo.WebUI
 
 				//进行Mac效验
 				string rstr="失败";
-				if(mac.Equals(verifyMac))
+				if(mac.Equals(verifyMac) && amount.Equals(string.Format("{0:f}",order.TotalPrice - order.AdvancePayment)))
 				{
 					if(succeed.Equals("Y"))
 					{
@@ -63,8 +63,8 @@ namespace MeltaRo.WebUI
 					}
 				}
 
-				Lab_orderid.Text = orderid;
-				Lab_amount.Text = amount;
+				Lab_orderid.Text = Server.HtmlEncode(orderid);
+				Lab_amount.Text = Server.HtmlEncode(amount);
                 Lab_result.Text = rstr;
 			}
 		}

@@ -76,7 +76,7 @@ namespace MeltaRo.WebUI
                                         mp,
                                         bType,
                                         svrHmac);
-            if (isOk)
+            if (isOk && productId == order.OrderNo && amount == string.Format("{0:f}", order.TotalPrice - order.AdvancePayment))
             {
                 Response.Write ("SUCCESS交易成功!<br>商家订单号:"+ orderId+"<br>交易金额:"+ amount+"<br>YeePay易宝交易流水号:" + sTrxId + "<BR>");
 

@@ -46,11 +46,13 @@ namespace MeltaRo.Tests
         public void ChinaBankReturnSignedRightMarksTheOrderPaid()
         {
             var (id, no) = Order(3, "1001|", "cbkey");
-            string url = "ChinaBankReceive.aspx?OrderID=" + id + "&v_oid=" + no + "&v_pstatus=20&v_moneytype=CNY&v_md5str=" + Md5(no + "20" + "12.50" + "CNY" + "cbkey") + "&v_amount=";
+            Func<string, string> url = amount => "ChinaBankReceive.aspx?OrderID=" + id + "&v_oid=" + no + "&v_pstatus=20&v_moneytype=CNY&v_md5str=" + Md5(no + "20" + amount + "CNY" + "cbkey") + "&v_amount=";
             var b = site.NewBrowser();
-            Assert.Contains("MD5校验码错误", b.Get(url + "0.01"));
+            Assert.Contains("MD5校验码错误", b.Get(url("12.50") + "0.01"));
+            // a payment signed right for another amount than the order's pays nothing of it
+            Assert.Contains("MD5校验码错误", b.Get(url("0.01") + "0.01"));
             Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + id));
-            Assert.Contains("支付成功", b.Get(url + "12.50"));
+            Assert.Contains("支付成功", b.Get(url("12.50") + "12.50"));
             Assert.Equal("paid", Paid("OrderComplete.aspx?orderID=" + id));
         }
 
@@ -58,12 +60,15 @@ namespace MeltaRo.Tests
         public void BillReturnSignedRightMarksTheOrderPaid()
         {
             var (id, no) = Order(7, "1001234567801|", "billkey");
-            string mac = Md5("merchant_id=1001234567801&orderid=" + no + "&amount=1250&date=20250101&succeed=Y&merchant_key=billkey");
-            string url = "BillReceive.aspx?merchant_id=1001234567801&orderid=" + no + "&date=20250101&succeed=Y&merchant_param=&mac=" + mac + "&amount=";
+            Func<string, string> url = amount => "BillReceive.aspx?merchant_id=1001234567801&orderid=" + no + "&date=20250101&succeed=Y&merchant_param=&mac="
+                + Md5("merchant_id=1001234567801&orderid=" + no + "&amount=" + amount + "&date=20250101&succeed=Y&merchant_key=billkey") + "&amount=";
             var b = site.NewBrowser();
-            Assert.Contains(">失败<", b.Get(url + "1"));
+            Assert.Contains(">失败<", b.Get(url("12.50") + "1"));
+            // signed right for another amount than the order's: not paid; the amount is shown as text
+            Assert.Contains(">失败<", b.Get(url("1250") + "1250"));
+            Assert.Contains(">1&lt;2<", b.Get(url("12.50") + "1%3C2"));
             Assert.Equal("unpaid", Paid("OrderReturnBy.aspx?billno=" + no));
-            Assert.Contains(">成功<", b.Get(url + "1250"));
+            Assert.Contains(">成功<", b.Get(url("12.50") + "12.50"));
             Assert.Equal("paid", Paid("OrderReturnBy.aspx?billno=" + no));
         }
 
@@ -71,16 +76,22 @@ namespace MeltaRo.Tests
         public void YeepayCallbackSignedRightMarksTheOrderPaid()
         {
             var (id, no) = Order(8, "10001|", "ykey");
-            string hmac;
-            using (var h = new HMACMD5(Encoding.UTF8.GetBytes("ykey")))
-                hmac = Hex(h.ComputeHash(Encoding.UTF8.GetBytes("10001" + "Buy" + "1" + "T42" + "12.50" + "CNY" + no + "1"))).ToLower();
-            string url = "CallbackYeepay.aspx?OrderID=" + id + "&r0_Cmd=Buy&r1_Code=1&r2_TrxId=T42&r4_Cur=CNY&r6_Order=" + no + "&r9_BType=1&hmac=" + hmac + "&r3_Amt=";
+            // the checkout sends the order number as the product (p5_Pid) and leaves Yeepay to number its order (r6_Order)
+            Func<string, string, string> url = (amount, pid) =>
+            {
+                using (var h = new HMACMD5(Encoding.UTF8.GetBytes("ykey")))
+                    return "CallbackYeepay.aspx?OrderID=" + id + "&r0_Cmd=Buy&r1_Code=1&r2_TrxId=T42&r4_Cur=CNY&r5_Pid=" + pid + "&r6_Order=Y42&r9_BType=1&hmac="
+                        + Hex(h.ComputeHash(Encoding.UTF8.GetBytes("10001" + "Buy" + "1" + "T42" + amount + "CNY" + pid + "Y42" + "1"))).ToLower() + "&r3_Amt=";
+            };
             // Tenpay's return names the order by its number read as a number (no leading zero) and in attach
             string tenpay = "PayResult.aspx?sp_billno=" + long.Parse(no) + "&attach=" + Uri.EscapeDataString("订单：" + no + "的费用");
             var b = site.NewBrowser();
-            Assert.Contains("交易签名被篡改", b.Get(url + "0.01"));
+            Assert.Contains("交易签名被篡改", b.Get(url("12.50", no) + "0.01"));
+            // signed right, but for another amount or another order than the one OrderID names: not paid
+            Assert.Contains("交易签名被篡改", b.Get(url("0.01", no) + "0.01"));
+            Assert.Contains("交易签名被篡改", b.Get(url("12.50", "1" + no) + "12.50"));
             Assert.Equal("unpaid", Paid(tenpay));
-            Assert.Contains("SUCCESS交易成功", b.Get(url + "12.50"));
+            Assert.Contains("SUCCESS交易成功", b.Get(url("12.50", no) + "12.50"));
             Assert.Equal("paid", Paid(tenpay));
         }
 
@@ -103,16 +114,28 @@ namespace MeltaRo.Tests
                 Assert.Equal("unpaid", await notify(fields));
                 (await client.PostAsync(site.OutsideUrl + "mark?notify_id=n" + no, null)).EnsureSuccessStatusCode();
                 Assert.Equal("unpaid", await notify(wrongSign));
+                // a genuine notification of a trade still waiting for the buyer to pay
+                var waiting = new Dictionary<string, string>(fields) { ["trade_status"] = "WAIT_BUYER_PAY" };
+                waiting["sign"] = Md5("notify_id=n" + no + "&out_trade_no=" + no + "&total_fee=12.50&trade_status=WAIT_BUYER_PAY" + "akey").ToLower();
+                Assert.Equal("unpaid", await notify(waiting));
+                Assert.Contains("支付失败", site.NewBrowser().Get("Alipay_Return.aspx?" + await new FormUrlEncodedContent(waiting).ReadAsStringAsync()));
+                Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + id));
                 Assert.Equal("paid", await notify(fields));
                 Assert.Contains("支付成功", site.NewBrowser().Get("Alipay_Return.aspx?" + await new FormUrlEncodedContent(fields).ReadAsStringAsync()));
             }
-            // the legacy notification asks notify.alipay.com over plain http, answers call after call, and sendOff sets paid
+            // the legacy notification asks notify.alipay.com over plain http, answers call after call (also without a buyer field),
+            // and sendOff sets paid, checkOut shipped, only for a message id held paid
             var (legacyId, legacyNo) = Order(2, "seller@x|2088", "akey");
             string legacy = "AlipayReceive.aspx?msg_id=m" + legacyNo + "&order_no=" + legacyNo + "&gross=12.50&buyer_email=b&buyer_name=b&buyer_address=a&buyer_zipcode=1"
                 + "&buyer_tel=1&buyer_mobile=1&date=20250101&ac=1&action=";
             var b = site.NewBrowser();
             for (int i = 0; i < 20; i++) Assert.Equal("Error", b.Get(legacy + "unknown"));
-            Assert.Equal("unpaid", Paid("OrderComplete.aspx?orderID=" + legacyId));
+            Assert.Equal("Y", b.Get(legacy.Replace("&buyer_mobile=1", "") + "test"));
+            Assert.Equal("Error", b.Get(legacy + "sendOff"));
+            Assert.Equal("Error", b.Get(legacy + "checkOut"));
+            Assert.Equal("0|0", Db.SiteSql("SELECT PayStatus, ShippingStatus FROM Orders WHERE OrderID = " + legacyId));
+            using (var client = new HttpClient())
+                (await client.PostAsync(site.OutsideUrl + "mark?notify_id=m" + legacyNo, null)).EnsureSuccessStatusCode();
             Assert.Equal("Y", b.Get(legacy + "sendOff"));
             Assert.Equal("paid", Paid("OrderComplete.aspx?orderID=" + legacyId));
         }

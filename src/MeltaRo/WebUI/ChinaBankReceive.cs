@@ -54,7 +54,7 @@ namespace MeltaRo.WebUI
 			try
 			{
 				StatusResult = System.Int32.Parse(v_pstatus);
-				if(!md5Result)
+				if(!md5Result || v_amount!=string.Format("{0:f}",order.TotalPrice-order.AdvancePayment))
 				{		
 					StatusResult =-1;		  
 				}
