@@ -30,7 +30,7 @@ namespace MeltaRo.Utility
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("SELECT TOP 1 CategoryID FROM CatProduct WHERE ProductID = " + productID + " ORDER BY CatProductID", myConnection);
             myConnection.Open();
-            string categoryID = myCommand.ExecuteScalar().ToString();
+            string categoryID = Convert.ToString(myCommand.ExecuteScalar());
             myConnection.Close();
             return categoryID == "" ? 0 : int.Parse(categoryID);
         }

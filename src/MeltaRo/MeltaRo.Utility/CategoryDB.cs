@@ -162,7 +162,7 @@ namespace MeltaRo.Utility
             myConnection.Open();
             object result = myCommand.ExecuteScalar();
             myConnection.Close();
-            return result.ToString();
+            return Convert.ToString(result);
         }
 
         /// <summary>

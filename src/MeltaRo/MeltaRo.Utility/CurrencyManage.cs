@@ -97,7 +97,7 @@ namespace MeltaRo.Utility
             OleDbCommand myCommand = new OleDbCommand("SELECT CurrencyID FROM Currency WHERE Code = ?", myConnection);
             myCommand.Parameters.AddWithValue("@Code", code);
             myConnection.Open();
-            string currencyID = myCommand.ExecuteScalar().ToString();
+            string currencyID = System.Convert.ToString(myCommand.ExecuteScalar());
             myConnection.Close();
             return currencyID == "" ? 0 : int.Parse(currencyID);
         }

@@ -28,7 +28,7 @@ namespace MeltaRo.Utility
             EmailDetails result = new EmailDetails();
             myConnection.Open();
             object content = myCommand.ExecuteScalar();
-            if (!(content is System.DBNull))
+            if (content != null && !(content is System.DBNull))
                 result.Centent = content.ToString();
             myConnection.Close();
             return result;

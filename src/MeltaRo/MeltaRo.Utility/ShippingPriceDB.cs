@@ -19,13 +19,13 @@ namespace MeltaRo.Utility
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             myConnection.Open();
             object result = new OleDbCommand("SELECT Expression FROM ShippingPrice WHERE Expression <> '' AND ShippingID = " + shippingID + " AND ShippingAreaID = " + shippingAreaID, myConnection).ExecuteScalar();
-            if (result is DBNull)
+            if (result == null || result is DBNull)
                 result = new OleDbCommand("SELECT Expression FROM ShippingPrice WHERE Expression <> '' AND ShippingID = " + shippingID
                     + " AND ShippingAreaID IN (SELECT ParentID FROM ShippingArea WHERE ShippingAreaID = " + shippingAreaID + ")", myConnection).ExecuteScalar();
-            if (result is DBNull)
+            if (result == null || result is DBNull)
                 result = new OleDbCommand("SELECT Price FROM Shipping WHERE ShippingID = " + shippingID, myConnection).ExecuteScalar();
             myConnection.Close();
-            return result.ToString();
+            return Convert.ToString(result);
         }
 
         /// <summary>
