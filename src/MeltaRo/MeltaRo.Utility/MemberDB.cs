@@ -170,7 +170,7 @@ namespace MeltaRo.Utility
             myCommand.Parameters.AddWithValue("@Password", new MeltaRoMD5().MD5Encrypt(password, 16));
             myConnection.Open();
             object result = myCommand.ExecuteScalar();
-            int memberID = result is DBNull ? 0 : int.Parse(result.ToString());
+            int memberID = result == null || result is DBNull ? 0 : int.Parse(result.ToString());
             if (memberID > 0)
             {
                 myCommand = new OleDbCommand("UPDATE Member SET LastLog = ?, LogTimes = LogTimes + 1 WHERE MemberID = " + memberID, myConnection);
@@ -343,7 +343,7 @@ namespace MeltaRo.Utility
             myConnection.Open();
             object result = myCommand.ExecuteScalar();
             myConnection.Close();
-            return result is DBNull ? 0 : int.Parse(result.ToString());
+            return result == null || result is DBNull ? 0 : int.Parse(result.ToString());
         }
 
         /// <summary>
