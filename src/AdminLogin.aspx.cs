@@ -84,11 +84,11 @@ namespace MeltaRo.WebUI
 
         private void btnLogin_Click(object sender, System.EventArgs e)
         {
-            if (Request.Cookies["LoginCode"] != null)
+            if (Session["LoginCode"] != null)
             {
                 if (config.Settings.Split('|')[3].ToString() == "1")
                 {
-                    if (logincode.Text.Trim() == Request.Cookies["LoginCode"].Value)
+                    if (logincode.Text.Trim() == Session["LoginCode"].ToString())
                     {
                         string username = txtName.Text.Trim();
                         string password = txtPass.Text.Trim();
@@ -115,7 +115,7 @@ namespace MeltaRo.WebUI
                                 
                             }
                             // return the user to the previous page 
-                            if (this.Context.Request["ReturnUrl"] != null)
+                            if (WebUtils.IsLocalUrl(this.Context.Request["ReturnUrl"]))
                                 this.Context.Response.Redirect(this.Context.Request["ReturnUrl"]);
                             else
                                 this.Context.Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Default.aspx");
@@ -162,7 +162,7 @@ namespace MeltaRo.WebUI
                             
                         }
                         // return the user to the previous page 
-                        if (this.Context.Request["ReturnUrl"] != null)
+                        if (WebUtils.IsLocalUrl(this.Context.Request["ReturnUrl"]))
                             this.Context.Response.Redirect(this.Context.Request["ReturnUrl"]);
                         else
                             this.Context.Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Default.aspx");

@@ -65,12 +65,12 @@ namespace MeltaRo.WebUI
                 else
                     btnBuyNow.Visible = false;
 
-                if (Request.Cookies["LoginCode"]!=null)//判断验证码是否存在,存在则保存
+                if (Session["LoginCode"]!=null)//判断验证码是否存在,存在则保存
                 {
                     //分割验证码用到
                     if(config.Settings.Split('|')[3].ToString()=="1")
                     {
-                        if(Request.Form["logincode"]==Request.Cookies["LoginCode"].Value)
+                        if(Request.Form["logincode"]==Session["LoginCode"].ToString())
                             BindLogin();
                     }
                     else
@@ -255,7 +255,7 @@ namespace MeltaRo.WebUI
                 LoginCookie.Values.Add("mid", memberID.ToString());
                 LoginCookie.Expires = keepTimeStep;
                 Response.Cookies.Add(LoginCookie);
-                if (this.Context.Request["ReturnUrl"] != null)
+                if (WebUtils.IsLocalUrl(this.Context.Request["ReturnUrl"]))
                     this.Context.Response.Redirect(this.Context.Request["ReturnUrl"]);
                 else
                     this.Context.Response.Redirect("/"+System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] +Url);
@@ -279,12 +279,12 @@ namespace MeltaRo.WebUI
                 LoginUrl="Login."+config.html;
             }
 
-            if (Request.Cookies["LoginCode"]!=null)//判断验证码是否存在
+            if (Session["LoginCode"]!=null)//判断验证码是否存在
             {
                 //分割验证码用到
                 if(config.Settings.Split('|')[3].ToString()=="1")
                 {
-                if(logincode.Text.Trim()==Request.Cookies["LoginCode"].Value)
+                if(logincode.Text.Trim()==Session["LoginCode"].ToString())
                 {
             
 
@@ -324,7 +324,7 @@ namespace MeltaRo.WebUI
                         LoginCookie.Expires = keepTimeStep;
                         Response.Cookies.Add(LoginCookie);
                     }
-                    if (this.Context.Request["ReturnUrl"] != null)
+                    if (WebUtils.IsLocalUrl(this.Context.Request["ReturnUrl"]))
                         this.Context.Response.Redirect(this.Context.Request["ReturnUrl"]);
                     else
                     this.Context.Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] +Url);
@@ -371,7 +371,7 @@ namespace MeltaRo.WebUI
                         LoginCookie.Expires = keepTimeStep;
                         Response.Cookies.Add(LoginCookie);
                     }
-                    if (this.Context.Request["ReturnUrl"] != null)
+                    if (WebUtils.IsLocalUrl(this.Context.Request["ReturnUrl"]))
                         this.Context.Response.Redirect(this.Context.Request["ReturnUrl"]);
                     else 
                     this.Context.Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] +Url);

@@ -7,7 +7,7 @@ using System.Web;
 namespace MeltaRo.WebUI
 {
     /// <summary>
-    /// Draws the login verification code as an image and keeps it in the cookie LoginCode,
+    /// Draws the login verification code as an image and keeps it in the session (LoginCode),
     /// which AdminLogin and Login compare with the typed code
     /// </summary>
     public class LoginCode : System.Web.UI.Page
@@ -15,7 +15,7 @@ namespace MeltaRo.WebUI
         private void Page_Load(object sender, System.EventArgs e)
         {
             string code = WebUtils.Rndnum(4);
-            Response.Cookies.Add(new HttpCookie("LoginCode", code));
+            Session["LoginCode"] = code;
 
             Random random = new Random();
             using (Bitmap image = new Bitmap(60, 22))

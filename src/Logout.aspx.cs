@@ -48,7 +48,7 @@ namespace MeltaRo.WebUI
             }
 
            
-            if (Request.QueryString["ReturnUrl"]!=null)
+            if (WebUtils.IsLocalUrl(Request.QueryString["ReturnUrl"]))
             {
                 Response.Redirect(Request.QueryString["ReturnUrl"]);
             }

@@ -47,5 +47,15 @@ namespace MeltaRo.Tests
             b.Get("Admin/Left.aspx");
             Assert.Equal("/AdminLogin.aspx", b.Url.AbsolutePath);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task TheCaptchaCodeStaysOnTheServerAndLoginReturnsOnlyWithinTheShop()
+        {
+            using (var client = new System.Net.Http.HttpClient())
+                Assert.False((await client.GetAsync(site.BaseUrl + "LoginCode.aspx")).Headers.TryGetValues("Set-Cookie", out var cookies) && string.Join(";", cookies).Contains("LoginCode="));
+            var b = site.NewBrowser();
+            b.Post("AdminLogin.aspx?ReturnUrl=" + System.Uri.EscapeDataString(site.OutsideUrl), Login("admin", "admin", b.LoginCode()));
+            Assert.Equal(site.BaseUrl + "Default.aspx", b.Url.ToString());
+        }
     }
 }

@@ -58,6 +58,11 @@ namespace MeltaRo.Tests
             b.Get("Logout.aspx");
             b.Get("MemberCenter.aspx");
             Assert.Equal("/Login.aspx", b.Url.AbsolutePath);
+            var outside = "?ReturnUrl=" + System.Uri.EscapeDataString(site.OutsideUrl);
+            b.Post("Login.aspx" + outside, new Dictionary<string, string> { { "txtName", "inout" }, { "txtPass", "pw" }, { "logincode", b.LoginCode() }, { "ddlKeepLogin", "0" }, { "btnLogin", "登录" } });
+            Assert.StartsWith(site.BaseUrl, b.Url.ToString());
+            b.Get("Logout.aspx" + outside);
+            Assert.StartsWith(site.BaseUrl, b.Url.ToString());
         }
 
         [Fact]

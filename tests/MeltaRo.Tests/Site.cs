@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -85,11 +86,48 @@ namespace MeltaRo.Tests
             client = new HttpClient(new HttpClientHandler { CookieContainer = cookies });
         }
 
-        /// <summary>Fetches the captcha picture; answers its code, which LoginCode.aspx keeps in the cookie LoginCode.</summary>
+        /// <summary>Fetches the captcha picture and reads its code: at each position the digit that, drawn as LoginCode.aspx
+        /// draws the code, best matches the picture's dark-blue pixels (its noise lines are silver).</summary>
         public string LoginCode()
         {
-            Get("LoginCode.aspx");
-            return cookies.GetCookies(new Uri(baseUrl))["LoginCode"].Value;
+            var picture = Ink(new Bitmap(new MemoryStream(client.GetByteArrayAsync(baseUrl + "LoginCode.aspx").Result)), null);
+            string code = "";
+            for (int i = 0; i < 4; i++)
+            {
+                int best = 0, fewest = int.MaxValue;
+                for (int d = 0; d < 10; d++)
+                {
+                    var drawn = Ink(new Bitmap(60, 22), (code + d).PadRight(4, '0'));
+                    int wrong = 0;
+                    for (int p = 0; p < drawn.Length; p++) if (drawn[p] != picture[p]) wrong++;
+                    if (wrong < fewest) { fewest = wrong; best = d; }
+                }
+                code += best;
+            }
+            return code;
+        }
+
+        /// <summary>The dark-blue pixels of the image, after drawing the text (when given) on it as LoginCode.aspx does.</summary>
+        private static bool[] Ink(Bitmap image, string text)
+        {
+            using (image)
+            {
+                if (text != null)
+                    using (var g = Graphics.FromImage(image))
+                    using (var font = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Bold))
+                    {
+                        g.Clear(Color.White);
+                        g.DrawString(text, font, Brushes.DarkBlue, 4, 2);
+                    }
+                var ink = new bool[image.Width * image.Height];
+                for (int x = 0; x < image.Width; x++)
+                    for (int y = 0; y < image.Height; y++)
+                    {
+                        var c = image.GetPixel(x, y);
+                        ink[x * image.Height + y] = c.B - c.R > 60;
+                    }
+                return ink;
+            }
         }
 
         /// <summary>Logs in as the administrator admin/admin, reading the captcha.</summary>

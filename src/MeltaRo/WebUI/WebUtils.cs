@@ -39,6 +39,14 @@ namespace MeltaRo.WebUI
         }
 
         /// <summary>
+        /// Whether an address is a path on this site, so that a page may return to it
+        /// </summary>
+        public static bool IsLocalUrl(string url)
+        {
+            return url != null && url.StartsWith("/") && !url.StartsWith("//") && !url.StartsWith("/\\");
+        }
+
+        /// <summary>
         /// Script that closes the window
         /// </summary>
         public static string CloseWindow()
