@@ -149,7 +149,7 @@ namespace MeltaRo.WebUI
             }     
 
 
-            if (txtAnswer.Text.Trim()==Session["LostPWAnswer"].ToString())
+            if (Session["LostPWAnswer"]!=null && Session["LostPWAnswer"].ToString()!="" && txtAnswer.Text.Trim()==Session["LostPWAnswer"].ToString())
             {
                 MemberDB member=new MemberDB();	
                 MeltaRoMD5 encryDecry=new MeltaRoMD5();

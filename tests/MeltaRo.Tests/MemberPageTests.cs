@@ -76,12 +76,19 @@ namespace MeltaRo.Tests
             Assert.Equal("?UserName=lost&Step=2", b.Url.Query);
             Assert.Contains("猫的名字", b.Html);
             var step2 = "MemberLostpass.aspx?UserName=lost&Step=2";
+            var late = site.NewBrowser();   // step one not done, or its session gone
+            late.Post(step2, new Dictionary<string, string> { { "txtAnswer", "咪咪" }, { "txtPW", "new" }, { "btnSend", "提交" } });
+            Assert.Contains(Res("AnswerNoCorrect"), late.Html);
             b.Post(step2, new Dictionary<string, string> { { "txtAnswer", "旺财" }, { "txtPW", "new" }, { "btnSend", "提交" } });
             Assert.Contains(Res("AnswerNoCorrect"), b.Html);
             b.Post(step2, new Dictionary<string, string> { { "txtAnswer", "咪咪" }, { "txtPW", "new" }, { "btnSend", "提交" } });
             Assert.Contains(Res("ChangePWSuccess"), b.Html);
             Assert.Contains("new", Browser.LastMail());
             Assert.Equal("/default.aspx", site.NewBrowser().Login("lost", "new").Url.AbsolutePath.ToLower());
+            Db.SiteSql("UPDATE Member SET Answer = '' WHERE [Name] = 'lost'");   // a member who gave no answer
+            b.Post("MemberLostpass.aspx", new Dictionary<string, string> { { "txtAccount", "lost" }, { "btnSubmit", "下一步" } });
+            b.Post(step2, new Dictionary<string, string> { { "txtAnswer", "" }, { "txtPW", "other" }, { "btnSend", "提交" } });
+            Assert.Contains(Res("AnswerNoCorrect"), b.Html);
         }
 
         [Fact]
