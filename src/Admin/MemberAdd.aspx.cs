@@ -185,9 +185,10 @@ namespace MeltaRo.WebUI.Admin
 				MemberDetails member = memberDB.GetMemberDetails(int.Parse(Request.QueryString["MemberID"]));
 				if (memberDB.MemberNameExist(txtName.Text.Trim(),int.Parse(Request.QueryString["MemberID"]))) Response.Write(WebUtils.ShowMsg("用户名已被使用，请重新选择"));
 				else if (memberDB.MemberEmailExist(txtEmail.Text.Trim(),int.Parse(Request.QueryString["MemberID"])) & member.Email.ToLower() != txtEmail.Text.Trim().ToLower()) Response.Write(WebUtils.ShowMsg("电子邮件地址已被使用，请重新选择"));
+				else if (txtPassword.Text == "" || txtPassword.Text != txtPassword2.Text) Response.Write(WebUtils.ShowMsg("密码填写不正确"));
 				else
 				{
-					string newpass = txtPassword.Text.Trim().ToLower();
+					string newpass = txtPassword.Text.Trim();
 					if (txtPassword.Text.Trim().ToLower() != member.Password.Trim().ToLower()) memberDB.UpdateMember(int.Parse(Request.QueryString["MemberID"]), //如果填写了新的密码
 						txtName.Text.Trim(),
 						newpass,

@@ -231,7 +231,7 @@ namespace MeltaRo.WebUI.Admin
 				Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format="yyyy";
 				while(endTime.Year-startTime.Year>=0)
 				{
-					int ret=endTime.Year-startTime.Year;
+					int ret=System.DateTime.Now.Year-startTime.Year;
 					int orderCount=Order.GetYearOrderCount(ret);
 					Chart1.Series["OrderAnalysis"].Points.AddXY(startTime,orderCount);		
 					Series1.Points.AddXY(startTime,orderCount);
@@ -277,7 +277,7 @@ namespace MeltaRo.WebUI.Admin
 				Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format="yyyy";
 				while(endTime.Year-startTime.Year>=0)
 				{
-					int ret=endTime.Year-startTime.Year;
+					int ret=System.DateTime.Now.Year-startTime.Year;
 					decimal sellTotal=Order.GetYearSellTotal(ret);
 					Chart1.Series["SellAnalysis"].Points.AddXY(startTime,sellTotal);
 					Series1.Points.AddXY(startTime,sellTotal);

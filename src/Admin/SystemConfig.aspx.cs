@@ -278,6 +278,16 @@ namespace MeltaRo.WebUI.Admin
             }
             else
             {
+                try
+                {
+                    int.Parse(txtCacheTime.Text.Trim()); int.Parse(txtLinkLogoWidth.Text.Trim()); int.Parse(txtLinkLogoHeight.Text.Trim()); int.Parse(txtProductPageSize.Text.Trim()); int.Parse(txtBulletinSizeInIndex.Text.Trim());
+                    int.Parse(txtNewProductSizeInIndex.Text.Trim()); int.Parse(txtHotProductSizeInIndex.Text.Trim()); int.Parse(txtCommendProductSizeInIndex.Text.Trim()); int.Parse(txtDiscountProductSizeInIndex.Text.Trim());
+                }
+                catch
+                {
+                    Response.Write(WebUtils.ShowMsg("数字项填写不正确"));
+                    return;
+                }
                 configDB.UpdateSettings();
                 string appSettings =configDB.GetConfigDetails(1).Settings;
                 string[] appSettingItem = appSettings.Split('|');

@@ -172,6 +172,8 @@ namespace MeltaRo.WebUI.Admin
             ReviewDB reviewdb = new ReviewDB();
 
             reviewdb.DeleteReview(reviewId);
+            if (dgReviews.Items.Count == 1 && dgReviews.CurrentPageIndex > 0)
+                dgReviews.CurrentPageIndex = dgReviews.CurrentPageIndex - 1;
             BindReviews();
             ConfigDB configDB = new ConfigDB();
         }
@@ -199,7 +201,11 @@ namespace MeltaRo.WebUI.Admin
             if (i == 0)
                 Response.Write(WebUtils.ShowMsg("请选择留言再进行删除操作"));
             else
+            {
+                if (i == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0)
+                    dgReviews.CurrentPageIndex = dgReviews.CurrentPageIndex - 1;
                 BindReviews();
+            }
         }
     }
 }

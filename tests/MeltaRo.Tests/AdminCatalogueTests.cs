@@ -148,6 +148,19 @@ namespace MeltaRo.Tests
             b.Get(ProductList("Excel导入商品"));
             Assert.Contains("Excel导入商品甲</a> XLS-001", b.Html);
             Assert.Contains("Excel导入商品乙</a> XLS-002", b.Html);
+
+            // a row the database refuses is reported, not passed over
+            Sql("CREATE TRIGGER refuse_import BEFORE INSERT ON Product WHEN NEW.[Name] = 'Excel导入商品乙' BEGIN SELECT RAISE(ABORT, 'refused'); END");
+            try
+            {
+                b.Post("Admin/ProductAdd_excel.aspx", upload, new Dictionary<string, Tuple<string, byte[]>> { { "excel1", Tuple.Create("products.xls", xls) } });
+                Assert.Contains("alert('第2个商品导入失败，已停止导入')", b.Html);
+                Assert.DoesNotContain("上传成功", b.Html);
+            }
+            finally
+            {
+                Sql("DROP TRIGGER refuse_import");
+            }
         }
 
         private void SaveCategory(string query, string name, string parent)
@@ -201,6 +214,29 @@ namespace MeltaRo.Tests
 
             b.PostBack(page, new Dictionary<string, string> { { InRow("待回复的评论", "删除"), "删除" } });
             Assert.DoesNotContain("待回复的评论", b.Html);
+
+            // deleting the only review on the last page shows the page before it
+            int count = int.Parse(Sql("SELECT COUNT(*) FROM Review WHERE ProductID <> 0")), add = (11 - count % 10) % 10;
+            if (count + add == 1) add += 10;
+            if (add > 0) Sql("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < " + add + ") INSERT INTO Review (ProductID, Email, Body, Score, Status) SELECT " + product + ", 'buyer@example.com', '又一条评论', 4, 0 FROM n");
+            b.Get(page);
+            var pages = Regex.Matches(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">\\d+</a>");
+            b.PostBack(page, new Dictionary<string, string> { { "__EVENTTARGET", pages[pages.Count - 1].Groups[1].Value } });
+            Assert.Single(Regex.Matches(b.Html, "value=\"删除\""));
+            b.PostBack(page, new Dictionary<string, string> { { Regex.Match(b.Html, "name=\"([^\"]+)\" value=\"删除\"").Groups[1].Value, "删除" } });
+            Assert.Equal(10, Regex.Matches(b.Html, "value=\"删除\"").Count);
+        }
+
+        [Fact]
+        public void AdminGivesAProductAnOptionOfExistingValues()
+        {
+            string product = NewProduct("带选项商品");
+            Sql("INSERT INTO CustomFieldItem (ProductID, FieldID, ItemName, Price) VALUES ('another-product', 0, '已有的红色', 2)");
+            string page = "Admin/ProductCustomField.aspx?ProductID=" + product;
+            b.Post(page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlTypes" }, { "ddlTypes", "2" } });
+            b.PostBack(page, new Dictionary<string, string> { { "ddlCustomFieldNames", "0" }, { "txtNewFieldName", "颜色" }, { "ddlTypes", "2" },
+                { InRow("已有的红色", "已有的红色,2"), "已有的红色,2" }, { "txtShopProductID", "0" }, { "btnSubmit", "添加" } });
+            Assert.Contains("已有的红色（2元）", b.Html);
         }
 
         [Fact]

@@ -108,6 +108,16 @@ namespace MeltaRo.Tests
             b.Post("Admin/SystemConfig.aspx", form);
             Assert.Contains(Alert("带*项必须填写"), b.Html);
             Assert.Equal(title, Form(b.Get("Admin/SystemConfig.aspx"))["txtSiteTitle"]);
+
+            form = Form(b.Get("Admin/SystemConfig.aspx"));
+            form["txtCacheTime"] = "";
+            form["txtSiteTitle"] = "not saved";
+            form["btnSave"] = "保存";
+            b.Post("Admin/SystemConfig.aspx", form);
+            Assert.Contains(Alert("数字项填写不正确"), b.Html);
+            form = Form(b.Get("Admin/SystemConfig.aspx"));
+            Assert.Equal(title, form["txtSiteTitle"]);
+            Assert.Equal("1", form["ddlCode"]);
         }
 
         [Fact] // job 46

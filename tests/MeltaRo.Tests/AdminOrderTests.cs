@@ -119,6 +119,9 @@ namespace MeltaRo.Tests
             Assert.Contains("[已付款]", b.Html);
             Assert.Contains("[已完成]", b.Html);
             Assert.Contains("sent by courier", b.Html);
+
+            b.Post(page, Form("cb2", "on", "cb3", "on", "cb4", "on", "txtMessage", "size 1<2 & 3>2", "btnSave", "保存"));
+            Assert.Contains("size 1&lt;2 &amp; 3&gt;2", b.Get(page));
         }
 
         [Fact]
@@ -132,6 +135,8 @@ namespace MeltaRo.Tests
                 b.Get("Admin/OrderNumberRule.aspx");
                 Assert.Contains("value=\"{Time}{Number}\"", b.Html);
                 Assert.Contains("value=\"yyyymmdd\"", b.Html);
+                b.Post("Admin/OrderNumberRule.aspx", Form("txtOrderNumberRule", "{Number}", "txtTimeFormat", "yymmdd", "txtOrderNum", "", "btnSave", "保存"));
+                Assert.Contains("alert('序号位数填写不正确')", b.Html);
             }
             finally
             {
@@ -152,6 +157,17 @@ namespace MeltaRo.Tests
             string row = Row(b.Html, question);
             b.PostBack("Admin/OrderReview.aspx", Form(Named(row, "txtBody"), question, Named(row, "txtReply"), "tomorrow", Button(row, "保存"), "保存"));
             Assert.Contains(question + "<br />回复：tomorrow", b.Html);
+
+            // deleting the only feedback on the last page shows the page before it
+            int count = int.Parse(Sql("SELECT COUNT(*) FROM OrderReview")), add = (21 - count % 20) % 20;
+            if (count + add == 1) add += 20;
+            if (add > 0) Sql("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < " + add + ") INSERT INTO OrderReview (OrderID, Content) SELECT " + order.id + ", 'more' FROM n");
+            b.Get("Admin/OrderReview.aspx");
+            for (Match next; (next = Regex.Match(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">&gt;</a>")).Success; )
+                b.PostBack("Admin/OrderReview.aspx", Form("__EVENTTARGET", next.Groups[1].Value));
+            Assert.Single(Regex.Matches(b.Html, "value=\"删除\""));
+            b.PostBack("Admin/OrderReview.aspx", Form(Button(b.Html, "删除"), "删除"));
+            Assert.Equal(20, Regex.Matches(b.Html, "value=\"删除\"").Count);
         }
 
         [Fact]
@@ -169,6 +185,17 @@ namespace MeltaRo.Tests
             form["ddlEndTimeYear"] = (now.Year - 1).ToString();
             b.Post("Admin/SaleState.aspx", form);
             Assert.Contains("alert('请选择正确时间')", b.Html);
+
+            // by year, before this one: each year shows its own orders
+            string year = (now.Year - 5).ToString(), before = (now.Year - 6).ToString();
+            Sql("UPDATE Orders SET OrderTime = '" + year + "-06-01 10:00:00' WHERE OrderID = " + AddOrder("1", 777).id);
+            form = Form("rblMode", "0", "ddlStartTimeYear", before, "ddlStartTimeMonth", "1", "ddlEndTimeYear", year, "ddlEndTimeMonth", "1", "Period", "rb1", "btnCreat", "统计");
+            b.Post("Admin/SaleState.aspx", form);
+            Assert.Contains("<td>OrderAnalysis</td><td>" + before + "-01-01</td><td>0</td>", b.Html);
+            Assert.Contains("<td>OrderAnalysis</td><td>" + year + "-01-01</td><td>1</td>", b.Html);
+            form["rblMode"] = "1";
+            b.Post("Admin/SaleState.aspx", form);
+            Assert.Contains("<td>SellAnalysis</td><td>" + year + "-01-01</td><td>777</td>", b.Html);
         }
 
         [Fact]
@@ -190,6 +217,16 @@ namespace MeltaRo.Tests
             // not offered at the other tests' checkouts
             b.Post(manage, Form(Button(Row(b.Html, name), "删除"), "删除"));
             Assert.DoesNotContain(name, b.Html);
+
+            // another method leaves the Alipay settings (here the flower payment's) as they are
+            string settings = Sql("SELECT AliPaySettings FROM Config");
+            Sql("UPDATE Config SET AliPaySettings = '1|alipay_button.gif|Flower'");
+            b.Post(add, Form("ddlInterface", "1", "__EVENTTARGET", "ddlInterface"));
+            b.PostBack(add, Form("ddlInterface", "1", "txtName", name, "cblSupportCoins$0", "CNY", "btnSave", "保存"));
+            Assert.Contains("alert('成功保存支付方法')", b.Html);
+            Assert.Equal("1|alipay_button.gif|Flower", Sql("SELECT AliPaySettings FROM Config; UPDATE Config SET AliPaySettings = '" + settings + "'"));
+            b.Get(manage);
+            b.Post(manage, Form(Button(Row(b.Html, name), "删除"), "删除"));
         }
 
         [Fact]

@@ -136,6 +136,14 @@ namespace MeltaRo.Tests
             Assert.Contains("编辑成功", b.Html);
             Assert.Contains("edited@example.com", b.Get("Admin/Member.aspx"));
             Assert.Equal("/default.aspx", site.NewBrowser().Login("added", "pw").Url.AbsolutePath.ToLower());
+
+            edit["txtPassword"] = "New1"; edit["txtPassword2"] = "New2";
+            Assert.Contains("密码填写不正确", b.Post("Admin/MemberAdd.aspx?MemberID=" + id, edit));
+            edit["txtPassword"] = ""; edit["txtPassword2"] = "";
+            Assert.Contains("密码填写不正确", b.Post("Admin/MemberAdd.aspx?MemberID=" + id, edit));
+            edit["txtPassword"] = "New1"; edit["txtPassword2"] = "New1";
+            Assert.Contains("编辑成功", b.Post("Admin/MemberAdd.aspx?MemberID=" + id, edit));
+            Assert.Equal("/default.aspx", site.NewBrowser().Login("added", "New1").Url.AbsolutePath.ToLower());
         }
 
         [Fact]

@@ -579,7 +579,7 @@ namespace MeltaRo.WebUI.Admin
 								productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 								tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 								if(rbNoWatermark.Checked)
-									File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+productImg);
+									File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+productImg);
 								else
 								{
 									File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempBImg);
@@ -612,7 +612,7 @@ namespace MeltaRo.WebUI.Admin
 										thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 										tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 										if(rbNoWatermark.Checked)
-											File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+											File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 										else
 										{
 											File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -641,7 +641,7 @@ namespace MeltaRo.WebUI.Admin
 									thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 									tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 									if(rbNoWatermark.Checked)
-										File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 									else
 									{
 										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -678,7 +678,7 @@ namespace MeltaRo.WebUI.Admin
 								productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 								tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 								if(rbNoWatermark.Checked)
-									File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+productImg);
+									File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+productImg);
 								else
 								{
 									File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempBImg);
@@ -718,7 +718,7 @@ namespace MeltaRo.WebUI.Admin
 									thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 									tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 									if(rbNoWatermark.Checked)
-										File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 									else
 									{
 										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -754,7 +754,7 @@ namespace MeltaRo.WebUI.Admin
 									thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 									tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 									if(rbNoWatermark.Checked)
-										File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 									else
 									{
 										File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1144,7 +1144,7 @@ namespace MeltaRo.WebUI.Admin
 						productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 						tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 						if(rbNoWatermark.Checked)
-							File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+productImg);
+							File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+productImg);
 						else
 						{
 							File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempBImg);
@@ -1172,7 +1172,7 @@ namespace MeltaRo.WebUI.Admin
 								thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 								tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 								if(rbNoWatermark.Checked)
-									File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+									File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 								else
 								{
 									File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1195,7 +1195,7 @@ namespace MeltaRo.WebUI.Admin
 							thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 							tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 							if(rbNoWatermark.Checked)
-								File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 							else
 							{
 								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1226,7 +1226,7 @@ namespace MeltaRo.WebUI.Admin
 						productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 						tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 						if(rbNoWatermark.Checked)
-							File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+productImg);
+							File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+productImg);
 						else
 						{
 							File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempBImg);
@@ -1260,7 +1260,7 @@ namespace MeltaRo.WebUI.Admin
 							thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 							tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 							if(rbNoWatermark.Checked)
-								File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 							else
 							{
 								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1291,7 +1291,7 @@ namespace MeltaRo.WebUI.Admin
 							thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 							tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 							if(rbNoWatermark.Checked)
-								File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 							else
 							{
 								File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1317,7 +1317,7 @@ namespace MeltaRo.WebUI.Admin
 			productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 			tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 			if(rbNoWatermark.Checked)
-				File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+productImg);
+				File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+productImg);
 			else
 			{
 				File2.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempBImg);
@@ -1335,7 +1335,7 @@ namespace MeltaRo.WebUI.Admin
 			thumbnailImg = fileName + "_s"+Path.GetExtension(file1.FileName).ToLower();
 			tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 			if(rbNoWatermark.Checked)
-				File1.PostedFile.SaveAs(Server.MapPath("../Upload/")+thumbnailImg);
+				File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+thumbnailImg);
 			else
 			{
 				File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/")+tempSImg);
@@ -1365,7 +1365,7 @@ namespace MeltaRo.WebUI.Admin
 		/// <param name="picType">照片类型，1为原图，2为缩略图</param>
 		public void AddPicWatermark(string sourcePicPath, string targetPath, int picType)
 		{
-			string picPath = picType == 1 ? Server.MapPath("../Upload/waterImage_b.gif") : Server.MapPath("../Upload/waterImage_s.gif");
+			string picPath = picType == 1 ? Server.MapPath("../"+config.Path+"Upload/waterImage_b.gif") : Server.MapPath("../"+config.Path+"Upload/waterImage_s.gif");
 			WaterMark watermark = new WaterMark(picPath, 0.2F, 100, 100);
 			System.Drawing.Image newImg = watermark.Mark(System.Drawing.Image.FromFile(sourcePicPath),watermark.WaterImage,0,0,0.5F);
 			newImg.Save(targetPath, System.Drawing.Imaging.ImageFormat.Jpeg);

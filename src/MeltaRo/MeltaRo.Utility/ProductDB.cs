@@ -494,12 +494,13 @@ namespace MeltaRo.Utility
         }
 
         /// <summary>
-        /// Adds an option field
+        /// Adds an option field; returns its CustomFieldID
         /// </summary>
-        public void AddProductCustomField(string productID, string fieldName, bool isMultiple, bool isCountable, int status, int shopProductID)
+        public int AddProductCustomField(string productID, string fieldName, bool isMultiple, bool isCountable, int status, int shopProductID)
         {
             Execute("INSERT INTO ProductCustomField (ProductID,FieldName,IsMultiple,IsCountable,Status,ShopProductID) VALUES (?,?,"
                 + Flags(isMultiple, isCountable) + "," + status + "," + shopProductID + ")", productID, fieldName);
+            return int.Parse(Scalar("SELECT MAX(CustomFieldID) FROM ProductCustomField WHERE ProductID = ?", productID).ToString());
         }
 
         /// <summary>

@@ -199,6 +199,11 @@ namespace MeltaRo.WebUI.Admin
                     for (int i = 0; i < myset.Tables[0].Rows.Count; i++)
                     {
                          id=InsertProduct(myset, i);
+                        if (id == 0)
+                        {
+                            Response.Write(WebUtils.ShowMsg("第" + (i + 1).ToString() + "个商品导入失败，已停止导入"));
+                            return;
+                        }
 
                         int pctWidth = GetPercentage(i + 1, bound);
                         string pgvScript = "<script>";

@@ -174,7 +174,7 @@ namespace MeltaRo.WebUI.Admin
                                                   cbxSelected.Checked);
                 else
                 {
-                    productField.AddProductCustomField(
+                    int fieldID = productField.AddProductCustomField(
                         shoppingCartId, txtNewFieldName.Text.Trim()
                     ,
                                                   cbxMultiple.Checked, cbxCountable.Checked, 1, int.Parse(txtShopProductID.Text.Trim()));
@@ -183,7 +183,7 @@ namespace MeltaRo.WebUI.Admin
                         if (li.Selected)
                         {
                             string[] itemList = li.Value.Split(',');
-                            productField.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()), shoppingCartId, int.Parse(ddlCustomFieldNames.SelectedValue.Trim()), itemList[0], Decimal.Parse(itemList[1].Trim()), cbxSelected.Checked);
+                            productField.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()), shoppingCartId, fieldID, itemList[0], Decimal.Parse(itemList[1].Trim()), cbxSelected.Checked);
 
                         }
                     }

@@ -450,7 +450,7 @@ namespace MeltaRo.WebUI.Admin
                     MeltaRo.Utility.ConfigDB conf = new MeltaRo.Utility.ConfigDB();
                     if (this.ddlInterface.SelectedItem.Value == "11")
                         conf.UpdateAliPayConfig(aliPay + "|" + aliPayButtonImage + "|Flower");
-                    else
+                    else if (this.ddlInterface.SelectedItem.Value == "2")
                         conf.UpdateAliPayConfig(aliPay + "|" + aliPayButtonImage);
 
                     if (flag > 0)

@@ -206,7 +206,7 @@ namespace MeltaRo.WebUI.Admin
 			}			
 
 		
-			db.UpdateOrder(WebUtils.CurrentUser.MemberID, int.Parse(Request.QueryString["OrderID"]), cb1.Checked, cb2.Checked?2:0, cb3.Checked?2:0, cb4.Checked, cb5.Checked, "<font color=red>Modified By " + WebUtils.CurrentUser.Name + "(" + DateTime.Now.ToString() + ")</font><br>" + txtMessage.Text.Trim());
+			db.UpdateOrder(WebUtils.CurrentUser.MemberID, int.Parse(Request.QueryString["OrderID"]), cb1.Checked, cb2.Checked?2:0, cb3.Checked?2:0, cb4.Checked, cb5.Checked, "<font color=red>Modified By " + WebUtils.CurrentUser.Name + "(" + DateTime.Now.ToString() + ")</font><br>" + HttpUtility.HtmlEncode(txtMessage.Text.Trim()));
 
 			OleDbDataReader dr1 = db.GetOrderItems(orderID);
 			while(dr1.Read())

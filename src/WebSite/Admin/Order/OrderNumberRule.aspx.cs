@@ -85,7 +85,13 @@ namespace MeltaRo.WebUI.Admin
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 			ConfigDB db = new ConfigDB();
-			db.UpdateOrderNumberRule(1, txtOrderNumberRule.Text.Trim(), txtTimeFormat.Text.Trim(), int.Parse(txtOrderNum.Text.Trim()));
+			int orderNum;
+			if(!int.TryParse(txtOrderNum.Text.Trim(), out orderNum))
+			{
+				Response.Write(WebUtils.ShowMsg("序号位数填写不正确"));
+				return;
+			}
+			db.UpdateOrderNumberRule(1, txtOrderNumberRule.Text.Trim(), txtTimeFormat.Text.Trim(), orderNum);
 			Response.Write(WebUtils.ShowMsg("设置成功"));
 		}
 	}

@@ -109,7 +109,8 @@ namespace MeltaRo.WebUI.Admin
 			int id = int.Parse(dgReviews.DataKeys[e.Item.ItemIndex].ToString());
 			OrderReviewDB db = new OrderReviewDB();
 			db.DeleteOrderReview(id);
-			
+			if(dgReviews.Items.Count == 1 && dgReviews.CurrentPageIndex > 0)
+				dgReviews.CurrentPageIndex = dgReviews.CurrentPageIndex - 1;
 			BindReviews();
 		}
 
