@@ -201,6 +201,7 @@ namespace MeltaRo.Tests
             b.Get("Admin/Actions.aspx?Action=ChangePaymentStatus&PaymentID=1&Status=" + Db.SiteSql("SELECT Status FROM Payment WHERE PaymentID = 1"));
             site.NewBrowser().LimitedAdminLogin("member_admin", "MemberManage").Post("Admin/MemberAdd.aspx?MemberID=1", MemberForm("admin", "taken@example.com"));
             Assert.Equal(before, Db.SiteSql(state));
+            Assert.Contains("您没有此权限", site.NewBrowser().LimitedAdminLogin("prepaid_admin", "AdvancePayment").Get("Admin/Payment.aspx"));   // a right whose name holds another's
         }
 
         [Fact]

@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI.Admin
             this.strUKeyCode = config.UKeyCode;
 
             MeltaRo.Utility.AdminDB admindb = new MeltaRo.Utility.AdminDB();
-            if (admindb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Payment") < 0)
+            if (("," + admindb.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power + ",").IndexOf(",Payment,") < 0)
             {
                 Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
                 Response.Write(WebUtils.Redirect("Main.aspx"));
