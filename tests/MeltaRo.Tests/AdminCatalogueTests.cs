@@ -16,16 +16,7 @@ namespace MeltaRo.Tests
         public AdminCatalogueTests(SiteFixture site) { b = site.NewBrowser().AdminLogin(); }
 
         /// <summary>Runs SQL on the site's database with sqlite3 and gives what it prints.</summary>
-        private static string Sql(string sql)
-        {
-            var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + Path.Combine(Db.RepoRoot, "src/App_Data/MeltaRo.db") + "\"")
-                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            p.StandardInput.Write(sql);
-            p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            return output;
-        }
+        private static string Sql(string sql) { return Db.SiteSql(sql); }
 
         private static string NewId(string insert) { return Sql(insert + "; SELECT last_insert_rowid();"); }
 

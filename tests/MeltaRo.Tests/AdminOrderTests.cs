@@ -26,16 +26,7 @@ namespace MeltaRo.Tests
         private static string Unique() { return "T" + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
         /// <summary>Runs SQL on the site's database with the sqlite3 command line; returns what it prints.</summary>
-        private static string Sql(string sql)
-        {
-            var p = Process.Start(new ProcessStartInfo("sqlite3", "-cmd \".timeout 10000\" \"" + Path.Combine(Db.RepoRoot, "src/App_Data/MeltaRo.db") + "\"")
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            p.StandardInput.Write(sql);
-            p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output.Trim();
-        }
+        private static string Sql(string sql) { return Db.SiteSql(sql); }
 
         /// <summary>An order placed now (the cart and checkout pages are not used here), with one item when a product is given.</summary>
         private static (string id, string no) AddOrder(string memberID, int total, int score = 0, string productID = null, int quantity = 0)

@@ -19,16 +19,7 @@ namespace MeltaRo.Tests
         public CheckoutTests(SiteFixture site) { this.site = site; }
 
         /// <summary>Runs SQL on the site's database; answers what sqlite3 prints</summary>
-        private static string Sql(string sql)
-        {
-            var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + Path.Combine(Db.RepoRoot, "src/App_Data/MeltaRo.db") + "\"")
-                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            p.StandardInput.Write(sql);
-            p.StandardInput.Close();
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            return output;
-        }
+        private static string Sql(string sql) { return Db.SiteSql(sql); }
 
         private static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
 
