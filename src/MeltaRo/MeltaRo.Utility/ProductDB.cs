@@ -498,16 +498,6 @@ namespace MeltaRo.Utility
         /// </summary>
         public int AddProductCustomField(string productID, string fieldName, bool isMultiple, bool isCountable, int status, int shopProductID)
         {
-            Execute("INSERT INTO ProductCustomField (ProductID,FieldName,IsMultiple,IsCountable,Status,ShopProductID) VALUES (?,?,"
-                + Flags(isMultiple, isCountable) + "," + status + "," + shopProductID + ")", productID, fieldName);
-            return int.Parse(Scalar("SELECT MAX(CustomFieldID) FROM ProductCustomField WHERE ProductID = ?", productID).ToString());
-        }
-
-        /// <summary>
-        /// Adds an option field with its first item
-        /// </summary>
-        public void AddProductCustomField(string productID, string fieldName, bool isMultiple, bool isCountable, int status, int shopProductID, string itemName, decimal price, bool isSelected)
-        {
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("INSERT INTO ProductCustomField (ProductID,FieldName,IsMultiple,IsCountable,Status,ShopProductID) VALUES (?,?,"
                 + Flags(isMultiple, isCountable) + "," + status + "," + shopProductID + ")", myConnection);
@@ -517,7 +507,15 @@ namespace MeltaRo.Utility
             myCommand.ExecuteNonQuery();
             int fieldID = int.Parse(new OleDbCommand("SELECT @@IDENTITY", myConnection).ExecuteScalar().ToString());
             myConnection.Close();
-            AddCustomFieldItem(shopProductID, productID, fieldID, itemName, price, isSelected);
+            return fieldID;
+        }
+
+        /// <summary>
+        /// Adds an option field with its first item
+        /// </summary>
+        public void AddProductCustomField(string productID, string fieldName, bool isMultiple, bool isCountable, int status, int shopProductID, string itemName, decimal price, bool isSelected)
+        {
+            AddCustomFieldItem(shopProductID, productID, AddProductCustomField(productID, fieldName, isMultiple, isCountable, status, shopProductID), itemName, price, isSelected);
         }
 
         /// <summary>
