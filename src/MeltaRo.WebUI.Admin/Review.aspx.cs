@@ -202,7 +202,7 @@ namespace MeltaRo.WebUI.Admin
                 Response.Write(WebUtils.ShowMsg("请选择留言再进行删除操作"));
             else
             {
-                if (i == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0)
+                if (i == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0 && dgReviews.CurrentPageIndex == dgReviews.PageCount - 1)
                     dgReviews.CurrentPageIndex = dgReviews.CurrentPageIndex - 1;
                 BindReviews();
             }
