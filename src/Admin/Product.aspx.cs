@@ -59,14 +59,14 @@ namespace MeltaRo.WebUI.Admin
     private void BindCategories()
     {
       ddlCategory.Items.Clear();
-      ListItem 全部类别 = new ListItem("全部类别", "0");
-      ddlCategory.Items.Add(全部类别);
+      ListItem allCategories = new ListItem("全部类别", "0");
+      ddlCategory.Items.Add(allCategories);
       CategoryDB categoryDB = new CategoryDB();
       DataTable dt = categoryDB.GetSortCategories(true, false, false, false, false);
       for (int i = 0; i < dt.Rows.Count; i++)
       {
         string str = "";
-        for (int two = 0; two < (int)dt.Rows[i]["Depth"]; two++)
+        for (int j = 0; j < (int)dt.Rows[i]["Depth"]; j++)
           str += "　";
         ListItem item = new ListItem(str + "├" + dt.Rows[i]["Name"], dt.Rows[i]["CategoryID"].ToString());
         ddlCategory.Items.Add(item);
@@ -276,7 +276,7 @@ namespace MeltaRo.WebUI.Admin
                         "        bAll = document.all(\'" + chk.ClientID + "\').checked; \n";
             for (int i = 0; i < dgProductList.Items.Count; i++)
             {
-              ss += "        document.all(\'" + ((TableRow)dgProductList.Items[i]).Cells[0].FindControl("chkItem").ClientID + "\').checked = bAll; \n";
+              ss += "        document.all(\'" + dgProductList.Items[i].Cells[0].FindControl("chkItem").ClientID + "\').checked = bAll; \n";
             }
             ss += "    } \n</script> \n";
             if (!this.Page.IsClientScriptBlockRegistered("checkStatus"))
