@@ -1019,7 +1019,7 @@ namespace MeltaRo.WebUI.Admin
 						tstr.Append("        bAll = document.all('"+cbx.ClientID+"').checked; \n");
 						for(int i=0;i < dgProductList.Items.Count;i++)
 						{
-							tstr.Append("        document.all('"+((TableRow) dgProductList.Items[i]).Cells[0].FindControl("chkItem").ClientID+"').checked = bAll; \n");
+							tstr.Append("        document.all('"+dgProductList.Items[i].Cells[0].FindControl("chkItem").ClientID+"').checked = bAll; \n");
 						}
 						tstr.Append("    } \n");
 						tstr.Append("</script> \n");
@@ -1056,7 +1056,7 @@ namespace MeltaRo.WebUI.Admin
 						tstr.Append("        bAll = document.all('"+cbx.ClientID+"').checked; \n");
 						for(int i=0;i < dgAbout.Items.Count;i++)
 						{
-							tstr.Append("        document.all('"+((TableRow) dgAbout.Items[i]).Cells[0].FindControl("chkItem1").ClientID+"').checked = bAll; \n");
+							tstr.Append("        document.all('"+dgAbout.Items[i].Cells[0].FindControl("chkItem1").ClientID+"').checked = bAll; \n");
 						}
 						tstr.Append("    } \n");
 						tstr.Append("</script> \n");
