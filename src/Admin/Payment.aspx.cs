@@ -148,7 +148,7 @@ namespace MeltaRo.WebUI.Admin
         {
             MeltaRo.Utility.PaymentDB paymentdb = new MeltaRo.Utility.PaymentDB();
             System.Data.OleDb.OleDbDataReader paymentdr = paymentdb.GetPayments();
-            dgPayment.DataSource = (System.Data.IDataReader)paymentdr;
+            dgPayment.DataSource = paymentdr;
             dgPayment.DataBind();
             paymentdr.Close();
             //为datagrid添加鼠标事件
