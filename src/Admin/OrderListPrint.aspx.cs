@@ -96,9 +96,9 @@ namespace MeltaRo.WebUI.Admin
 			OrderDB orderdb = new OrderDB();
 			try
 			{
-				int flag = orderdb.GetOrderManagerMemberID(int.Parse(orderID));
+				int managerID = orderdb.GetOrderManagerMemberID(int.Parse(orderID));
 				MemberDB memberdb = new MemberDB();
-				username = memberdb.GetMemberNameByMemberID(flag) ;
+				username = memberdb.GetMemberNameByMemberID(managerID) ;
 			}	
 			catch{}
 			return username;
