@@ -84,9 +84,9 @@ namespace MeltaRo.WebUI.Admin
 		}
 		public string GetProductNo(string id)
 		{
-			ProductDB orderProduct = new ProductDB();
-			ProductDetails op = orderProduct.GetProductDetails(int.Parse(id));
-			return op.ProductNo;
+			ProductDB productDB = new ProductDB();
+			ProductDetails product = productDB.GetProductDetails(int.Parse(id));
+			return product.ProductNo;
 		}
 		public string GetItemNames(string orderProductID)
 		{
