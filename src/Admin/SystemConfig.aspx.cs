@@ -430,8 +430,8 @@ namespace MeltaRo.WebUI.Admin
         /// <param name="e"></param>
         private void lkb_code_Click(object sender, System.EventArgs e)
         {
-            string plan_code = WebUtils.Rndnum(12);
-            string the_code = WebUtils.EncryptionString(plan_code, 32);
+            string plain_code = WebUtils.Rndnum(12);
+            string the_code = WebUtils.EncryptionString(plain_code, 32);
             configDB.UpdateSafeCode(the_code);
             txtsafecode.Text = the_code;
         }
