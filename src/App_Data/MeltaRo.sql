@@ -59,7 +59,7 @@ CREATE TABLE Admin (
 INSERT INTO Admin (AdminID, MemberID, Flag, Power) VALUES (1, 1, 3,
     'AD,AdvancePayment,Article,ArticleCategory,Bulletin,Cache,Currency,Email,Help,HelpCategory,IP,Link,MemberGroup,MemberManage,OrderManage,OrderNumberRule,OrderReview,Payment,Poll,ProductCategory,ProductField,ProductManage,Publication,SystemConfig,Template');
 
--- issue 3: the anonymous buyer, member groups, prepaid balances, favourites, e-mail templates
+-- the anonymous buyer, member groups, prepaid balances, favourites, e-mail templates
 
 -- "buy without an account" logs in as anonymous / anonymous (Login.aspx btnBuyNow)
 INSERT INTO Member (MemberID, [Name], [Password], Email, Realname)
@@ -102,7 +102,7 @@ INSERT INTO Email (EmailType, Content) VALUES
     (4, '<p>库存警告：商品 [ProductName]（编号 [ProductID]）的库存只剩 [Storage]。</p>'),
     (5, '<p>您的留言：[Review]</p><p>商家回复：[Reply]</p>');
 
--- issue 4: catalogue (categories, products, product fields, option fields, reviews), currencies, templates
+-- catalogue (categories, products, product fields, option fields, reviews), currencies, templates
 CREATE TABLE Category (
     CategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
     [Name] TEXT NOT NULL DEFAULT '', CustomField TEXT NOT NULL DEFAULT '', ParentID INT NOT NULL DEFAULT 0,
@@ -181,7 +181,7 @@ CREATE TABLE Template (
 -- the seed Config row's TemplateFolder; its settings are in src/Template/default/settings.xml
 INSERT INTO Template (TemplateID, [Name], Folder, Status) VALUES (1, '默认模板', 'default', 1);
 
--- issue 6: articles (bulletins, newsletters, articles, help), news, links, polls, company information,
+-- articles (bulletins, newsletters, articles, help), news, links, polls, company information,
 -- software downloads, blocked IPs
 CREATE TABLE ArticleCategory (
     ArticleCategoryID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -286,7 +286,7 @@ CREATE TABLE FiltrateIP (
     IP TEXT NOT NULL DEFAULT ''
 );
 
--- issue 5: cart, orders, order feedback, shipping, payments
+-- cart, orders, order feedback, shipping, payments
 -- cart rows: Items are the chosen option item IDs (CustomFieldItem), comma-separated
 CREATE TABLE ShoppingCart (
     RecordID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -380,7 +380,7 @@ INSERT INTO Payment (PaymentID, [Name], InterfaceID, Description, Status) VALUES
     (11, '支付宝鲜花支付', 11, '', 0),
     (12, '腾讯财付通中介担保支付', 12, '', 0);
 
--- issue 14: adverts and the live-chat code
+-- adverts and the live-chat code
 -- read positionally (SELECT *): 0 ADID, 2 Content; types: 1 static, 2 side, 3 custom (size and position), 8 live-chat code
 CREATE TABLE AD (
     ADID INTEGER PRIMARY KEY,
