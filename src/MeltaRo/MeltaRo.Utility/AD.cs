@@ -139,7 +139,7 @@ namespace MeltaRo.Utility
             cnn.Open();
             OleDbCommand cmdPK = new OleDbCommand("SELECT Max(ADID) + 1 FROM AD", cnn);
             string adid = cmdPK.ExecuteScalar().ToString();
-            int i = int.Parse(adid == "" ? "1" : adid.ToString());
+            int i = int.Parse(adid == "" ? "1" : adid);
             OleDbCommand cmd = new OleDbCommand("INSERT INTO AD (ADID,[Name],Content,ADWidth,ADHight,ADTop,ADLeft,IsOpen,AdType) VALUES ("
                 + i + ",?,?," + aDWidth + "," + aDHight + "," + aDTop + "," + aDLeft + "," + (isOpen ? "1" : "0") + "," + adType + ")", cnn);
             cmd.Parameters.AddWithValue("@Name", name);

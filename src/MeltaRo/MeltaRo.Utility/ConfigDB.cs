@@ -667,8 +667,6 @@ namespace MeltaRo.Utility
 
         public void UpdateSafeCode(string str)
         {
-            ConfigDB configdb = new ConfigDB();
-
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("UPDATE Config SET SCode = ? WHERE ConfigID=1", myConnection);
             myCommand.Parameters.AddWithValue("@SCode", (object)str ?? "");
@@ -732,8 +730,6 @@ namespace MeltaRo.Utility
         {
             try
             {
-                ConfigDB configdb = new ConfigDB();
-
                 OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
                 OleDbCommand myCommand = new OleDbCommand("UPDATE Config SET WatermarkText = ? WHERE ConfigID=1", myConnection);
                 myCommand.Parameters.AddWithValue("@WatermarkText", (object)watermarkText ?? "");

@@ -54,11 +54,10 @@ namespace MeltaRo.WebUI
         public string GetString(string name)
         {
            
-            System.Globalization.CultureInfo currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             string strReturn = "";          
 
             XmlDocument doc = _ResourceXmlDocs[CurrentCulture.Name] as XmlDocument;
-            XmlNode n =( (XmlNode) doc ).ChildNodes[1];
+            XmlNode n = doc.ChildNodes[1];
             foreach(XmlNode node in n.ChildNodes)
             {
                 if (node.NodeType == System.Xml.XmlNodeType.Comment)
@@ -75,7 +74,7 @@ namespace MeltaRo.WebUI
             }
            
             if(strReturn=="")
-                strReturn = ((XmlNode) doc ).ChildNodes[1].Name;
+                strReturn = doc.ChildNodes[1].Name;
             return strReturn;
         }
     }
