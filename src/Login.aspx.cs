@@ -35,8 +35,8 @@ namespace MeltaRo.WebUI
 
         private void Page_Load(object sender, System.EventArgs e)
         {
-            ConfigDB config1 = new ConfigDB();
-            config = config1.GetSystemConfig();
+            ConfigDB configDB = new ConfigDB();
+            config = configDB.GetSystemConfig();
             ddlKeepLogin.Items[0].Text = GetResourceString("LoginTextKeep1Hour");
             ddlKeepLogin.Items[1].Text = GetResourceString("LoginTextKeep1Day");
             ddlKeepLogin.Items[2].Text = GetResourceString("LoginTextKeep1Week");
@@ -85,13 +85,13 @@ namespace MeltaRo.WebUI
         {
             if (Request.Form["memberName"]!=null)
             {
-                string shortname  = Request.Form["memberName"].Trim();
+                string username  = Request.Form["memberName"].Trim();
                 string password=Request.Form["memberPass"].Trim();
                 int keepTime=int.Parse( Request.Form["keepLogin"].Trim());
 
                 //Check if it's a valid user
                 MemberDB member = new MemberDB();
-                int memberID = member.MemberLogin(shortname,password);
+                int memberID = member.MemberLogin(username,password);
 
                 if (memberID > 0)
                 {
@@ -115,7 +115,7 @@ namespace MeltaRo.WebUI
                     try
                     {
                         if (WebUtils.UseBBS()=="1")//启用论坛
-                            LoginBBS(shortname, password);
+                            LoginBBS(username, password);
 
                     }
                     catch { }
@@ -288,7 +288,7 @@ namespace MeltaRo.WebUI
                 {
             
 
-                string shortname  = txtName.Text.Trim();
+                string username  = txtName.Text.Trim();
                 string password=txtPass.Text.Trim();
                 int keepTime=int.Parse(ddlKeepLogin.SelectedValue.Trim());
 
@@ -301,7 +301,7 @@ namespace MeltaRo.WebUI
                 //Check if it's a valid user
                 MemberDB member = new MemberDB();
                 //判断用户是否正确
-                int memberID = member.MemberLogin(shortname,password);
+                int memberID = member.MemberLogin(username,password);
                 if (memberID > 0)
                 {
                                    
@@ -309,7 +309,7 @@ namespace MeltaRo.WebUI
                     {
                         if (WebUtils.UseBBS()=="1")//启用论坛
 						{
-							LoginBBS(shortname, password);
+							LoginBBS(username, password);
 						}
 
                     }
@@ -344,7 +344,7 @@ namespace MeltaRo.WebUI
                 }
                 else//不需验证直接登陆
                 {
-                string shortname  = txtName.Text.Trim();
+                string username  = txtName.Text.Trim();
                 string password=txtPass.Text.Trim();
                 int keepTime=int.Parse(ddlKeepLogin.SelectedValue.Trim());
 
@@ -356,11 +356,11 @@ namespace MeltaRo.WebUI
 
                 //Check if it's a valid user
                 MemberDB member = new MemberDB();
-                int memberID = member.MemberLogin(shortname,password);
+                int memberID = member.MemberLogin(username,password);
                 if (memberID > 0)
                 {
                     if (WebUtils.UseBBS()=="1")//启用论坛
-                        LoginBBS(shortname, password);
+                        LoginBBS(username, password);
                     //Register User
                     Session["CurrentUser"] =member.GetMemberDetails(memberID);
                     //User keep login

@@ -24,13 +24,12 @@ namespace MeltaRo.WebUI
         public ConfigDetails config =new  ConfigDetails();
         private void Page_Load(object sender, System.EventArgs e)
         {
-            ConfigDB config1 = new ConfigDB();
-            config = config1.GetSystemConfig();
+            ConfigDB configDB = new ConfigDB();
+            config = configDB.GetSystemConfig();
             if (Request.Cookies[Request.ServerVariables["SERVER_NAME"] + "Login"]!=null)
             {
                 HttpCookie LoginCookie = Request.Cookies[Request.ServerVariables["SERVER_NAME"] + "Login"];
-                DateTime keepTimeStep = System.DateTime.Now ;
-                LoginCookie.Expires = keepTimeStep.AddMinutes(-1);
+                LoginCookie.Expires = System.DateTime.Now.AddMinutes(-1);
                 Response.Cookies.Add(LoginCookie);
             }
 

@@ -30,8 +30,8 @@ namespace MeltaRo.WebUI
 
         private void Page_Load(object sender, System.EventArgs e)
         {
-            ConfigDB config1 = new ConfigDB();
-            config = config1.GetSystemConfig();
+            ConfigDB configDB = new ConfigDB();
+            config = configDB.GetSystemConfig();
             try
             {
                 if (WebUtils.CurrentUser.Name=="anonymous")
