@@ -30,19 +30,18 @@ namespace MeltaRo.WebUI
 
         private void BindChild(int parentID)
         {
-            string Sql = "";
+            string result = "";
             ShippingAreaDB area = new ShippingAreaDB();
-            int tempParentID = parentID;
 
             OleDbDataReader dr;
-            dr = area.GetSubAreas(tempParentID);
+            dr = area.GetSubAreas(parentID);
             while(dr.Read())
             {
-                Sql = Sql + ","+dr[0] + "|" + dr[1];
+                result = result + ","+dr[0] + "|" + dr[1];
             }
 
             dr.Close();
-            Response.Write(Sql);
+            Response.Write(result);
         }
 
 
@@ -52,8 +51,8 @@ namespace MeltaRo.WebUI
 
         private void BindShoppingCart(int recordID,int q)
         {
-            ShoppingCartDB myOrder = new ShoppingCartDB();
-            myOrder.UpdateItem(recordID,q);
+            ShoppingCartDB cart = new ShoppingCartDB();
+            cart.UpdateItem(recordID,q);
         }
 
 		#region Web 窗体设计器生成的代码

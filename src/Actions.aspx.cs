@@ -16,8 +16,8 @@ namespace MeltaRo.WebUI
     {
         private void Page_Load(object sender, System.EventArgs e)
         {
-            ShoppingCartDB myOrder = new ShoppingCartDB();
-            string CartID = myOrder.GetShoppingCartId();
+            ShoppingCartDB cart = new ShoppingCartDB();
+            string CartID = cart.GetShoppingCartId();
 
             string action = Request.QueryString["action"];
             switch(action.Trim())
@@ -32,11 +32,11 @@ namespace MeltaRo.WebUI
                     }
                     break;
                 case "DeleteCartItem":
-                    myOrder.RemoveItem(CartID,int.Parse(Request.QueryString["pid"]),Request.QueryString["items"]);
+                    cart.RemoveItem(CartID,int.Parse(Request.QueryString["pid"]),Request.QueryString["items"]);
                     Response.Redirect("ShoppingCart.aspx");
                     break;
                 case "EmptyCart":
-                    myOrder.ClearCart(CartID);
+                    cart.ClearCart(CartID);
                     Response.Redirect("ShoppingCart.aspx");
                     break;
                 case "ProductHits":

@@ -61,8 +61,8 @@ namespace MeltaRo.WebUI
 				}
 				else BindShoppingCart();
 			}
-			((System.Web.UI.WebControls.Image)this.ibtNextStep).ImageUrl = "Images/" + GetResourceString("ButtonCartNext");
-			((System.Web.UI.WebControls.Image)this.ibtUpdate).ImageUrl = "Images/" + GetResourceString("ButtonCartChange");
+			this.ibtNextStep.ImageUrl = "Images/" + GetResourceString("ButtonCartNext");
+			this.ibtUpdate.ImageUrl = "Images/" + GetResourceString("ButtonCartChange");
 		}
 
 		public string GetResourceString(string str)
@@ -75,7 +75,7 @@ namespace MeltaRo.WebUI
 			if(Request.QueryString["pid"] != null)
 			{
 				ShoppingCartDB sc = new ShoppingCartDB();
-				string producFields = "";
+				string productFields = "";
 
 				string shoppingCartId = sc.GetShoppingCartId();
 			
@@ -88,19 +88,19 @@ namespace MeltaRo.WebUI
 					id = rs.GetInt32(0);
 					if(Request.Form["Field" + id] != null)
 					{
-						producFields += Request.Form["Field" + id] + ",";
+						productFields += Request.Form["Field" + id] + ",";
 					}
 				}
 				rs.Close();
 			
-				producFields = (producFields.Length>0)?producFields.Remove(producFields.Length-1,1):"";
+				productFields = (productFields.Length>0)?productFields.Remove(productFields.Length-1,1):"";
 
 				int min = pd.GetProductDetails(int.Parse(Request.QueryString["pid"].ToString())).Min;
 
-				int s = sc.AddCartProduct(shoppingCartId
+				sc.AddCartProduct(shoppingCartId
 					, min
 					, int.Parse(Request.QueryString["pid"])
-					, producFields
+					, productFields
 					, DateTime.Now);
 
 				Total=sc.GetTotalPrice(shoppingCartId);

@@ -61,10 +61,10 @@ namespace MeltaRo.WebUI
                     product = pdb.GetProductDetails(int.Parse(Request.QueryString["PID"].Trim()));
 
                     //获取产品所属栏目编号
-                    CategoryDB cdbdb = new CategoryDB();
+                    CategoryDB categoryDB = new CategoryDB();
                     CatProductDB cpd = new CatProductDB();
                     int parentCateID = cpd.GetFirstProductCategoryID(int.Parse(Request.QueryString["PID"].Trim()));
-                    category = cdbdb.GetCategoryDetails(parentCateID);
+                    category = categoryDB.GetCategoryDetails(parentCateID);
 
                     if (product.Status == -1 || !product.IsForSale)
 					{
@@ -101,28 +101,28 @@ namespace MeltaRo.WebUI
 					//浏览的产品放入cookie
 					HttpCookie usLast = new HttpCookie("UserNewlyViewProducts");	
 					usLast.Expires = System.DateTime.Now.AddYears(1);
-					string CpuID = Request.QueryString["PID"].ToString();	//必须知道浏览产品的id号
+					string productID = Request.QueryString["PID"].ToString();	//必须知道浏览产品的id号
 
 
 					if(Request.Cookies["UserNewlyViewProducts"] != null)	//判断浏览产品是否有cookie.
 					{	
 						string strOldNewlyViews = Request.Cookies["UserNewlyViewProducts"].Value.ToString();		//首先获取cookie的值.
 
-						string [] cpuId = strOldNewlyViews.Split('|');			//获取以前浏览产品的ID集合
+						string [] viewedProducts = strOldNewlyViews.Split('|');			//获取以前浏览产品的ID集合
 
 						//如所浏览产品id现在存在则对cookie根据id进行修改操作
-						for(int i=0;i<cpuId.Length;i++)
+						for(int i=0;i<viewedProducts.Length;i++)
 						{
-							int m = cpuId[i].IndexOf(CpuID+",");		//在以前的产品中查下有没有包含现在的产品ID
+							int m = viewedProducts[i].IndexOf(productID+",");		//在以前的产品中查下有没有包含现在的产品ID
 
 							if(m == -1)				//如果浏览的产品是新的话,将会写cookie的值
 							{
-								usLast.Value += cpuId[i] + "|";
+								usLast.Value += viewedProducts[i] + "|";
 							}
 						}
 					}
 
-					usLast.Value = usLast.Value + CpuID + "," + System.DateTime.Now.ToString("g",System.Globalization.DateTimeFormatInfo.InvariantInfo) + "|" ;	//获取浏览产品的ID值
+					usLast.Value = usLast.Value + productID + "," + System.DateTime.Now.ToString("g",System.Globalization.DateTimeFormatInfo.InvariantInfo) + "|" ;	//获取浏览产品的ID值
 
 					usLast.Value = usLast.Value.Remove(usLast.Value.Length-1,1);	//去掉最后一个分隔符
 					Response.Cookies.Add(usLast);
@@ -279,8 +279,7 @@ namespace MeltaRo.WebUI
 			try
 			{
 
-				string aaa = product.RelatedImgs;
-				string[] s = aaa.Split(',');
+				string[] s = product.RelatedImgs.Split(',');
 				DataTable dt = new DataTable();
 				dt.Columns.Add(new DataColumn("img"));
 
@@ -313,10 +312,10 @@ namespace MeltaRo.WebUI
 				ReviewDB sdb = new ReviewDB();
 				try
 				{
-					string strMaxID = sdb.GetAVGProductReviewsScore(pid).ToString();
-					if(int.Parse(strMaxID) >0)
+					string strScore = sdb.GetAVGProductReviewsScore(pid).ToString();
+					if(int.Parse(strScore) >0)
 					{
-						for(int i=0 ; i<int.Parse(strMaxID) ; i++)
+						for(int i=0 ; i<int.Parse(strScore) ; i++)
 						{
 							star += "<IMG src='images/start.gif'>";
 						}
