@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.btnGo.Click += new System.EventHandler(this.txtGo_Click);
+            this.btnGo.Click += new System.EventHandler(this.btnGo_Click);
             this.Load += new System.EventHandler(this.Page_Load);
 
         }
@@ -99,7 +99,7 @@ namespace MeltaRo.WebUI
         /// <summary>
         /// 公用，根据主题配置文件获取框架区域的样式
         /// </summary>
-        /// <param name="cssMember">分类、品牌等实体类中的cssÏ</param>
+        /// <param name="cssMember">分类、品牌等实体类中的css</param>
         /// <param name="defaultCss">系统默认css样式</param>
         /// <returns></returns>
         public string GetFrameCss(string cssMember, string defaultCss)
@@ -175,7 +175,7 @@ namespace MeltaRo.WebUI
                 categoryId = Int32.Parse(Request.QueryString["CatID"].Trim());
                 CategoryDB categorydb = new CategoryDB();
                 string parentPath = categorydb.GetCategoryDetails(categoryId).ParentPath;
-                string[] catIds = parentPath.Split(Convert.ToChar(","));
+                string[] catIds = parentPath.Split(',');
                 for (int i = 1; i < catIds.Length; i++)
                 {
                     if (config.html == "")
@@ -237,7 +237,7 @@ namespace MeltaRo.WebUI
 
                 //分页
                 
-                string flag2 = Request.QueryString["CatID"] == null ? "" : "&";  //主目录中不需要&符号连接
+                string separator = Request.QueryString["CatID"] == null ? "" : "&";  //主目录中不需要&符号连接
 
 
                 string str = ""; //默认字符串
@@ -251,7 +251,7 @@ namespace MeltaRo.WebUI
                         if (i > currentPage - 6 && i < currentPage + 5)
                             if (config.html == "")
                             {
-                                str += "<a href='" + Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2+"page=" + Request.QueryString["Page"],"") + flag2 + "Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
+                                str += "<a href='" + Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator+"page=" + Request.QueryString["Page"],"") + separator + "Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
                             }
                             else
                                 if (Request.QueryString["CatID"] != null)
@@ -275,7 +275,7 @@ namespace MeltaRo.WebUI
                         {
                             if (config.html == "")
                             {
-                                str += "<a href='" + Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2 + "page=" + Request.QueryString["Page"], "") + flag2 + "Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
+                                str += "<a href='" + Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator + "page=" + Request.QueryString["Page"], "") + separator + "Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
                             }
                             else
                                 if (Request.QueryString["CatID"] != null)
@@ -300,7 +300,7 @@ namespace MeltaRo.WebUI
                     if (!pageDs.IsLastPage)
                         if (config.html == "")
                         {
-                            hplNext.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2 + "page=" + Request.QueryString["Page"], "") + flag2 + "Page=" + Convert.ToString(currentPage + 1);
+                            hplNext.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator + "page=" + Request.QueryString["Page"], "") + separator + "Page=" + Convert.ToString(currentPage + 1);
                         }
                         else if (Request.QueryString["CatID"] != null)
                         {
@@ -316,8 +316,8 @@ namespace MeltaRo.WebUI
                     if (!pageDs.IsFirstPage && !pageDs.IsLastPage)
                         if (config.html == "")
                         {
-                            hplPrev.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2 + "page=" + Request.QueryString["Page"], "") + flag2 + "Page=" + Convert.ToString(currentPage - 1);
-                            hplNext.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2 + "page=" + Request.QueryString["Page"], "") + flag2 + "Page=" + Convert.ToString(currentPage + 1);
+                            hplPrev.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator + "page=" + Request.QueryString["Page"], "") + separator + "Page=" + Convert.ToString(currentPage - 1);
+                            hplNext.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator + "page=" + Request.QueryString["Page"], "") + separator + "Page=" + Convert.ToString(currentPage + 1);
                         }
                         else
                             if (Request.QueryString["CatID"] != null)
@@ -333,7 +333,7 @@ namespace MeltaRo.WebUI
                     else 
                         if (config.html == "")
                         {
-                            hplPrev.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(flag2 + "page=" + Request.QueryString["Page"], "") + flag2 + "Page=" + Convert.ToString(currentPage - 1);
+                            hplPrev.NavigateUrl = Request.Path + "?" + Request.QueryString.ToString().ToLower().Replace(separator + "page=" + Request.QueryString["Page"], "") + separator + "Page=" + Convert.ToString(currentPage - 1);
                         }
                         else if (Request.QueryString["CatID"] != null)
                         {
@@ -361,15 +361,14 @@ namespace MeltaRo.WebUI
 
         }
         //计算总页数
-        private int GetTotalPage(int count, int page)
+        private int GetTotalPage(int count, int pageSize)
         {
             int totalpage;
             
-            int productsCount = count;
-            if (productsCount % page == 0)
-                totalpage = productsCount / page;
+            if (count % pageSize == 0)
+                totalpage = count / pageSize;
             else
-                totalpage = (productsCount / page) + 1;
+                totalpage = (count / pageSize) + 1;
             return totalpage;
 
         }
@@ -527,17 +526,17 @@ namespace MeltaRo.WebUI
             {
                 if (WebUtils.CurrentUser != null)
                 {
-                    int country = 100;
+                    int discount = 100;
 
                     if (WebUtils.CurrentUser.GroupId == "0")
-                        country = 100;
+                        discount = 100;
                     else
                     {
                         MemberGroupDB mdb = new MemberGroupDB();
                         MemberGroupDetails mde = mdb.GetMemberGroupDetails(int.Parse(WebUtils.CurrentUser.GroupId));
-                        country = int.Parse(mde.Discount);
+                        discount = int.Parse(mde.Discount);
                     }
-                    return p.MemberPrice * country / 100;
+                    return p.MemberPrice * discount / 100;
 
                 }
                 else
@@ -547,7 +546,7 @@ namespace MeltaRo.WebUI
                 return p.MemberPrice;
         }
 
-        private void txtGo_Click(object sender,EventArgs e)
+        private void btnGo_Click(object sender,EventArgs e)
         {
             string notCatIDUrl = "";
             string catIDUrl="";

@@ -71,7 +71,7 @@ namespace MeltaRo.WebUI
         /// <summary>
         /// 公用，根据主题配置文件获取框架区域的样式
         /// </summary>
-        /// <param name="cssMember">分类、品牌等实体类中的cssÏ</param>
+        /// <param name="cssMember">分类、品牌等实体类中的css</param>
         /// <param name="defaultCss">系统默认css样式</param>
         /// <returns></returns>
         public string GetFrameCss(string cssMember, string defaultCss)

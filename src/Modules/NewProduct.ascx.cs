@@ -43,7 +43,7 @@ namespace MeltaRo.WebUI.Modules
 		public void BindNewProductList(int topNum)
 		{
 			ProductDB db = new ProductDB();
-			System.Data.OleDb.OleDbDataReader dr = db.GetTopList("0", "New", (int) topNum);
+			System.Data.OleDb.OleDbDataReader dr = db.GetTopList("0", "New", topNum);
 			dlNewProducts.DataSource = dr;
 			dlNewProducts.DataBind();
 			dr.Close();

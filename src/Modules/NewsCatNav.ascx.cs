@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI.Modules
 			else
 				firstCatId = 0;
 
-			int rootID = nCategoryDB.GetRootID((int)(firstCatId));
+			int rootID = nCategoryDB.GetRootID(firstCatId);
 			DataTable Categories = nCategoryDB.GetSortCategories(false,rootID);
 			
 			dlLeftNav.DataSource = Categories.DefaultView;

@@ -44,7 +44,7 @@ namespace MeltaRo.WebUI.Modules
 		public void BindSpecialProductList(int topNum)
 		{
 			ProductDB db = new ProductDB();
-			System.Data.OleDb.OleDbDataReader sp = db.GetTopList("0", "SpecialOffer", (int) topNum);
+			System.Data.OleDb.OleDbDataReader sp = db.GetTopList("0", "SpecialOffer", topNum);
 			dlSpecialProducts.DataSource = sp;
 			dlSpecialProducts.DataBind();
 			sp.Close();
