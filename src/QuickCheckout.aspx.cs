@@ -230,9 +230,9 @@ namespace MeltaRo.WebUI
             decimal shippingFee = decimal.Parse(this.GetShippingPrice(shippingId));
             int paymentId = int.Parse(this.rblPayment.SelectedValue);
             string remark = HttpUtility.HtmlEncode(txtRemark.Text.Trim()).Replace("\r\n","<br/>");
-            decimal ip = 0;
-            int usepassport=0;            
-            int postConsumption=0;
+            decimal weight = 0;
+            int quantity=0;            
+            int score=0;
             
             ShippingAreaDB topArea = new ShippingAreaDB();
 
@@ -240,7 +240,7 @@ namespace MeltaRo.WebUI
 
             // 添加订单
             OrderDB order = new OrderDB();
-            int orderId = order.AddOrder(0, "0",DateTime.Now,DateTime.Now.ToString(),billingname,billingphone,billingemail,billingaddress,billingpostalcode,Rname,Rphone,Remail,Rregion,Rpostalcode,remark,0,0,0,"0",0,0,paymentId,shippingId,postConsumption,ip,usepassport,false,"",false,false,0,0,false,0,shippingAreaCode);
+            int orderId = order.AddOrder(0, "0",DateTime.Now,DateTime.Now.ToString(),billingname,billingphone,billingemail,billingaddress,billingpostalcode,Rname,Rphone,Remail,Rregion,Rpostalcode,remark,0,0,0,"0",0,0,paymentId,shippingId,score,weight,quantity,false,"",false,false,0,0,false,0,shippingAreaCode);
 
             Response.Write(WebUtils.ShowMsg("下单已成功！"));
         }
