@@ -63,13 +63,13 @@ namespace MeltaRo.WebUI
 						btnSave.Attributes.Add("onclick","javascript:PleaseWait('pleaseWaitButtonDiv_PleaseWaitButton1', 'pleaseWaitButtonDiv2_PleaseWaitButton1', '订单处理中,请稍等...');");
 						cbxSame.Attributes.Add("onClick", "BuyerSame()");
 						txt_Date.Text=System.DateTime.Now.Year.ToString()+"-"+System.DateTime.Now.Month+"-"+System.DateTime.Now.Day;
-						string[] massage=config.Settings.Split('|');
+						string[] settingParts=config.Settings.Split('|');
 						string[] str=new string[2];
 						try
 						{
-							if(massage[4].ToString()=="")
+							if(settingParts[4].ToString()=="")
 								TABLE1.Visible=false;
-							if(massage[4].ToString()=="0")
+							if(settingParts[4].ToString()=="0")
 								TABLE2.Visible=false;
 							else
 								TABLE2.Visible=true;

@@ -21,7 +21,7 @@ namespace MeltaRo.WebUI
     protected System.Web.UI.WebControls.Literal ltrPayment1;
     protected PayPal.Web.Controls.UploadCompleteCartButton UploadCompleteCartButton1;
     protected System.Web.UI.WebControls.Label lbHidden;
-    private bool flag = false;
+    private bool isMd5PayMed = false;
     private void Page_Load(object sender, System.EventArgs e)
     {
       if (!IsPostBack)
@@ -360,7 +360,7 @@ namespace MeltaRo.WebUI
               js_window += "window.location.href='";
               if (md5pay.GetPayUrl(out sPayURL_med))
               {
-                flag = true;
+                isMd5PayMed = true;
                 ltrPayment1.Text = "<input type='button'style='BORDER-RIGHT: #000000 1px solid; BORDER-TOP: #000000 1px solid; BORDER-LEFT: #000000 1px solid; WIDTH: 69px; BORDER-BOTTOM: #000000 1px solid; HEIGHT: 22px' value='在线支付' onclick='tiao()'/>"; 
                 js_window += sPayURL_med;
                 js_window += "';}";
@@ -375,7 +375,7 @@ namespace MeltaRo.WebUI
 
     public bool IsMd5Pay_med()
     {
-        return flag;
+        return isMd5PayMed;
     }
 
     public string GetResourceString(string str)
@@ -435,8 +435,7 @@ namespace MeltaRo.WebUI
 
     public string GetPay()
     {
-      decimal dec=Convert.ToDecimal(order.TotalPrice - order.AdvancePayment);
-		return string.Format("{0:f}", dec);
+		return string.Format("{0:f}", order.TotalPrice - order.AdvancePayment);
     }
 
  

@@ -249,8 +249,8 @@ namespace MeltaRo.WebUI
                         case 8:
                             #region  易宝支付
 
-                            string p2_Order = payment.UserID.Split('|')[0].ToString(); ;
-                            string productcat = payment.PrivateKey;
+                            string p1_MerId = payment.UserID.Split('|')[0].ToString(); ;
+                            string keyValue = payment.PrivateKey;
                             string pd_FrpId = "";
                             string p3_Amt = string.Format("{0:f}",order.TotalPrice - order.AdvancePayment);
                             string p4_Cur = "CNY";
@@ -260,7 +260,7 @@ namespace MeltaRo.WebUI
                             string pb_ServerNotifyUrl = Request.Url.GetLeftPart(UriPartial.Authority) + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();
                             string p7_Ver = "0";
                             string pa_MP = "";
-                            string html = Buy.CreateForm(p2_Order, productcat, "", p3_Amt, p4_Cur, p5_Pid, pd_FrpId, pa_MP, pb_ServerNotifyUrl, p9_SAF, "", "", "frmPay");
+                            string html = Buy.CreateForm(p1_MerId, keyValue, "", p3_Amt, p4_Cur, p5_Pid, pd_FrpId, pa_MP, pb_ServerNotifyUrl, p9_SAF, "", "", "frmPay");
 
                             ltrPayment.Text = html;
 
@@ -273,19 +273,19 @@ namespace MeltaRo.WebUI
                             #region  支付大全
 
 
-                            string sp_billno = payment.UserID.Split('|')[0].ToString();
+                            string merchantId = payment.UserID.Split('|')[0].ToString();
                             string chk_value = payment.PrivateKey;
                             string strOrderNo = order.OrderNo;
                             string strAmount = string.Format("{0:F}", (order.TotalPrice - order.AdvancePayment));
                             string strNotifyUrl1 = Request.Url.GetLeftPart(UriPartial.Authority) + "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "OrderReturnBy.aspx";
                             string billDate = System.DateTime.Now.ToString("yyyyMMdd");
 
-                            string para = sp_billno + strOrderNo + strAmount + chk_value;
+                            string para = merchantId + strOrderNo + strAmount + chk_value;
 
                             string chkValue = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(para, "MD5").ToLower();
 
                             payUrl = "<form id=frmPay name=frmPay action=http://express.ips.com.cn/pay/payment.asp  METHOD=POST> ";
-                            payUrl += "<input name=Merchant  value='" + sp_billno + "' type=hidden>";
+                            payUrl += "<input name=Merchant  value='" + merchantId + "' type=hidden>";
                             payUrl += "<input name=BillNo  value='" + strOrderNo + "' type=hidden>";
                             payUrl += "<input name=Amount value='" + strAmount + "' type=hidden>";
                             payUrl += "<input name=Date value='" + billDate + "' type=hidden>";
