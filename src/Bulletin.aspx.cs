@@ -24,11 +24,11 @@ namespace MeltaRo.WebUI
 		{
 			if(!IsPostBack)
 			{
-                ConfigDB S = new ConfigDB();
-                config = S.GetSystemConfig();
+                ConfigDB configDB = new ConfigDB();
+                config = configDB.GetSystemConfig();
 
-                ArticleDB AR = new ArticleDB();
-                article = AR.GetArticleDetails(int.Parse(Request.QueryString["id"]));
+                ArticleDB articleDB = new ArticleDB();
+                article = articleDB.GetArticleDetails(int.Parse(Request.QueryString["id"]));
 			}
 		}
 
@@ -44,8 +44,8 @@ namespace MeltaRo.WebUI
 
         public void BindTopNav()
         {
-            MeltaRo.Utility.CategoryDB CA = new MeltaRo.Utility.CategoryDB();
-            OleDbDataReader dr = CA.GetCategoriesInBar();
+            MeltaRo.Utility.CategoryDB categoryDB = new MeltaRo.Utility.CategoryDB();
+            OleDbDataReader dr = categoryDB.GetCategoriesInBar();
             dlTopNav.DataSource = dr;
             dlTopNav.DataBind();
             dr.Close();
@@ -90,12 +90,12 @@ namespace MeltaRo.WebUI
         public string GetNavList()
         {
             string result = "";
-            MeltaRo.Utility.CategoryDB CA = new MeltaRo.Utility.CategoryDB();
-            OleDbDataReader dr = CA.GetSubCategories(0);
+            MeltaRo.Utility.CategoryDB categoryDB = new MeltaRo.Utility.CategoryDB();
+            OleDbDataReader dr = categoryDB.GetSubCategories(0);
             while(dr.Read())
             {
                 result = result + "<a href='List.aspx?CatID=" + dr["CategoryID"].ToString() + "'><b>" + dr["Name"].ToString() + "</b></a> --- ";
-                OleDbDataReader subdr = CA.GetSubCategories(int.Parse(dr["CategoryID"].ToString()));
+                OleDbDataReader subdr = categoryDB.GetSubCategories(int.Parse(dr["CategoryID"].ToString()));
                 while(subdr.Read())
                 {
                     result = result + "<a href='List.aspx?CatID=" + subdr["CategoryID"].ToString() + "'>" + subdr["Name"].ToString() + "</a> ";

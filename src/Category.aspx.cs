@@ -19,8 +19,8 @@ namespace MeltaRo.WebUI
            public ConfigDetails config = new ConfigDetails();
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-                ConfigDB S = new ConfigDB();
-                config = S.GetSystemConfig();
+                ConfigDB configDB = new ConfigDB();
+                config = configDB.GetSystemConfig();
 		}
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace MeltaRo.WebUI
 			}
 			else
 			{
-                ConfigDB S = new ConfigDB();
-                config = S.GetSystemConfig();
+                ConfigDB configDB = new ConfigDB();
+                config = configDB.GetSystemConfig();
 
                 if(WebUtils.CurrentUser != null)
                 {

@@ -117,8 +117,8 @@ namespace MeltaRo.WebUI
 						int mid = memberDB.MemberLogin(memberName,memberPass);
 						if(mid > 0) 
 						{
-							MeltaRoMD5 xsc = new MeltaRoMD5();
-							memberDB.UpdatePW(memberName,xsc.MD5Encrypt(Request.QueryString["newPass"],16));							
+							MeltaRoMD5 md5 = new MeltaRoMD5();
+							memberDB.UpdatePW(memberName,md5.MD5Encrypt(Request.QueryString["newPass"],16));							
 						
 						}	
 					}
@@ -210,8 +210,8 @@ namespace MeltaRo.WebUI
 						int mid = memberDB.MemberLogin(memberName,memberPass);
 						if(mid > 0) 
 						{
-							MeltaRoMD5 xsc = new MeltaRoMD5();
-							memberDB.UpdatePW(memberName,xsc.MD5Encrypt(Request.Form["newPass"].ToString(),16));							
+							MeltaRoMD5 md5 = new MeltaRoMD5();
+							memberDB.UpdatePW(memberName,md5.MD5Encrypt(Request.Form["newPass"].ToString(),16));							
 						
 						}
 					}
@@ -364,12 +364,12 @@ namespace MeltaRo.WebUI
 			__userinfo.Pmsound = Discuz.Common.DNTRequest.GetInt("pmsound", 0);
 			__userinfo.Showemail = Discuz.Common.DNTRequest.GetInt("showemail", 0);
 			int nt = 1;
-			string receivefriendemail = Discuz.Common.DNTRequest.GetString("receivesetting");
-			foreach(string _friendemail in receivefriendemail.Split(','))
+			string receivesetting = Discuz.Common.DNTRequest.GetString("receivesetting");
+			foreach(string _setting in receivesetting.Split(','))
 			{
-				if(_friendemail!=string.Empty)
+				if(_setting!=string.Empty)
 				{
-					int _pmset = int.Parse(_friendemail);
+					int _pmset = int.Parse(_setting);
 					nt = nt|_pmset;
 				}
 			}

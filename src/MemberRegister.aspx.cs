@@ -106,8 +106,8 @@ namespace MeltaRo.WebUI
             string errorInfo = string.Empty;
             GeneralConfigInfo config = GeneralConfigs.GetConfig();
             OnlineUserInfo olInfo = OnlineUsers.UpdateInfo(config.Passwordkey, config.Onlinetimeout);
-            int UserGropID = olInfo.Groupid;
-            UserGroupInfo groupinfo = UserGroups.GetUserGroupInfo(UserGropID);
+            int userGroupID = olInfo.Groupid;
+            UserGroupInfo groupinfo = UserGroups.GetUserGroupInfo(userGroupID);
 
             if (Users.Exists(username))               
                 return "";
@@ -196,7 +196,7 @@ namespace MeltaRo.WebUI
             //个性化设置
             userInfo.Signature = Utils.HtmlEncode(ForumUtils.BanWordFilter(DNTRequest.GetString("signature")));
             PostpramsInfo postpramsInfo = new PostpramsInfo();
-            postpramsInfo.Usergroupid = UserGropID;
+            postpramsInfo.Usergroupid = userGroupID;
             postpramsInfo.Attachimgpost = config.Attachimgpost;
             postpramsInfo.Showattachmentpath = config.Showattachmentpath;
             postpramsInfo.Hide = 0;
@@ -432,19 +432,16 @@ namespace MeltaRo.WebUI
         public string GetNavList()
         {
             string navAll = "";
-            string nav1 = "";
             MeltaRo.Utility.CategoryDB cd = new MeltaRo.Utility.CategoryDB();
             OleDbDataReader dr = cd.GetSubCategories(0);
             while (dr.Read())
             {
-                nav1 = navAll + "<a href='List.aspx?CatID=" + dr["CategoryID"].ToString() + "'><b>" + dr["Name"].ToString() + "</b></a> --- ";
-                navAll = nav1;
+                navAll += "<a href='List.aspx?CatID=" + dr["CategoryID"].ToString() + "'><b>" + dr["Name"].ToString() + "</b></a> --- ";
 
                 OleDbDataReader dr1 = cd.GetSubCategories(int.Parse(dr["CategoryID"].ToString()));
                 while (dr1.Read())
                 {
-                    nav1 = navAll + "<a href='List.aspx?CatID=" + dr1["CategoryID"].ToString() + "'>" + dr1["Name"].ToString() + "</a> ";
-                    navAll = nav1;
+                    navAll += "<a href='List.aspx?CatID=" + dr1["CategoryID"].ToString() + "'>" + dr1["Name"].ToString() + "</a> ";
                 }
                 dr1.Close();
 

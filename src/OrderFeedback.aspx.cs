@@ -76,7 +76,7 @@ namespace MeltaRo.WebUI
 			else
 				return "";
 		}
-		public void BindReviews(int pageCount)
+		public void BindReviews(int pageSize)
 		{
 			int type = 0;
 			if (Request.QueryString["type"]!=null)
@@ -95,7 +95,7 @@ namespace MeltaRo.WebUI
 				PagedDataSource pds = new PagedDataSource();   
 				pds.DataSource = dt.DefaultView;   //DataView
 				pds.AllowPaging=true;
-				pds.PageSize = pageCount;
+				pds.PageSize = pageSize;
 				if (Request.QueryString["Page"]!=null) 
 					CurrentPage = int.Parse(Request.QueryString["Page"].Trim());
 				else 
@@ -104,41 +104,41 @@ namespace MeltaRo.WebUI
 		
 				if (dt.Rows.Count!=0)
 				{
-					if (CurrentPage*pageCount<dt.Rows.Count)
-						resultcount = ((CurrentPage-1)*pageCount+1).ToString()+" - "+(CurrentPage*pageCount).ToString();
+					if (CurrentPage*pageSize<dt.Rows.Count)
+						resultcount = ((CurrentPage-1)*pageSize+1).ToString()+" - "+(CurrentPage*pageSize).ToString();
 					else
-						resultcount = ((CurrentPage-1)*pageCount+1).ToString()+" - "+dt.Rows.Count;
+						resultcount = ((CurrentPage-1)*pageSize+1).ToString()+" - "+dt.Rows.Count;
 				}
 
-				string commPu ="";
+				string pageLinks ="";
 				////数字分页
-				for( int i=0;i<this.GetTotalPage(dt.Rows.Count,pageCount);i++)
+				for( int i=0;i<this.GetTotalPage(dt.Rows.Count,pageSize);i++)
 				{
 					if (i+1 == CurrentPage)
-						commPu = commPu + "<b>"+(i+1).ToString()+"</b>  ";
+						pageLinks = pageLinks + "<b>"+(i+1).ToString()+"</b>  ";
 					else if( CurrentPage >=5)
 					{
 						if ( i>(CurrentPage-6) && i<(CurrentPage+5))
 						{
-							commPu = commPu + "<a href='OrderFeedback.aspx?Page="+(i+1).ToString();
+							pageLinks = pageLinks + "<a href='OrderFeedback.aspx?Page="+(i+1).ToString();
                             if (Request.QueryString["OrderID"] != null)
-                                commPu = commPu + "&OrderID=" + Request.QueryString["OrderID"];
+                                pageLinks = pageLinks + "&OrderID=" + Request.QueryString["OrderID"];
 							if (Request.QueryString["type"]!=null)
-								commPu = commPu + "&type="+Request.QueryString["type"];
-							commPu = commPu +"'>"+(i+1).ToString()+"</a>  ";
+								pageLinks = pageLinks + "&type="+Request.QueryString["type"];
+							pageLinks = pageLinks +"'>"+(i+1).ToString()+"</a>  ";
 						}
 					}
 					else if( i<10)
 					{
- 						commPu = commPu + "<a href='OrderFeedback.aspx?Page="+(i+1).ToString();
+ 						pageLinks = pageLinks + "<a href='OrderFeedback.aspx?Page="+(i+1).ToString();
                         if (Request.QueryString["OrderID"] != null)
-                            commPu = commPu + "&OrderID=" + Request.QueryString["OrderID"];
+                            pageLinks = pageLinks + "&OrderID=" + Request.QueryString["OrderID"];
 						if (Request.QueryString["type"]!=null)
-							commPu = commPu + "&type="+Request.QueryString["type"];
-						commPu = commPu +"'>"+(i+1).ToString()+"</a>  ";  
+							pageLinks = pageLinks + "&type="+Request.QueryString["type"];
+						pageLinks = pageLinks +"'>"+(i+1).ToString()+"</a>  ";  
 					}
 				}
-				lbPage.Text = commPu ;
+				lbPage.Text = pageLinks ;
 				if (pds.IsFirstPage) 
 				{        //如果是第一页
 					if(!pds.IsLastPage)
@@ -193,16 +193,15 @@ namespace MeltaRo.WebUI
 				dlGuest.DataBind();
 			//{0}-{1} page {0}/{1} rows {2}/{3}
 			lblPagerInfo.Text = string.Format(GetResourceString("BulletinPagerFormat"),CurrentPage,
-				this.GetTotalPage(dt.Rows.Count,pageCount),resultcount,dt.Rows.Count.ToString());
+				this.GetTotalPage(dt.Rows.Count,pageSize),resultcount,dt.Rows.Count.ToString());
 		}
-		private int GetTotalPage(int count,int page)
+		private int GetTotalPage(int count,int pageSize)
 		{
 			int TotalPage;
-			int TotalCount = count;
-			if (TotalCount%page == 0)
-				TotalPage = TotalCount/page;
+			if (count%pageSize == 0)
+				TotalPage = count/pageSize;
 			else
-				TotalPage = (TotalCount/page)+1;
+				TotalPage = (count/pageSize)+1;
 			return TotalPage;
 		}
 		public string GetFeedback()
