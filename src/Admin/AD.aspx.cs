@@ -180,15 +180,13 @@ namespace MeltaRo.WebUI.Admin
 
         private void dgLeftAdList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
         {
-            ADDB ad = new ADDB();
-            ad.DeleteAD(int.Parse(this.dgLeftAdList.DataKeys[e.Item.ItemIndex].ToString()));
+            adDB.DeleteAD(int.Parse(this.dgLeftAdList.DataKeys[e.Item.ItemIndex].ToString()));
             this.BindLeftADs();
         }
 
         private void dgCustomADList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
         {
-            ADDB ad = new ADDB();
-            ad.DeleteAD(int.Parse(this.dgCustomADList.DataKeys[e.Item.ItemIndex].ToString()));
+            adDB.DeleteAD(int.Parse(this.dgCustomADList.DataKeys[e.Item.ItemIndex].ToString()));
             this.BindCustomADs();
         }
 
@@ -196,7 +194,6 @@ namespace MeltaRo.WebUI.Admin
         {
             try
             {
-                int result = 0;
                 if (Request.QueryString["ADID"] == "0")
                     //添加
                     adDB.AddAD(txtName.Text.Trim(), ftbContent.Text, 0, 0, 0, 0, cbOpen.Checked, int.Parse(ddlAdType.SelectedValue));
@@ -204,11 +201,11 @@ namespace MeltaRo.WebUI.Admin
                 {
                     if (ddlAdType.SelectedValue == "3")//自定义广告
                     {
-                        result = adDB.UpdateAD(int.Parse(Request.QueryString["ADID"]), txtName.Text.Trim(), ftbContent.Text, int.Parse(txtWidth.Text.Trim()), int.Parse(txtHigth.Text.Trim()), int.Parse(txtTop.Text.Trim()), int.Parse(txtLeft.Text.Trim()), cbOpen.Checked);
+                        adDB.UpdateAD(int.Parse(Request.QueryString["ADID"]), txtName.Text.Trim(), ftbContent.Text, int.Parse(txtWidth.Text.Trim()), int.Parse(txtHigth.Text.Trim()), int.Parse(txtTop.Text.Trim()), int.Parse(txtLeft.Text.Trim()), cbOpen.Checked);
                     }
                     else
                     {
-                        result = adDB.UpdateAD(int.Parse(Request.QueryString["ADID"]), txtName.Text.Trim(), ftbContent.Text, 0, 0, 0, 0, cbOpen.Checked);
+                        adDB.UpdateAD(int.Parse(Request.QueryString["ADID"]), txtName.Text.Trim(), ftbContent.Text, 0, 0, 0, 0, cbOpen.Checked);
                     }
                 }
                 Response.Write(WebUtils.ShowMsg("操作成功"));

@@ -106,7 +106,6 @@ namespace MeltaRo.WebUI.Admin
 		{
 			//meltaro v5.0 文章删除程序
 			articleDB.DeleteArticle(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));
-			ArticleDetails ad = articleDB.GetArticleDetails(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));
 			articleDB.ResetAllCategory();
 
 			Bind();

@@ -118,7 +118,7 @@ namespace MeltaRo.WebUI.Admin
 					Response.Write(WebUtils.ShowMsg("请先选择文章类别"));
 					return;
 				}
-				int id = articleDB.AddArticle( txtName.Text.Trim(), ftbContent.Text, int.Parse(ddlCategory.SelectedItem.Value), DateTime.Now);
+				articleDB.AddArticle( txtName.Text.Trim(), ftbContent.Text, int.Parse(ddlCategory.SelectedItem.Value), DateTime.Now);
 				articleDB.ResetAllCategory();		//更新分类中的最后更新时间
 
 				Response.Write(WebUtils.ShowMsg("添加成功!"));

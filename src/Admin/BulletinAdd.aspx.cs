@@ -103,7 +103,6 @@ namespace MeltaRo.WebUI.Admin
 				articleDB.UpdateArticle( int.Parse(Request.QueryString["ArticleID"]),txtName.Text, ftbContent.Text, 1, ad.AddTime);
 			}
 
-			ConfigDB _configDB=new ConfigDB();
 			Response.Write(WebUtils.ShowMsg("操作成功!"));
 		}
 

@@ -104,7 +104,7 @@ namespace MeltaRo.WebUI.Admin
 						Response.Write(WebUtils.ShowMsg("请先选择类别"));
 					else
 					{
-						int infoID=infoDB.AddCompanyInfo(txtName.Text.Trim(),ftbContent.Text,
+						infoDB.AddCompanyInfo(txtName.Text.Trim(),ftbContent.Text,
 							int.Parse(this.ddlCategory.SelectedItem.Value),1,1);
 
 						Response.Write(WebUtils.ShowMsg("添加成功!"));
@@ -116,7 +116,6 @@ namespace MeltaRo.WebUI.Admin
 						Response.Write(WebUtils.ShowMsg("请先选择类别"));
 					else
 					{
-						CompanyInfoDetails model=infoDB.GetCompanyInfoDetails(int.Parse(Request.QueryString["CompanyInfoID"]));
 						infoDB.UpdateCompanyInfo(int.Parse(Request.QueryString["CompanyInfoID"]),txtName.Text,ftbContent.Text,
 							int.Parse(this.ddlCategory.SelectedItem.Value),1,1);
 

@@ -87,7 +87,6 @@ namespace MeltaRo.WebUI.Admin
 				if (Request.QueryString["CategoryID"]!=null)
 				{
 					int catID=int.Parse(Request.QueryString["CategoryID"]);
-					MeltaRo.Utility.CompanyInfoCatDetails oldCat=catDB.GetCompanyInfoCatDetails(catID);
 					catDB.UpdateCompanyInfoCat(catID,txtName.Text,1,1);
 
 					Response.Write(WebUtils.ShowMsg("保存成功!"));

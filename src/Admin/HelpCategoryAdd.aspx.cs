@@ -97,7 +97,6 @@ namespace MeltaRo.WebUI.Admin
                 }
                 else
                     articleCategoryDB.AddArticleCategory(txtName.Text.Trim(), 4, txtUrl.Text.Trim(), ynNewWindow.SelectedItem.Value == "1" ? true : false, "", "", 0, 1);
-                ConfigDB cdb = new ConfigDB();
                 Response.Write(WebUtils.ShowMsg("操作成功!"));
             }
         }

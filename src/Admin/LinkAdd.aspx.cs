@@ -95,22 +95,20 @@ namespace MeltaRo.WebUI.Admin
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-            int id = 0;
             if (txtName.Text == "")
 					Response.Write(WebUtils.ShowMsg("网站名称必须填写"));
 			else			
 			{
 				if(Request.QueryString["LinkID"] == null)
-					id = linkDB.AddLink(txtName.Text.Trim(),txtUrl.Text.Trim(),txtremark.Text.Trim(),txtLogo.Text.Trim()
+					linkDB.AddLink(txtName.Text.Trim(),txtUrl.Text.Trim(),txtremark.Text.Trim(),txtLogo.Text.Trim()
 						,System.DateTime.Now,cbTop.Checked,true);
 				else
 				{
 					int LinkID               = int.Parse(Request.QueryString["LinkID"]);
 					LinkDetails lk           = linkDB.GetLinkDetails(LinkID);
-					id = linkDB.UpdateLink(LinkID,txtName.Text.Trim(),txtUrl.Text.Trim(),txtremark.Text.Trim(),txtLogo.Text.Trim()
+					linkDB.UpdateLink(LinkID,txtName.Text.Trim(),txtUrl.Text.Trim(),txtremark.Text.Trim(),txtLogo.Text.Trim()
 						,lk.AddTime,lk.Sort,cbTop.Checked,lk.Passed);
 				}
-                ConfigDB cdb = new ConfigDB();
                 Response.Write(WebUtils.ShowMsg("操作成功!"));
 			}
 		}		

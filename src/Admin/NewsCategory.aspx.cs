@@ -151,7 +151,7 @@ namespace MeltaRo.WebUI.Admin
 
         private void DeleteList()
         {
-            for (int i = 0; i < (int)dgCategoryList.Items.Count; i++)
+            for (int i = 0; i < dgCategoryList.Items.Count; i++)
             {
                 CheckBox chkDel = (CheckBox)dgCategoryList.Items[i].FindControl("chkItem");
                 if (chkDel.Checked)
@@ -200,8 +200,7 @@ namespace MeltaRo.WebUI.Admin
                         if (Request.QueryString["CategoryID"] != null)
                         {
                             categoryID = int.Parse(Request.QueryString["CategoryID"]);
-                            int modifyID = int.Parse(Request.QueryString["CategoryID"]);
-                            ncDB.UpdateNewsCategoryInfo(modifyID, txtCategoryName.Text, int.Parse(ddlNewsCategories.SelectedValue), cbxActive.Checked, txtCategoryDesc.Text);
+                            ncDB.UpdateNewsCategoryInfo(categoryID, txtCategoryName.Text, int.Parse(ddlNewsCategories.SelectedValue), cbxActive.Checked, txtCategoryDesc.Text);
                             Response.Write(WebUtils.ShowMsg("操作已成功"));
                         }
                         else

@@ -108,13 +108,11 @@ namespace MeltaRo.WebUI.Admin
       }
       else
       {
-        PollDetails pollDetails = pollDB.GetPollDetails(int.Parse(Request.QueryString["PollID"]));
         pollDB.UpdatePoll(int.Parse(Request.QueryString["PollID"]), txtTitle.Text.Trim(), txtItem.Text.Trim().Replace("\r\n", "\r"),
           itemVotes,
           Boolean.Parse(ddlMultiple.SelectedItem.Value),Boolean.Parse(ddlinIndex.SelectedItem.Value));
       }
 
-      ConfigDB configDB = new ConfigDB();
       Response.Write(WebUtils.ShowMsg("操作成功!"));
     }
 
