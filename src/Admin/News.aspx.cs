@@ -54,12 +54,12 @@ namespace MeltaRo.WebUI.Admin
             DataTable dt = ncDB.GetSortCategories(true);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string Introduction = "";
+                string indent = "";
                 for (int j = 0; j < (int)dt.Rows[i]["Depth"]; j++)
                 {
-                    Introduction += "　";
+                    indent += "　";
                 }
-                ListItem li = new ListItem(Introduction + "├" + dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
+                ListItem li = new ListItem(indent + "├" + dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
                 ddlCategory.Items.Add(li);
 
                 if (Request.QueryString["CatID"] != null && dt.Rows[i]["CategoryID"].ToString() == Request.QueryString["CatID"])

@@ -78,12 +78,12 @@ namespace MeltaRo.WebUI.Admin
             DataTable dt = ncDB.GetSortCategories(true);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string Introduction = "";
+                string indent = "";
                 for(int j=0; j< (int)dt.Rows[i]["Depth"];j++)
                 {
-                   Introduction += "　";
+                   indent += "　";
                 }
-                ListItem li =  new ListItem(Introduction +"├"+ dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
+                ListItem li =  new ListItem(indent +"├"+ dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
                 ddlNewsCategories.Items.Add(li);
 
                 if (Request.QueryString["NewsID"] != null && dt.Rows[i]["CategoryID"].ToString() == news.CategoryID.ToString())
@@ -127,9 +127,9 @@ namespace MeltaRo.WebUI.Admin
                     Title = "<font color=red><b>" + Title + "</font></b>";
                 }
                 string Keywords = txtKeys.Text.Trim();
-                int NCidx = int.Parse(ddlNewsCategories.SelectedValue);
+                int categoryID = int.Parse(ddlNewsCategories.SelectedValue);
                 NewsCategoryDB ncDB = new NewsCategoryDB();
-                string NCName = ncDB.GetNewsCategoryDetails(NCidx).CategoryName; 
+                string categoryName = ncDB.GetNewsCategoryDetails(categoryID).CategoryName; 
                 bool Istop = cbxIsTop.Checked;
                 bool IsBest = cbxIsBest.Checked;
                 string Writer = txtAuthor.Text.Trim();
@@ -150,9 +150,9 @@ namespace MeltaRo.WebUI.Admin
                 }
 
                 if (Request.QueryString["NewsID"] != null)
-                    newsDB.UpdateNews(int.Parse(Request.QueryString["NewsID"]), Title, content, NCidx, NCidx, NCName, images, System.DateTime.Now, Writer, from, 1, Keywords, true, false, Istop, true, WebUtils.CurrentUser.Name, IsBest, true, 0, isFormatRed);
+                    newsDB.UpdateNews(int.Parse(Request.QueryString["NewsID"]), Title, content, categoryID, categoryID, categoryName, images, System.DateTime.Now, Writer, from, 1, Keywords, true, false, Istop, true, WebUtils.CurrentUser.Name, IsBest, true, 0, isFormatRed);
                 else
-                    newsDB.AddNews(Title, content, NCidx, NCidx, NCName, images, System.DateTime.Now, Writer, from, 1, Keywords, true, false, Istop, true, WebUtils.CurrentUser.Name, IsBest, true, 0, isFormatRed);
+                    newsDB.AddNews(Title, content, categoryID, categoryID, categoryName, images, System.DateTime.Now, Writer, from, 1, Keywords, true, false, Istop, true, WebUtils.CurrentUser.Name, IsBest, true, 0, isFormatRed);
 
                 Response.Write(WebUtils.ShowMsg("操作成功"));
                 Response.Write(WebUtils.Redirect("News.aspx"));

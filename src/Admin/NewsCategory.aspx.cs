@@ -97,12 +97,12 @@ namespace MeltaRo.WebUI.Admin
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string Introduction = "";
+                string indent = "";
                 for (int j = 0; j < (int)dt.Rows[i]["Depth"]; j++)
                 {
-                    Introduction += "　";
+                    indent += "　";
                 }
-                ListItem li = new ListItem(Introduction + "├" + dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
+                ListItem li = new ListItem(indent + "├" + dt.Rows[i]["CategoryName"].ToString(), dt.Rows[i]["CategoryID"].ToString());
                 ddlNewsCategories.Items.Add(li);
 
                 if (Request.QueryString["CategoryID"] != null && dt.Rows[i]["CategoryID"].ToString() == selectedID)
