@@ -14,7 +14,7 @@ namespace MeltaRo.WebUI.Admin
 		protected System.Web.UI.WebControls.Button btnSave;
 		protected System.Web.UI.WebControls.Button btnCancel;
 
-		ADDB ad=new ADDB();
+		ADDB adDB=new ADDB();
 		public MeltaRo.Utility.ConfigDetails  config=new MeltaRo.Utility.ConfigDetails();
 		public string strChallenge = "";
 		public bool uKeyEnabled = false;
@@ -34,7 +34,7 @@ namespace MeltaRo.WebUI.Admin
 
 		public void Bind()
 		{
-			System.Data.OleDb.OleDbDataReader dr=ad.GetADs(8);
+			System.Data.OleDb.OleDbDataReader dr=adDB.GetADs(8);
 			if(dr.HasRows)
 			{
 				dr.Read();
@@ -43,14 +43,14 @@ namespace MeltaRo.WebUI.Admin
 			}
 			else
 			{
-				int id=ad.AddAD("",txtCode.Text,0,0,0,0,false,8);
+				int id=adDB.AddAD("",txtCode.Text,0,0,0,0,false,8);
 				Bind(id);
 			}
 		}
 
 		public void Bind(int ADID)
 		{
-			ADDetails ad=this.ad.GetADDetails(ADID);
+			ADDetails ad=adDB.GetADDetails(ADID);
 			txtCode.Text=ad.Content;			
 		}
 
@@ -85,13 +85,13 @@ namespace MeltaRo.WebUI.Admin
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-			System.Data.OleDb.OleDbDataReader dr=ad.GetADs(8);
+			System.Data.OleDb.OleDbDataReader dr=adDB.GetADs(8);
 			if(dr.HasRows)
 			{
 				dr.Read();
 				int id=dr.GetInt32(0);
 				dr.Close();
-				ad.UpdateAD(id,"",txtCode.Text,0,0,0,0,false);
+				adDB.UpdateAD(id,"",txtCode.Text,0,0,0,0,false);
 			}
 			Response.Write(WebUtils.ShowMsg("保存成功"));
 		}

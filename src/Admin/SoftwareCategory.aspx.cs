@@ -189,18 +189,18 @@ namespace MeltaRo.WebUI.Admin
                 {
                     if (di.ItemType == ListItemType.Header)
                     {
-                        CheckBox cbxCategory = (CheckBox)di.FindControl("chkAll");
+                        CheckBox chkAll = (CheckBox)di.FindControl("chkAll");
                         StringBuilder sb = new StringBuilder("<script language='javascript'> \n");
                         sb.Append("    function checkStatus() { \n");
                         sb.Append("        var bAll = true; \n");
-                        sb.Append("        bAll = document.all('" + cbxCategory.ClientID + "').checked; \n");
+                        sb.Append("        bAll = document.all('" + chkAll.ClientID + "').checked; \n");
                         for (int i = 0; i < dgCategoryList.Items.Count; i++)
                             sb.Append("        document.all('" + dgCategoryList.Items[i].Cells[0].FindControl("chkItem").ClientID + "').checked = bAll; \n");
                         sb.Append("    } \n");
                         sb.Append("</script> \n");
                         if (!Page.IsClientScriptBlockRegistered("checkStatus"))
                             Page.RegisterClientScriptBlock("checkStatus", sb.ToString());
-                        cbxCategory.Attributes.Add("onclick", "checkStatus()");
+                        chkAll.Attributes.Add("onclick", "checkStatus()");
                         break;
                     }
                 }
@@ -227,8 +227,8 @@ namespace MeltaRo.WebUI.Admin
             {
                 TextBox txtSort = (TextBox)dgCategoryList.Items[i].FindControl("txtSort");
                 TextBox txtName = (TextBox)dgCategoryList.Items[i].FindControl("categoryName");
-                CheckBox cbxActive = (CheckBox)dgCategoryList.Items[i].FindControl("isActive");
-                scDB.UpdateSoftCategory(int.Parse(dgCategoryList.DataKeys[i].ToString()), txtName.Text, int.Parse(txtSort.Text.Trim()), cbxActive.Checked);
+                CheckBox chkActive = (CheckBox)dgCategoryList.Items[i].FindControl("isActive");
+                scDB.UpdateSoftCategory(int.Parse(dgCategoryList.DataKeys[i].ToString()), txtName.Text, int.Parse(txtSort.Text.Trim()), chkActive.Checked);
             }
             BindCategoryList();
         }

@@ -53,7 +53,7 @@ namespace MeltaRo.WebUI.Admin
                 SoftID = scDB.GetTempID();
             }
 
-            OleDbDataReader ModemReader = slDB.GetSoftLinks(SoftID);
+            OleDbDataReader reader = slDB.GetSoftLinks(SoftID);
             int i = 0;
 
             DataTable dt = new DataTable();
@@ -63,17 +63,17 @@ namespace MeltaRo.WebUI.Admin
             dt.Columns.Add(new DataColumn("SoftID", typeof(int)));
 
             DataRow dr;
-            while (ModemReader.Read())
+            while (reader.Read())
             {
                 dr = dt.NewRow();
-                dr[0] = ModemReader.GetInt32(0);
-                dr[1] = ModemReader.GetString(1);
-                dr[2] = ModemReader.GetString(2);
-                dr[3] = ModemReader.GetInt32(5);
+                dr[0] = reader.GetInt32(0);
+                dr[1] = reader.GetString(1);
+                dr[2] = reader.GetString(2);
+                dr[3] = reader.GetInt32(5);
                 dt.Rows.Add(dr);
                 i++;
             }
-            ModemReader.Close();
+            reader.Close();
             for (int c = 0; c < LinkNum - i; c++)
             {
                 DataRow Newdr = dt.NewRow();

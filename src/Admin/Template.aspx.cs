@@ -77,8 +77,8 @@ namespace MeltaRo.WebUI.Admin
 
 		private void BindTemplates()
 		{
-			TemplateDB TemplateDB = new TemplateDB();
-			OleDbDataReader templates = TemplateDB.GetTemplates();
+			TemplateDB templateDB = new TemplateDB();
+			OleDbDataReader templates = templateDB.GetTemplates();
 			dgTemplate.DataSource = templates;
 			dgTemplate.DataBind();
 			templates.Close();
@@ -109,13 +109,13 @@ namespace MeltaRo.WebUI.Admin
 				}
 				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 				doc.Load(xmlPath);
-				System.Xml.XmlNode tem3 = doc.ChildNodes[1];
-				foreach (System.Xml.XmlNode tem4 in tem3.ChildNodes)
+				System.Xml.XmlNode root = doc.ChildNodes[1];
+				foreach (System.Xml.XmlNode node in root.ChildNodes)
 				{
-					if (tem4.Name.ToLower() == "template")
+					if (node.Name.ToLower() == "template")
 					{
-						lblDescription.Text = tem4.Attributes["description"].Value;
-						string imgPath = tem4.Attributes["image"].Value;
+						lblDescription.Text = node.Attributes["description"].Value;
+						string imgPath = node.Attributes["image"].Value;
 						imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath.TrimEnd('/') + "/Template/" + folderName + "/" + imgPath;
 						break;
 					}
@@ -126,8 +126,8 @@ namespace MeltaRo.WebUI.Admin
 		public string IsCurrentTemplate(string folder)
 		{
 			TemplateSettingDB  db = new TemplateSettingDB();
-			string t = db.GetCurrentTemplateFolder ();
-			if(t.ToLower()==folder.ToLower())
+			string currentFolder = db.GetCurrentTemplateFolder ();
+			if(currentFolder.ToLower()==folder.ToLower())
 			{
 				return "<img src='images/publish_True.png' border=0>";
 			}	
@@ -193,14 +193,14 @@ namespace MeltaRo.WebUI.Admin
 					}
 					System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 					doc.Load(xmlPath);
-					System.Xml.XmlNode tem3 = doc.ChildNodes[1];
-					foreach (System.Xml.XmlNode tem4 in tem3.ChildNodes)
+					System.Xml.XmlNode root = doc.ChildNodes[1];
+					foreach (System.Xml.XmlNode node in root.ChildNodes)
 					{
-						if (tem4.Name.ToLower() == "template")
+						if (node.Name.ToLower() == "template")
 						{
-							txtTName.Text = tem4.Attributes["name"].Value;
-							lblDescription.Text = tem4.Attributes["description"].Value;
-							string imgPath = tem4.Attributes["image"].Value;
+							txtTName.Text = node.Attributes["name"].Value;
+							lblDescription.Text = node.Attributes["description"].Value;
+							string imgPath = node.Attributes["image"].Value;
 							imgTemplateImage.ImageUrl = imgPath.ToLower().StartsWith("http://") ? imgPath : Request.ApplicationPath.TrimEnd('/') + "/Template/" + folderName + "/" + imgPath;
 							break;
 						}

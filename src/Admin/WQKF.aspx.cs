@@ -12,7 +12,7 @@ namespace MeltaRo.WebUI.Admin
 {
 	public class WQKF : System.Web.UI.Page
 	{
-		ADDB ad = new ADDB();
+		ADDB adDB = new ADDB();
 		protected System.Web.UI.WebControls.TextBox txtCode;
 		protected System.Web.UI.WebControls.Button btnSave;
 		protected System.Web.UI.WebControls.Button btnCancel;
@@ -37,7 +37,7 @@ namespace MeltaRo.WebUI.Admin
 		public void Bind()
 		{
 		
-			OleDbDataReader dr=ad.GetADs(8);
+			OleDbDataReader dr=adDB.GetADs(8);
 			if(dr.HasRows)
 			{
 				
@@ -48,8 +48,8 @@ namespace MeltaRo.WebUI.Admin
 			}
 			else
 			{
-				int i=ad.AddAD("",txtCode.Text ,0,0,0,0,false,8);
-				Bind(i);
+				int id=adDB.AddAD("",txtCode.Text ,0,0,0,0,false,8);
+				Bind(id);
 
 			}
 			
@@ -58,10 +58,10 @@ namespace MeltaRo.WebUI.Admin
  
 
 		//绑定记录
-		public void Bind(int i)
+		public void Bind(int id)
 		{
 			ADDetails details;
-			details=ad.GetADDetails(i);
+			details=adDB.GetADDetails(id);
 			txtCode.Text=details.Content;
 		}
 
@@ -96,7 +96,7 @@ namespace MeltaRo.WebUI.Admin
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 		
-			OleDbDataReader dr=ad.GetADs(8);
+			OleDbDataReader dr=adDB.GetADs(8);
 			if(dr.HasRows)
 			{
 				
@@ -105,7 +105,7 @@ namespace MeltaRo.WebUI.Admin
 				dr.Close();
                 
 
-				ad.UpdateAD (adid ,"", txtCode.Text,0,0,0,0,false);
+				adDB.UpdateAD (adid ,"", txtCode.Text,0,0,0,0,false);
 			}
 			Response.Write(WebUtils.ShowMsg("保存成功"));		
 		}
