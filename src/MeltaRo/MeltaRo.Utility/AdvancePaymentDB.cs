@@ -25,14 +25,14 @@ namespace MeltaRo.Utility
     /// </summary>
     public class AdvancePaymentDB
     {
-        private const string SelectBookings = "SELECT a.AdvancePaymentID,a.MemberID,m.[Name],a.AdvancePayment,a.Remark,a.Operator,a.AddTime FROM AdvancePayment a LEFT JOIN Member m ON a.MemberID = m.MemberID";
+        private const string SelectPayments = "SELECT a.AdvancePaymentID,a.MemberID,m.[Name],a.AdvancePayment,a.Remark,a.Operator,a.AddTime FROM AdvancePayment a LEFT JOIN Member m ON a.MemberID = m.MemberID";
 
         /// <summary>
         /// All bookings, newest first
         /// </summary>
         public DataTable GetPaymentsTable()
         {
-            return Table(SelectBookings + " ORDER BY a.AdvancePaymentID DESC");
+            return Table(SelectPayments + " ORDER BY a.AdvancePaymentID DESC");
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace MeltaRo.Utility
         /// </summary>
         public DataTable GetPaymentsTable(int memberID)
         {
-            return Table(SelectBookings + " WHERE a.MemberID = " + memberID + " ORDER BY a.AdvancePaymentID DESC");
+            return Table(SelectPayments + " WHERE a.MemberID = " + memberID + " ORDER BY a.AdvancePaymentID DESC");
         }
 
         /// <summary>
