@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Data;
 using System.Web;
 using System.Web.Security;
@@ -160,24 +159,10 @@ namespace MeltaRo.WebUI.Admin
         }
         private void InitSupportCoins(string interfaceID)
         {
-            Hashtable list = new Hashtable(26);
-            list.Add("0", 0);
-            list.Add("1", 1);
-            list.Add("2", 2);
-            list.Add("3", 3);
-            list.Add("4", 4);
-            list.Add("5", 5);
-            list.Add("6", 6);
-            list.Add("7", 7);
-            list.Add("8", 8);
-            list.Add("9", 9);
-            list.Add("10", 10);
-            list.Add("11", 11);
-            list.Add("12", 12);
             cblSupportCoins.Items.Clear();
-            switch (list[interfaceID])
+            switch (interfaceID)
             {
-                case (0):
+                case ("0"):
                     this.cblSupportCoins.Visible = false;
                     this.ltrPaymentInfo.Text = "";
                     this.pnlKeys.Visible = false;
@@ -186,7 +171,7 @@ namespace MeltaRo.WebUI.Admin
                     this.pnlParent.Visible = false;
                     HyperLink1.Visible = false;
                     return;
-                case (1):
+                case ("1"):
                     this.ltrPaymentInfo.Text = "线下支付";
                     this.pnlKeys.Visible = false;
                     this.cblSupportCoins.Visible = true;
@@ -206,7 +191,7 @@ namespace MeltaRo.WebUI.Admin
                     AddItemToCoins("SGD", "新加波元", cblSupportCoins);
                     AddItemToCoins("JPY", "日元", cblSupportCoins);
                     return;
-                case (2):
+                case ("2"):
                     this.ddlAliPaySetting.Attributes.Add("onchange", "ShowAlipayButton()");
                     this.ltrPaymentInfo.Text = "支付宝支付";
                     this.pnlKeys.Visible = true;
@@ -219,7 +204,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.NavigateUrl = "#";
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     return;
-                case (3):
+                case ("3"):
                     this.ltrPaymentInfo.Text = "网银支付接口(国内)";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -230,7 +215,7 @@ namespace MeltaRo.WebUI.Admin
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     AddItemToCoins("USD", "美元", cblSupportCoins);
                     return;
-                case (4):
+                case ("4"):
                     this.ltrPaymentInfo.Text = "Paypal支付接口";
                     this.pnlKeys.Visible = false;
                     this.cblSupportCoins.Visible = true;
@@ -241,7 +226,7 @@ namespace MeltaRo.WebUI.Admin
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     AddItemToCoins("USD", "美元", cblSupportCoins);
                     return;
-                case (5):
+                case ("5"):
                     this.ltrPaymentInfo.Text = "贝宝支付接口";
                     this.pnlKeys.Visible = false;
                     this.cblSupportCoins.Visible = true;
@@ -252,7 +237,7 @@ namespace MeltaRo.WebUI.Admin
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     AddItemToCoins("USD", "美元", cblSupportCoins);
                     return;
-                case (6):
+                case ("6"):
                     this.ltrPaymentInfo.Text = "网银支付接口(国外)";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -263,7 +248,7 @@ namespace MeltaRo.WebUI.Admin
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     AddItemToCoins("USD", "美元", cblSupportCoins);
                     return;
-                case (7):
+                case ("7"):
                     this.ltrPaymentInfo.Text = "快钱支付";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -273,7 +258,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.Visible = false;
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     return;
-                case (8):
+                case ("8"):
                     this.ltrPaymentInfo.Text = "YeePay易宝支付";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -283,7 +268,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.Visible = false;
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     return;
-                case (9):
+                case ("9"):
                     this.ltrPaymentInfo.Text = "IPS易捷支付";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -295,7 +280,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.Text = "<font color=red>[点击这里进行IPS商户注册]</font>";
                     HyperLink1.NavigateUrl = "http://express.ips.com.cn/merchant/register_meltaro.asp";
                     break;
-                case (10):
+                case ("10"):
                     this.ltrPaymentInfo.Text = "腾讯财付通即时到帐支付";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -307,7 +292,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.Text = "<font color=red>[点击这里进行财付通商户注册]</font>";
                     HyperLink1.NavigateUrl = "http://union.tenpay.com/mch/mch_index1.shtml?posid=1202677201";
                     return;
-                case (11):
+                case ("11"):
                     this.ddlAliPaySetting.Attributes.Add("onchange", "ShowAlipayButton()");
                     this.ltrPaymentInfo.Text = "支付宝鲜花支付";
                     this.pnlKeys.Visible = true;
@@ -318,7 +303,7 @@ namespace MeltaRo.WebUI.Admin
                     HyperLink1.Visible = false;
                     AddItemToCoins("CNY", "人民币", cblSupportCoins);
                     return;
-                case (12):
+                case ("12"):
                     this.ltrPaymentInfo.Text = "腾讯财付通中介担保支付";
                     this.pnlKeys.Visible = true;
                     this.cblSupportCoins.Visible = true;
@@ -466,72 +451,59 @@ namespace MeltaRo.WebUI.Admin
 
         private void ddlInterface_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            Hashtable list = new Hashtable(24);
-            list.Add("0", 0);
-            list.Add("1", 1);
-            list.Add("2", 2);
-            list.Add("3", 3);
-            list.Add("4", 4);
-            list.Add("5", 5);
-            list.Add("7", 6);
-            list.Add("8", 7);
-            list.Add("9", 8);
-            list.Add("10", 9);
-            list.Add("11", 10);
-            list.Add("12", 11);
             this.InitSupportCoins(this.ddlInterface.SelectedValue);
-            switch (list[this.ddlInterface.SelectedValue])
+            switch (this.ddlInterface.SelectedValue)
             {
-                case (0):
+                case ("0"):
                     this.ltrPaymentInfo.Text = "";
                     this.pnlKeys.Visible = false;
                     break;
 
-                case (1):
+                case ("1"):
                     this.ltrPaymentInfo.Text = "线下支付";
                     this.pnlKeys.Visible = false;
                     break;
 
-                case (2):
+                case ("2"):
                     this.ltrPaymentInfo.Text = "支付宝支付";
                     this.pnlKeys.Visible = true;
                     break;
-                case (3):
+                case ("3"):
                     this.ltrPaymentInfo.Text = "网银支付接口";
                     this.pnlKeys.Visible = true;
                     break;
-                case (4):
+                case ("4"):
                     this.ltrPaymentInfo.Text = "Paypal接口";
                     this.pnlKeys.Visible = false;
                     this.pnlPaypal.Visible = true;
                     break;
-                case (5):
+                case ("5"):
                     this.ltrPaymentInfo.Text = "贝宝接口";
                     this.pnlKeys.Visible = false;
                     this.pnlPaypal.Visible = true;
                     break;
-                case (6):
+                case ("7"):
                     this.ltrPaymentInfo.Text = "快钱支付";
                     this.pnlKeys.Visible = true;
                     break;
-                case (7):
+                case ("8"):
                     this.ltrPaymentInfo.Text = "YeePay易宝支付";
                     this.pnlKeys.Visible = true;
                     break;
-                case (8):
+                case ("9"):
                     this.ltrPaymentInfo.Text = "IPS易捷支付";
                     this.pnlKeys.Visible = true;
                     this.pnlParent.Visible = false;
                     break;
-                case (9):
+                case ("10"):
                     this.ltrPaymentInfo.Text = "腾讯财付通即时到帐支付";
                     this.pnlKeys.Visible = true;
                     break;
-                case (10):
+                case ("11"):
                     this.ltrPaymentInfo.Text = "支付宝鲜花支付";
                     this.pnlKeys.Visible = true;
                     break;
-                case (11):
+                case ("12"):
                     this.ltrPaymentInfo.Text = "腾讯财付通中介担保支付";
                     this.pnlKeys.Visible = true;
                     break;
