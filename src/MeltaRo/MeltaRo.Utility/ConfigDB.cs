@@ -267,7 +267,7 @@ namespace MeltaRo.Utility
             string myString = "Update Config Set AliPaySettings = ? WHERE ConfigID = 1";
 
             OleDbCommand myCommand = new OleDbCommand(myString, myConnection);
-            myCommand.Parameters.AddWithValue("@AliPaySettings", (object)newSetting ?? "");
+            myCommand.Parameters.AddWithValue("@AliPaySettings", newSetting ?? "");
 
             int result = 0;
             try
@@ -464,7 +464,7 @@ namespace MeltaRo.Utility
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
 
             OleDbCommand myCommand = new OleDbCommand("UPDATE Config SET TemplateFolder = ? WHERE ConfigID=1", myConnection);
-            myCommand.Parameters.AddWithValue("@TemplateFolder", (object)folderName ?? "");
+            myCommand.Parameters.AddWithValue("@TemplateFolder", folderName ?? "");
 
             myConnection.Open(); //Open connection
             myCommand.ExecuteNonQuery();  //Perform operations
@@ -486,9 +486,9 @@ namespace MeltaRo.Utility
                 + ",StatsCode=?"
                 + ",StatsLoginUrl=?"
                 + " WHERE ConfigID=" + configID, myConnection);
-            myCommand.Parameters.AddWithValue("@StatsToolName", (object)statsToolName ?? "");
-            myCommand.Parameters.AddWithValue("@StatsCode", (object)statsCode ?? "");
-            myCommand.Parameters.AddWithValue("@StatsLoginUrl", (object)statsLoginUrl ?? "");
+            myCommand.Parameters.AddWithValue("@StatsToolName", statsToolName ?? "");
+            myCommand.Parameters.AddWithValue("@StatsCode", statsCode ?? "");
+            myCommand.Parameters.AddWithValue("@StatsLoginUrl", statsLoginUrl ?? "");
 
             myConnection.Open(); //Open connection
             myCommand.ExecuteNonQuery();  //Perform operations
@@ -669,7 +669,7 @@ namespace MeltaRo.Utility
         {
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
             OleDbCommand myCommand = new OleDbCommand("UPDATE Config SET SCode = ? WHERE ConfigID=1", myConnection);
-            myCommand.Parameters.AddWithValue("@SCode", (object)str ?? "");
+            myCommand.Parameters.AddWithValue("@SCode", str ?? "");
             myConnection.Open(); //Open connection
             myCommand.ExecuteNonQuery();  //Perform operations
             myConnection.Close(); //Close connection
@@ -732,7 +732,7 @@ namespace MeltaRo.Utility
             {
                 OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
                 OleDbCommand myCommand = new OleDbCommand("UPDATE Config SET WatermarkText = ? WHERE ConfigID=1", myConnection);
-                myCommand.Parameters.AddWithValue("@WatermarkText", (object)watermarkText ?? "");
+                myCommand.Parameters.AddWithValue("@WatermarkText", watermarkText ?? "");
                 myConnection.Open(); //Open database connection
                 myCommand.ExecuteNonQuery();  //Performance operations
                 myConnection.Close(); //Close connection
